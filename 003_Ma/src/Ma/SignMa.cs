@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Ma
+{
+    public class SignMa : BaseLogicMa<SignMa>
+    {
+        private SignMa()
+        {
+
+        }
+    }
+}

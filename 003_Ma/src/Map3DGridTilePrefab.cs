@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component for grid tile prefabs, with no behaviour of its own.
+/// </summary>
+public class Map3DGridTilePrefab : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

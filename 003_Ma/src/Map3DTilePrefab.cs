@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class Map3DTilePrefab : MonoBehaviour
+{
+    public Material map3DMat;
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Without a Map3DInit instance the prefab keeps its own material.
+        if (TorroNia.SingletonMono<Map3DInit>.I != null)
+        {
+            SwitchMaterial();
+        }
+    }
+
+    public void SwitchMaterial()
+    {
+        MeshRenderer mst = GetComponent<MeshRenderer>();
+        if (mst != null)
+        {
+            mst.material = map3DMat;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class Map3DVectorPrefab : MonoBehaviour
+{
+    public Material map3DMat;
+    void Start()
+    {
+        // The material swap runs only when a Map3DInit instance exists.
+        if (TorroNia.SingletonMono<Map3DInit>.I != null)
+        {
+            SwitchMaterial();
+        }
+    }
+
+    public void SwitchMaterial()
+    {
+        MeshRenderer mst = GetComponent<MeshRenderer>();
+        if (mst != null)
+        {
+            mst.material = map3DMat;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class ScrollCommentData {
+    public float perH;
+    public Data.CommentJson data = new Data.CommentJson();
+
+
+}

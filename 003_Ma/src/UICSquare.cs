@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using TorroNia;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class UICSquare : MonoBehaviour
+{
+    public Transform tfContent;
+    public GameObject itemPerfab;
+    public Scrollbar verticalBar;
+    private float time = 3;
+    bool isLoad;
+    float curTime;
+
+    // Use this for initialization
+    void Start()
+    {
+        EventMa.Register(SquareDateOKArgs.EventId, Refresh);
+        this.Invoke("OnSetFalse", 0.3f);
+    }
+
+    void OnSetFalse()
+    {
+        itemPerfab.SetActive(false);
+    }
+    private void OnDestroy()
+    {
+        EventMa.Unregister(SquareDateOKArgs.EventId, Refresh);
+    }
+    public void Refresh()
+    {
+        int curPage = TorroNia.Singleton<MommentsMa>.I.squarePage.curPage;
+        List<Data.PerUserData> mList = TorroNia.Singleton<MommentsMa>.I.squareData[curPage];
+        for (int i = 0; i < mList.Count; i++)
+        {
+            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, i);
+
+            perMoment.GetComponent<UICMommentItem>().Refresh(mList[i]);
+        }
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (verticalBar.value < 0 && !isLoad)
+        {
+            Debug.Log("到底部更新下一页");
+            TorroNia.Singleton<MommentsMa>.I.GetSquareData();
+
+            isLoad = true;
+        }
+        if (isLoad)
+        {
+            curTime += Time.deltaTime;
+            if (curTime > time)
+            {
+
+                isLoad = false;
+                curTime = 0;
+            }
+        }
+    }
+    public void CloseMommentPage()
+    {
+
+    }
+
+    public void SetScrollTop()
+    {
+        verticalBar.value = 1;
+    }
+}

@@ -1,0 +1,39 @@
+using TorroNia;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Tapping this object opens a new video player panel for the given url.
+/// </summary>
+public class UICVideoBtn : MonoBehaviour
+{
+    private string url;
+    public GameObject videoPanel;
+    private Button videoBtn;
+
+    public string URL { set => url = value; }
+
+    void Start()
+    {
+        try
+        {
+            videoBtn = gameObject.AddComponent<Button>();
+
+        }
+        catch
+        {
+            // AddComponent fails when a Button is already present, so that existing Button is used
+            // instead.
+            videoBtn = GetComponent<Button>();
+        }
+        videoBtn.onClick.AddListener(OnVideoBtn);
+    }
+
+    private void OnVideoBtn()
+    {
+        // A new panel is created on every tap; the panel destroys itself when its back button is
+        // pressed.
+        GameObject go = Instantiate(videoPanel, UIMa.GetUILayer(UILayer.UILayer_PopPanel).rt);
+        go.GetComponent<UICVideoPlay>().Init(url);
+    }
+}
