@@ -1,4 +1,8 @@
 // Stand-in for Unity's uGUI: components keep their state and fire their events.
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour { }
+}
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour { public virtual bool IsActive() => isActiveAndEnabled; }
