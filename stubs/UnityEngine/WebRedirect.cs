@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
         {
             var uri = new Uri(url);
             if (string.IsNullOrEmpty(server) || uri.IsFile) return new HttpRequestMessage(method, uri);
-            var target = new Uri(new Uri(server), uri.PathAndQuery);
+            var target = new Uri(server.TrimEnd('/') + uri.PathAndQuery);
             var msg = new HttpRequestMessage(method, target);
             msg.Headers.TryAddWithoutValidation(HostHeader, uri.Authority);
             return msg;
