@@ -217,7 +217,8 @@ namespace UnityEngine
                 {
                     if (!IsSerialized(f) && !(t.Assembly == typeof(Object).Assembly)) continue;
                     if (f.IsInitOnly && t.Assembly != typeof(Object).Assembly) continue;
-                    f.SetValue(dst, CopyValue(f.GetValue(src), map));
+                    var v = CopyValue(f.GetValue(src), map);
+                    if (v != Skip) f.SetValue(dst, v);
                 }
             }
         }
@@ -236,17 +237,17 @@ namespace UnityEngine
                 return map.TryGetValue(uo, out var m) ? m : uo;
             var type = v.GetType();
             if (type.IsPrimitive || type.IsEnum || v is string || type.IsValueType && !HasObjectFields(type)) return v;
-            if (v is Delegate) return v;
+            if (v is Delegate || v is IDictionary) return Skip;
             if (v is Array arr)
             {
                 var a2 = Array.CreateInstance(type.GetElementType(), arr.Length);
-                for (int i = 0; i < arr.Length; i++) a2.SetValue(CopyValue(arr.GetValue(i), map), i);
+                for (int i = 0; i < arr.Length; i++) { var e = CopyValue(arr.GetValue(i), map); a2.SetValue(e == Skip ? arr.GetValue(i) : e, i); }
                 return a2;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var l2 = (IList)Activator.CreateInstance(type);
-                foreach (var item in (IList)v) l2.Add(CopyValue(item, map));
+                foreach (var item in (IList)v) { var e = CopyValue(item, map); l2.Add(e == Skip ? item : e); }
                 return l2;
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !(v is IDictionary))
@@ -257,8 +258,11 @@ namespace UnityEngine
                 CopyFields(v, copy, type, map);
                 return copy;
             }
-            return v;
+            return Skip;
         }
+
+        /// <summary>A value that Unity does not serialize: the copy keeps its own.</summary>
+        internal static readonly object Skip = new object();
 
         static bool HasObjectFields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Any(f => !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType != t);

@@ -1,0 +1,133 @@
+// Stand-in for the phone's screen and touch: prints the visible screens as text and carries out typed commands
+// (show, click, type, toggle, wait) on objects addressed by path.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class ConsoleView
+    {
+        public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds> | quit";
+
+        /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
+        public static GameObject Find(string path)
+        {
+            foreach (var screen in Screens())
+            {
+                if (path == screen.name) return screen;
+                if (path.StartsWith(screen.name + "/"))
+                {
+                    var t = screen.transform.Find(path.Substring(screen.name.Length + 1));
+                    if (t != null) return t.gameObject;
+                }
+            }
+            return GameObject.Find(path);
+        }
+
+        /// <summary>The active screens, lowest layer first, in sibling order.</summary>
+        public static IEnumerable<GameObject> Screens()
+        {
+            var root = TorroNia.UIMa.UIRoot;
+            if (root == null) yield break;
+            foreach (Transform layer in root.transform)
+            {
+                if (!layer.gameObject.activeInHierarchy) continue;
+                foreach (Transform screen in layer)
+                    if (screen.gameObject.activeInHierarchy) yield return screen.gameObject;
+            }
+        }
+
+        /// <summary>Each visible screen with its texts, inputs, toggles and buttons by object path.</summary>
+        public static string Show()
+        {
+            var sb = new StringBuilder();
+            foreach (var screen in Screens())
+            {
+                sb.Append("== ").AppendLine(screen.name.Replace("(Clone)", ""));
+                Describe(screen.transform, screen.name, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void Describe(Transform t, string path, StringBuilder sb)
+        {
+            foreach (Transform c in t)
+            {
+                if (!c.gameObject.activeInHierarchy) continue;
+                var p = path + "/" + c.name;
+                var line = Line(c.gameObject);
+                if (line != null) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
+                if (c.GetComponent<InputField>() == null) Describe(c, p, sb);
+            }
+        }
+
+        static string Line(GameObject go)
+        {
+            if (go.GetComponent<InputField>() is InputField input) return $"[input] \"{input.text}\"";
+            if (go.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {(toggle.isOn ? "on" : "off")}]" + Label(go);
+            if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go);
+            if (go.GetComponent<Slider>() is Slider slider) return $"[slider {slider.value.ToString(CultureInfo.InvariantCulture)}]";
+            if (go.GetComponent<Dropdown>() is Dropdown dd) return $"[dropdown {dd.value}]";
+            if (go.GetComponent<Text>() is Text text && !string.IsNullOrEmpty(text.text) && go.GetComponentInParent<Button>() == null && go.GetComponentInParent<Toggle>() == null)
+                return $"\"{text.text}\"";
+            if (go.GetComponent<RawImage>() is RawImage raw && raw.texture != null) return $"[image {raw.texture.width}x{raw.texture.height}]";
+            return null;
+        }
+
+        static string Label(GameObject go)
+        {
+            var texts = go.GetComponentsInChildren<Text>().Where(x => !string.IsNullOrEmpty(x.text)).Select(x => x.text);
+            var s = string.Join(" | ", texts);
+            return s.Length > 0 ? $" \"{s}\"" : "";
+        }
+
+        /// <summary>A touch on the object: pointer down, up and click, as the event system sends them.</summary>
+        public static void Click(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>Typing into an input field, then leaving it.</summary>
+        public static void Type(GameObject go, string text)
+        {
+            var input = go.GetComponent<InputField>();
+            input.text = text;
+            input.onEndEdit.Invoke(input.text);
+        }
+
+        public static void Toggle(GameObject go, bool on) => go.GetComponent<Toggle>().isOn = on;
+
+        /// <summary>Carries out one typed command; the answer to print, or null.</summary>
+        public static string Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return null;
+            var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            GameObject Target()
+            {
+                var go = parts.Length > 1 ? Find(parts[1]) : null;
+                if (go == null) throw new ArgumentException("no object at " + (parts.Length > 1 ? parts[1] : "(no path)"));
+                return go;
+            }
+            switch (parts[0])
+            {
+                case "show": return Show();
+                case "click": Click(Target()); return null;
+                case "type": Type(Target(), parts.Length > 2 ? parts[2] : ""); return null;
+                case "toggle": Toggle(Target(), parts.Length > 2 && parts[2] == "on"); return null;
+                case "wait": Engine.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture), Program.paced); return null;
+                case "help": return Help;
+                default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
+            }
+        }
+    }
+}

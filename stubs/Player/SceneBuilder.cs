@@ -1,0 +1,66 @@
+// Stand-in for the Unity player's scenes: builds each scene's root objects in code (scenes are not written as
+// files), the way the boot scene and the "Game" scene hold them on the phone.
+using System.IO;
+using TorroNia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class SceneBuilder
+    {
+        /// <summary>Points the engine at the project's Assets folder and registers the scenes of the build.</summary>
+        public static void Setup(string projectRoot)
+        {
+            Application.dataPath = Path.Combine(projectRoot, "Assets");
+            SceneManager.builders["Boot"] = BuildBoot;
+            SceneManager.builders["Game"] = () => { };
+        }
+
+        /// <summary>The boot scene: GameInit with the UI canvas and the objects the flow finds by type or by
+        /// name (the phone's plug-ins address them by GameObject name).</summary>
+        public static GameInit BuildBoot()
+        {
+            var canvas = new GameObject("UICanvas");
+            canvas.tag = "UIRoot";
+            canvas.AddComponent<RectTransform>();
+            canvas.AddComponent<Canvas>();
+            canvas.AddComponent<CanvasScaler>();
+            canvas.AddComponent<GraphicRaycaster>();
+            new GameObject("EventSystem", typeof(EventSystem));
+
+            var root = new GameObject("GameInit");
+            root.SetActive(false);
+            var game = root.AddComponent<GameInit>();
+            game.type = ESocialType.Release;
+            game.hotVersion = "1.0.0";
+            game.isDownloadDLL = false;
+            game.isDownloadABB = false;
+            game.uiCanvas = canvas;
+            Add<Ma.HTTPMa>(root);
+            Add<Ma.ILRuntimeMa>(root);
+            Add<WeiXinSDK>(root);
+            Add<LocationSDK>(root);
+            Add<IOSSDK>(root);
+            Add<AndroidCommonSDK>(root);
+            Add<PermissionSDK>(root);
+            Add<ImSDK>(root);
+            Add<LogMa>(root);
+            Add<DownloadMa>(root);
+            Add<VersionCheckMa>(root);
+            Add<MapDelayMa>(root);
+            Add<AverageInstance>(root);
+            root.SetActive(true);
+            return game;
+        }
+
+        static void Add<T>(GameObject parent) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.SetParent(parent.transform, false);
+            go.AddComponent<T>();
+        }
+    }
+}
