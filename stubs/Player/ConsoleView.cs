@@ -18,17 +18,20 @@ namespace Player
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
         {
-            foreach (var screen in Screens())
+            foreach (var screen in Screens().Reverse())
             {
-                if (path == screen.name) return screen;
-                if (path.StartsWith(screen.name + "/"))
+                var name = Name(screen);
+                if (path == name) return screen;
+                if (path.StartsWith(name + "/"))
                 {
-                    var t = screen.transform.Find(path.Substring(screen.name.Length + 1));
+                    var t = screen.transform.Find(path.Substring(name.Length + 1));
                     if (t != null) return t.gameObject;
                 }
             }
             return GameObject.Find(path);
         }
+
+        static string Name(GameObject screen) => screen.name.Replace("(Clone)", "");
 
         /// <summary>The active screens, lowest layer first, in sibling order.</summary>
         public static IEnumerable<GameObject> Screens()
@@ -38,7 +41,8 @@ namespace Player
             foreach (Transform layer in root.transform)
             {
                 if (!layer.gameObject.activeInHierarchy) continue;
-                foreach (Transform screen in layer)
+                if (!Enum.IsDefined(typeof(TorroNia.UILayer), layer.name)) yield return layer.gameObject;
+                else foreach (Transform screen in layer)
                     if (screen.gameObject.activeInHierarchy) yield return screen.gameObject;
             }
         }
@@ -49,8 +53,10 @@ namespace Player
             var sb = new StringBuilder();
             foreach (var screen in Screens())
             {
-                sb.Append("== ").AppendLine(screen.name.Replace("(Clone)", ""));
-                Describe(screen.transform, screen.name, sb);
+                sb.Append("== ").Append(Name(screen));
+                var text = screen.GetComponent<Text>();
+                sb.AppendLine(text != null ? $" \"{text.text}\"" : "");
+                Describe(screen.transform, Name(screen), sb);
             }
             return sb.ToString();
         }

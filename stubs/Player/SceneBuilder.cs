@@ -25,7 +25,7 @@ namespace Player
         {
             var canvas = new GameObject("UICanvas");
             canvas.tag = "UIRoot";
-            canvas.AddComponent<RectTransform>();
+            ((RectTransform)canvas.AddComponent<RectTransform>()).sizeDelta = new Vector2(Screen.width, Screen.height);
             canvas.AddComponent<Canvas>();
             canvas.AddComponent<CanvasScaler>();
             canvas.AddComponent<GraphicRaycaster>();
