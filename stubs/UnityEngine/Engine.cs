@@ -240,15 +240,17 @@ namespace UnityEngine
             do Run(1, pace); while (Time.time < end - 1e-4f);
         }
 
-        /// <summary>Runs frames until the condition holds or the game time limit passes; true when it held.</summary>
+        /// <summary>Runs frames until the condition holds, or until both the game time and the real time limit
+        /// have passed (replies from other threads need real time); true when it held.</summary>
         public static bool RunUntil(Func<bool> condition, float maxSeconds = 10f, bool pace = false)
         {
             var end = Time.time + maxSeconds;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!condition())
             {
-                if (Time.time >= end) return false;
+                if (Time.time >= end && clock.Elapsed.TotalSeconds >= maxSeconds) return false;
                 Run(1, pace);
-                if (!pace && mainThread.IsEmpty && condition() == false) System.Threading.Thread.Sleep(0);
+                if (!pace && mainThread.IsEmpty) System.Threading.Thread.Sleep(1);
             }
             return true;
         }
