@@ -1,5 +1,4 @@
 using System;
-using Archive;
 using UnityEngine.UI;
 using UnityEngine;
 namespace TorroNia

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Playables;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 namespace TorroNia
@@ -122,12 +120,6 @@ namespace TorroNia
         /// UGUI,默认自带新手预制体，显示加载进度，可以进行表现内容（动画），以及加载场景时可现实的内容，比如公司LOGO、游戏加载白屏
         /// </summary>
         Top = 3,
-    }
-    #endregion
-    #region 语种
-    public enum LanguageType
-    {
-        Chinese,//中文
     }
     #endregion
 }

@@ -289,7 +289,7 @@ namespace TorroNia
         /// 物体是否移出屏幕
         /// </summary>
 
-        public static bool IsScreenOut(Camera camera, Vector3 worldPos, Vector2 offsetScreen)
+        public static bool IsScreenOut(this Camera camera, Vector3 worldPos, Vector2 offsetScreen)
         {
             var screenPos = camera.WorldToScreenPoint(worldPos);
             // offsetScreen widens the screen bounds. With x at 50 on a 1920-wide screen, x below

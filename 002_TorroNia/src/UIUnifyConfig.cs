@@ -1,4 +1,3 @@
-using Archive;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Archive;
 using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;

@@ -1,15 +1,8 @@
 using TorroNia.AutoQuote;
 using TorroNia;
 using UnityEngine;
-using ILRuntime.Runtime.Intepreter;
 using BestHTTP.JSON.LitJson;
 using BestHTTP.JSON;
-using ILRuntime.Runtime.Enviorment;
-using ILRuntime.CLR.Method;
-using ILRuntime.Runtime;
-using ILRuntime.Runtime.Intepreter.OpCodes;
-using ILRuntime.CLR.TypeSystem;
-using ILRuntime.Mono.Cecil.Cil;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 

@@ -31,7 +31,7 @@ public class GameInit: GameFrameWorkMa
     public string testUrl = "";
 
     [Header("PC测试加载类型")]
-    public ELoadType loadType = ELoadType.LoadAssetDatabase;
+    public ELoadType loadType = ELoadType.Editor;
 
     /// <summary>
     /// 代码下载服务器
@@ -108,9 +108,9 @@ public class GameInit: GameFrameWorkMa
 
     protected override void OnTorroNiaInit()
     {
-        if (loadType != ELoadType.LoadBundle)
+        if (loadType != ELoadType.AB)
         {
-            loadType = ELoadType.LoadBundle;
+            loadType = ELoadType.AB;
             Debug.Log("发布版本只能是AB,或者Resources");
         }
 

@@ -1,7 +1,6 @@
 using UnityEngine.EventSystems;
 using UnityEngine;
 using TencentMap;
-using HighlightingSystem;
 
 public class Map3DMoveMap : MonoBehaviour
 {

@@ -180,6 +180,8 @@ public class MapMa : Ma.BaseLogicMa<MapMa>
 
     }
 
+    public void PostModifyLocation(int id, string lnglat) => PostModifyLocation(id, lnglat, OnShopLocationModify);
+
     public void PostModifyLocation(int id, string lnglat, Action<JsonData> onComplete) {
         dic.Clear();
         dic.Add("id", id.ToString());

@@ -1,10 +1,8 @@
 using Data;
-using Data.CD;
 using System.Collections;
 using System.Collections.Generic;
 using TorroNia;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 public class ObjModelTool

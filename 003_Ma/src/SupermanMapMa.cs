@@ -1,6 +1,5 @@
 using BestHTTP.JSON.LitJson;
 using Data;
-using Data.CD;
 using Ma;
 using TencentMap.API;
 using TorroNia;

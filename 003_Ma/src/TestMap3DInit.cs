@@ -17,7 +17,7 @@ public class TestMap3DInit : TorroNia.MaMono<TestMap3DInit>
     public GameObject uiCanvas;
 
     [Header("PC测试加载类型")]
-    public TorroNia.PD.ELoadType loadType = TorroNia.PD.ELoadType.AssetBundle;
+    public TorroNia.PD.ELoadType loadType = TorroNia.PD.ELoadType.AB;
     [Header("远程下载地址,最后/结尾")]
     public string downCodeUrl = "https://asset-bucket.example/";
     public string downABUrl = "https://asset-bucket.example/";

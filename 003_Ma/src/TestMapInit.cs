@@ -17,7 +17,7 @@ public class TestMapInit : GameFrameWorkMa
 		GameObject.DontDestroyOnLoad(uiCanvas);
 
 		PlayerData.I.Load();
-		ResourcesMa.loadType = PD.ELoadType.Read;
+		ResourcesMa.loadType = TorroNia.PD.ELoadType.Resource;
 		UIMa.Init(uiCanvas);
 		UIMa.AddUIExtend(new UIHierarchyCycle());
 		UIRegisterCode.InitUIInfo();

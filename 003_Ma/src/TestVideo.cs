@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using UnityEngine.EventSystems;
-using ILRuntime.Runtime;
 using Ma;
 
 public class TestVideo : MonoBehaviour

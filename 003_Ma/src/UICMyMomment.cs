@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BestHTTP.JSON;
+using BestHTTP.JSON.LitJson;
 using TorroNia;
 using TorroNia.AutoQuote;
 using Ma;

@@ -33,7 +33,7 @@ public class UICVideoBtn : MonoBehaviour
     {
         // A new panel is created on every tap; the panel destroys itself when its back button is
         // pressed.
-        GameObject go = Instantiate(videoPanel, UIMa.GetUILayer(UILayer.UILayer_PopPanel).rt);
+        GameObject go = Instantiate(videoPanel, UIMa.GetUILayer(UILayer.Popup).rt);
         go.GetComponent<UICVideoPlay>().Init(url);
     }
 }

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TorroNia.AutoQuote;
 using DG.Tweening;
-using TorroNia.Data.Json;
-using TorroNia.UISystem;
 
 /// <summary>
 /// Full-screen image viewer: pages are laid out side by side, and the user can swipe, double-tap to

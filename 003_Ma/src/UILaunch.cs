@@ -62,7 +62,7 @@ public class UILaunch : BaseILUI
 		}
 
 		// In Resources load mode no asset bundles are loaded.
-		if (GameInit.Game.loadType != TorroNia.PD.ELoadType.Resources)
+		if (GameInit.Game.loadType != TorroNia.PD.ELoadType.Resource)
 		{
 			mHit.text = "正在加载资源";
 

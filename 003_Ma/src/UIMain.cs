@@ -123,7 +123,7 @@ public class UIMain:BaseILUI
         }
     private void OnClickBtnMap(Button go)
         {
-            UIMa.CloseAllUI(UILayer.Normal , EUI.UIMain);
+            UIMa.CloseAllUI(UILayer.Default , EUI.UIMain);
             // On Windows the permission check is skipped and the map loads directly.
             if (UnityEngine.Application.platform == RuntimePlatform.WindowsEditor ||
                 UnityEngine.Application.platform == RuntimePlatform.WindowsPlayer)

@@ -1,11 +1,9 @@
 using DG.Tweening;
 using TorroNia;
-using DroidTrans;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using XPlugin.EventMgr;
 
 /// <summary>
 /// Discovery feed with square, friends and nearby views. One panel is visible at a time, and a

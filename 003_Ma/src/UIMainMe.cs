@@ -1,6 +1,5 @@
 using Data;
 using TorroNia;
-using DroidTrans;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using TorroNia;
-using TencentIM;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

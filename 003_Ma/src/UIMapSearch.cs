@@ -522,3 +522,10 @@ public class UIMapSearch : BaseILUI
         }
     }
 }
+
+public class SearchInfo
+{
+    public int tier;            //当前层级，如：省==0 市==1 区==2
+    public string lastCode = string.Empty;
+    public string lastMethod = string.Empty;
+}

@@ -3,7 +3,6 @@ using TorroNia;
 using UnityEngine;
 using UnityEngine.UI;
 using TorroNia.AutoQuote;
-using TorroNia.UISystem;
 using Data;
 using BestHTTP;
 using BestHTTP.JSON.LitJson;

@@ -639,6 +639,6 @@ public class UIPersonCard : BaseILUI
         {
             UIPopTool.ShowPop(addFriendJson.message);
         }
-        UIMa.DisplayUI(EUI.UIWaitCircle, bActive: false);
+        UIMa.DisplayUI(EUI.UIWaitCircle, isDisplay: false);
     }
 }

@@ -5,7 +5,6 @@ using TorroNia;
 using BestHTTP;
 using BestHTTP.JSON.LitJson;
 using Ma;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Edits either the user's own nickname, when the open argument is "self", or a friend's remark

@@ -15,7 +15,7 @@ namespace Player
         public static void Setup(string projectRoot)
         {
             Application.dataPath = Path.Combine(projectRoot, "Assets");
-            SceneManager.builders["Boot"] = BuildBoot;
+            SceneManager.builders["Boot"] = () => BuildBoot();
             SceneManager.builders["Game"] = () => { };
         }
 

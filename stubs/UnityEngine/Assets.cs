@@ -374,6 +374,20 @@ namespace UnityEngine
             return req;
         }
 
+        public AssetBundleRequest LoadAllAssetsAsync<T>() => LoadAllAssetsAsync(typeof(T));
+
+        public AssetBundleRequest LoadAllAssetsAsync(Type type)
+        {
+            var req = new AssetBundleRequest();
+            Engine.RunOnMainThread(() =>
+            {
+                req.all = assets.Select(a => LoadAsset(a, type)).Where(o => o != null).ToArray();
+                req.asset = req.all.FirstOrDefault();
+                req.Complete();
+            });
+            return req;
+        }
+
         public void Unload(bool unloadAllLoadedObjects)
         {
             loaded.Remove(this);
@@ -394,6 +408,7 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets => asset == null ? new Object[0] : new[] { asset };
+        internal Object[] all;
+        public Object[] allAssets => all ?? (asset == null ? new Object[0] : new[] { asset });
     }
 }

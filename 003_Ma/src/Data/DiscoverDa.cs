@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-
 namespace Data
 {
     /// <summary>
@@ -58,16 +55,5 @@ namespace Data
         /// 用户是否点赞
         /// </summary>
         public string user_is_like;
-    }
-    /// <summary>
-    /// A page of posts; last_page sets how many pages may be requested.
-    /// </summary>
-    public class DiscoverInfos
-    {
-        public int current_page;
-        public List<PerUserData> data;
-        public int last_page;
-        public int per_page;
-        public int total;
     }
 }

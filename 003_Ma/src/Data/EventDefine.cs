@@ -2,17 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TorroNia;
-using TorroNia.Json;
 using System.Collections.Concurrent;
-using ILRuntime.Runtime;
-using ILRuntime.Runtime.Enviorment;
-using ILRuntime.CLR.TypeSystem;
 using UnityEngine.Networking;
-using ILRuntime.CLR.Method;
-using ILRuntime.Mono.Cecil.Pdb;
-using ILRuntime.Mono.Cecil;
 using Ma;
-using Model;
 namespace Data
 {
     public class EventDefine
@@ -27,6 +19,7 @@ namespace Data
         public static readonly int EventId = typeof(LoginCompleteArgs).GetHashCode();
     }
     //pc登录返回
+    [Serializable]
     public class BaseResponse
     {
         public int status;

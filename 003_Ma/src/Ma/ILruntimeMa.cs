@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using ILRuntime.Runtime.Enviorment;
-using ILRuntime.CLR.TypeSystem;
 using UnityEngine.Networking;
-using ILRuntime.CLR.Method;
 using ILRuntime.Mono.Cecil.Pdb;
-using ILRuntime.Mono.Cecil;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;

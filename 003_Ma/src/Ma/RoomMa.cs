@@ -40,8 +40,12 @@ namespace Ma
     }
 
     #endregion
-    
-   
 
+    public class RoomMa : BaseLogicMa<RoomMa>
+    {
+        private RoomMa()
+        {
 
+        }
+    }
 }
