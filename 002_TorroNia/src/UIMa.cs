@@ -59,6 +59,8 @@ namespace TorroNia
                 GameObject.DontDestroyOnLoad(mUIRoot);
             }
             isInit = true;
+            // ShowPop/ShowBulletPop send UIPopTextArgs; SystemPop draws the text.
+            EventMa.Register<UIPopTextArgs>(UIPopTextArgs.EventId, a => UIPopTool.SystemPop(a.text));
             // Layers are a thousand apart so a UI canvas takes its layer's base order; a higher
             // layer always draws over a lower one.
             mUILayerDic.Add(UILayer.Background, new UILayerData() { sortingOrder = 0 });
