@@ -266,6 +266,7 @@ namespace UnityEngine
             timers.Clear();
             while (mainThread.TryDequeue(out _)) { }
             Time.ResetClock();
+            Application.ResetQuit();
             SceneManagement.SceneManager.ResetScenes();
         }
     }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,37 +16,51 @@ namespace Game.Tests
     /// <summary>Starts each test on a fresh game: no objects, the game's static state as at load, empty PlayerPrefs.</summary>
     public static class TestWorld
     {
-        public static readonly string Root = Player.Program.FindProjectRoot();
+        public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Source()), "..", ".."));
 
-        public static void Reset()
+        static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
+
+        static Dictionary<FieldInfo, object> initial;
+
+        public static void Reset(bool keepPrefs = false)
         {
-            Debug.output = null;
+            Debug.output = Environment.GetEnvironmentVariable("TEST_LOG") == null ? null : Console.Error;
             Engine.Reset();
-            foreach (var asm in new[] { typeof(GameInit).Assembly, typeof(DG.Tweening.DOTween).Assembly })
-                foreach (var t in asm.GetTypes().SelectMany(Closed).Distinct())
-                    ResetStatics(t);
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            if (initial == null)
+            {
+                initial = new Dictionary<FieldInfo, object>();
+                foreach (var t in new[] { typeof(GameInit).Assembly, typeof(DG.Tweening.DOTween).Assembly }.SelectMany(a => a.GetTypes()).SelectMany(Closed).Distinct())
+                {
+                    if (t.Name.Contains('<') || t.Assembly == typeof(object).Assembly) continue;
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral) initial[f] = Copy(f.GetValue(null));
+                }
+            }
+            foreach (var pair in initial)
+            {
+                if (!pair.Key.IsInitOnly) pair.Key.SetValue(null, Copy(pair.Value));
+                else if (pair.Key.GetValue(null) is IDictionary d) { d.Clear(); foreach (DictionaryEntry e in (IDictionary)pair.Value) d.Add(e.Key, e.Value); }
+                else if (pair.Key.GetValue(null) is IList l && !l.IsFixedSize) { l.Clear(); foreach (var e in (IList)pair.Value) l.Add(e); }
+            }
+            Application.persistentDataPath = keepPrefs ? Application.persistentDataPath : Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Player.SceneBuilder.Setup(Root);
         }
 
-        static System.Collections.Generic.IEnumerable<Type> Closed(Type t)
+        static IEnumerable<Type> Closed(Type t)
         {
             for (var b = t; b != null; b = b.BaseType)
                 if (!b.ContainsGenericParameters) yield return b;
         }
 
-        static void ResetStatics(Type t)
+        /// <summary>A fresh copy of a static's first value: collections with the same items (through their copy
+        /// constructor), other objects memberwise.</summary>
+        static object Copy(object v)
         {
-            if (t.Name.Contains('<') || t.Assembly == typeof(object).Assembly) return;
-            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsLiteral) continue;
-                if (!f.IsInitOnly) f.SetValue(null, null);
-                else if (f.GetValue(null) is IDictionary d) d.Clear();
-                else if (f.GetValue(null) is IList l && !l.IsFixedSize) l.Clear();
-            }
-            try { t.TypeInitializer?.Invoke(null, null); }
-            catch (TargetInvocationException) { }
+            if (v == null || v is string || v is ValueType || v is Delegate || v is Type || v is UnityEngine.Object || v is Array) return v;
+            var copyCtor = v is IEnumerable ? v.GetType().GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsInstanceOfType(v) && c.GetParameters()[0].ParameterType.IsInterface) : null;
+            if (copyCtor != null) return copyCtor.Invoke(new[] { v });
+            return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
         }
     }
 }
