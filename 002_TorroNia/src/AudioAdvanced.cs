@@ -40,6 +40,8 @@ namespace TorroNia
             //关闭几个声音
             foreach (var audioData in mAudioDataList)
             {
+                if (audioData.AS == null || audioData.AS.clip == null)
+                { continue; }
                 string currenclipName = audioData.AS.clip.name;
                 foreach (var clip in clips)
                 {

@@ -380,11 +380,10 @@ namespace TorroNia
       source.loop = isLoop;
       AudioClip ac = null;
       string fileName = Path.GetFileNameWithoutExtension(path);
-      // The cache is keyed by file name without extension but looked up by the full path, so a
-      // path with folders or an extension misses it and loads again.
-      if (mClipDic.ContainsKey(path))
+      // The cache is keyed by file name without extension, so any path to that file hits it.
+      if (mClipDic.ContainsKey(fileName))
       {
-        ac = mClipDic[path];
+        ac = mClipDic[fileName];
       }
       else
       {
@@ -514,7 +513,10 @@ namespace TorroNia
 
     private static IEnumerator OnDelayPlay(float time, AudioData data)
     {
+      // The source is not playing while it waits, so it is marked busy until then.
+      data.loop = true;
       yield return new WaitForSeconds(time);
+      data.loop = false;
       // The source may have been destroyed by a re-Init while waiting.
       if (data.AS != null && isAudio)
       {
@@ -542,8 +544,8 @@ namespace TorroNia
 
     public static void StopAudio(string clipName)
     {
-      // Compares against clip.name, which has no extension, so pass the name without one.
-      string n = System.IO.Path.GetFileName(clipName);
+      // Compares against clip.name, which has no extension.
+      string n = System.IO.Path.GetFileNameWithoutExtension(clipName);
       for (int i = 0; i < mAudioDataList.Count; i++)
       {
         var source = mAudioDataList[i];
@@ -577,8 +579,8 @@ namespace TorroNia
       for (int i = 0; i < mAudioDataList.Count; i++)
       {
         var audioData = mAudioDataList[i];
-        // A source counts as free when it is not playing and its own loop flag is false; nothing
-        // shown sets that flag, so it only reflects outside changes.
+        // A source counts as free when it is not playing and its loop flag is false; the flag is
+        // set while a delayed play waits.
         if (!audioData.AS.isPlaying && audioData.loop == false)
         {
           return audioData;

@@ -79,8 +79,7 @@ namespace TorroNia
         #region 延迟执行
         /// <summary>
         /// The delegate's hash code is the key, so equal delegates share one entry. A repeat call
-        /// resets curTime and returns false, but curTime is not read for type-0 entries, so the
-        /// pending delay is not restarted.
+        /// resets curTime and returns false, which restarts the pending delay.
         /// </summary>
         public bool AddOnlyWait(Action onComplete, float awaitTime)
         {
@@ -155,9 +154,8 @@ namespace TorroNia
         /// <param name="maxTime">失败后最大执行时间</param>
         public void AddWait(int uuid, Action onComplete, Action onFailed, Func<bool> condition, float maxTime)
         {
-            // Only the pending buffer is checked; an id that is already active in dicWaitBundle
-            // makes the Add in UpdateWaitSus throw next frame.
-            if (dicWaitTempBundle.ContainsKey(uuid))
+            // An id that is pending or already active is ignored.
+            if (dicWaitTempBundle.ContainsKey(uuid) || dicWaitBundle.ContainsKey(uuid))
             {
                 return;
             }
@@ -183,14 +181,14 @@ namespace TorroNia
 
             if (dicWaitBundle.Count == 0) return;
 
-            // Type 0 counts awaitTime down and fires on expiry; type 1 polls its condition every
-            // frame and fails once curTime reaches zero.
+            // Type 0 counts curTime up and fires once it reaches awaitTime; type 1 polls its
+            // condition every frame and fails once curTime reaches zero.
             foreach (var item in dicWaitBundle.Values)
             {
                 if (item.type == 0)
                 {
-                    item.awaitTime -= Time.deltaTime;
-                    if (item.awaitTime <= 0)
+                    item.curTime += Time.deltaTime;
+                    if (item.curTime >= item.awaitTime)
                     {
                         listPreRemove.Add(item.uuid);
                         if (item.onCompleted != null)

@@ -245,7 +245,7 @@ namespace TorroNia
 
             public override string ToString()
             {
-                return string.Format("{0}/{1}{2} {3}:{4}:{5}", vYear, vMonth, vDay, vHour, vMinute, vSecond);
+                return string.Format("{0}/{1}/{2} {3}:{4}:{5}", vYear, vMonth, vDay, vHour, vMinute, vSecond);
             }
         }
     }

@@ -34,8 +34,8 @@ namespace TorroNia
       var spriteRenderer = ab.GetComponent<SpriteRenderer>();
       if (spriteRenderer != null)
       {
-        // The sorting layer's value is used as the sorting order, not as the sorting layer.
-        spriteRenderer.sortingOrder = UnityEngine.SortingLayer.GetLayerValueFromName(layer);
+        // The sprite goes on the Effect sorting layer; its order within the layer is kept.
+        spriteRenderer.sortingLayerID = UnityEngine.SortingLayer.NameToID(layer);
       }
      
       return ab;

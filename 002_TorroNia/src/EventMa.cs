@@ -81,8 +81,8 @@ namespace TorroNia
         for (int i = 0; i < size; i++)
         {
           // Target.ToString is "null" for destroyed Unity objects; such handlers are removed while
-          // iterating the snapshot. Static handlers have a null Target and throw here.
-          if (gateList[i].Target.ToString() == "null")
+          // iterating the snapshot. Static handlers have no Target and are kept.
+          if (gateList[i].Target?.ToString() == "null")
           {
             eventMap[id] = eventHandle = Delegate.Remove(eventHandle, gateList[i]);
             Debug.LogWarning("gateList[i].Target == null, id is " + id);

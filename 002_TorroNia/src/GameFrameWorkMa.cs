@@ -228,10 +228,11 @@ namespace TorroNia
             {
                 goName = typeof(Tclient).Name;
             }
-            // AddMB returns null for a duplicate component or a type that is not IMa.
+            // AddMB returns null for a duplicate component or a type that is not IMa; nothing is
+            // packed then.
             var ma = AddMB<Tclient>(goName);
             var result = new MaPack();
-            result.packList.Add(new InitPack() { ma = ma });
+            if (ma != null) result.packList.Add(new InitPack() { ma = ma });
             return result;
         }
 
@@ -293,9 +294,10 @@ namespace TorroNia
                 if (mono != null)
                 {
                     mono.enabled = false;
-                    Destroy(mono);
-                    // This destroys the whole named object, including any other components on it.
-                    DestroyImmediate(mono.gameObject);
+                    // Only the manager goes: the named object stays registered for a later AddMB,
+                    // and the manager leaves maAll so CheckSystemInit no longer inits it.
+                    maAll.Remove(result);
+                    DestroyImmediate(mono);
                 }
             }
         }
@@ -328,7 +330,7 @@ namespace TorroNia
                 // Packs always register on SingletonMono<GameFrameWorkMa>.I, whichever object
                 // built the MaPack.
                 var ma = SingletonMono<GameFrameWorkMa>.I.AddMB<Tclient>(goName);
-                packList.Add(new InitPack() { ma = ma });
+                if (ma != null) packList.Add(new InitPack() { ma = ma });
                 return this;
             }
             public MaPack StartInit(Action action = null)

@@ -12,10 +12,9 @@ namespace TorroNia
         /// <returns></returns>
         public static Vector2 OutSideCircle2D(float radio, Vector2 origin)
         {
-            // The point is sampled in a square centered on the world origin, not on origin. It is
-            // then pushed along its offset from origin by a random amount between radio minus the
-            // distance and radio.
-            Vector2 point = new Vector2(Random.Range(-radio, radio), Random.Range(-radio, radio));
+            // The point is sampled in a square centered on origin, then pushed along its offset from
+            // origin by a random amount between radio minus the distance and radio.
+            Vector2 point = origin + new Vector2(Random.Range(-radio, radio), Random.Range(-radio, radio));
 
             Vector2 offect = point - origin;
             float distance = Vector2.Distance(origin, point);

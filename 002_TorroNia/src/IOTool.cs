@@ -8,8 +8,8 @@ namespace TorroNia
     public static class IOTool
     {
         /// <summary>
-        /// Joins the segments, using a backslash when neither side has a separator. For example,
-        /// ("a", "b") gives "a\b". Fewer than two segments give an empty string.
+        /// Joins the segments, using a slash when neither side has a separator. For example,
+        /// ("a", "b", "c") gives "a/b/c". Fewer than two segments give an empty string.
         /// </summary>
         public static string CombinePath(params string[] path)
         {
@@ -22,32 +22,19 @@ namespace TorroNia
                 {
                     if (nextString.StartsWith("/") || nextString.StartsWith("\\"))
                     {
-                        // When both sides carry a separator, the next segment is not appended
-                        // here.
-                        int index = sb.Length - 1;
-                        if (index <= -1)
-                        {
-                            index = curString.Length - 1;
-                        }
-                        sb.Append(curString.Substring(0, index));
+                        // When both sides carry a separator, this side's is dropped.
+                        sb.Append(curString.Substring(0, curString.Length - 1));
                     }
                     else
                     {
-                        sb.Append(curString + nextString);
+                        sb.Append(curString);
                     }
                 }
                 else
                 {
                     if (nextString.StartsWith("/") || nextString.StartsWith("\\"))
                     {
-                        if (i == path.Length - 2)
-                        {
-                            sb.Append(curString + nextString);
-                        }
-                        else
-                        {
-                            sb.Append(curString);
-                        }
+                        sb.Append(curString);
                     }
                     else
                     {
@@ -61,7 +48,7 @@ namespace TorroNia
                         }
                         else if (!nextString.StartsWith("/") && !nextString.StartsWith("\\"))
                         {
-                            sb.Append(curString + @"\" + nextString);
+                            sb.Append(curString + "/");
                         }
                         else
                         {
@@ -69,6 +56,11 @@ namespace TorroNia
                         }
                     }
                 }
+            }
+            // Each step appends only its own segment, so the last one is added here.
+            if (path.Length > 1)
+            {
+                sb.Append(path[path.Length - 1]);
             }
             return sb.ToString();
         }

@@ -225,11 +225,11 @@ public class MinCSRef
         var temp = code.Substring(0, argsStart);
         var nameAry = temp.Split('.');
         var monoList= selectGO.GetComponents<MonoBehaviour>();
-        // For "Fire(1,2f);", args becomes "1,2f" and splits into ["1","2f"]. The pieces are not
-        // trimmed.
+        // For "Fire(1,2f);", args becomes "1,2f" and splits into ["1","2f"]; "Fire()" has none. The
+        // pieces are not trimmed.
         args=args.TrimStart('(');
         args=args.TrimEnd(')');
-        var argsAry = args.Split(',');
+        var argsAry = args.Length == 0 ? new string[0] : args.Split(',');
         if (nameAry.Length == 1)
         {
             object[] argsObjAry;

@@ -42,11 +42,11 @@ namespace TorroNia
         }
         
         /// <summary>
-        /// The dist argument is ignored; the search radius is always 3 metres.
+        /// True when the nav mesh lies within dist metres of pos.
         /// </summary>
         public static bool IsOnNavMesh(Vector3 pos,float dist = 3f)
         {
-            return NavMesh.SamplePosition(pos,out var hit, 3f, -1);
+            return NavMesh.SamplePosition(pos,out var hit, dist, -1);
         }
         
         /// <summary>
@@ -317,8 +317,8 @@ namespace TorroNia
         }
 
         /// <summary>
-        /// Checks that each leg from the current position through the waypoints forms a complete
-        /// path; the last waypoint is never used as a target, and an empty list throws on path[0].
+        /// Checks that each leg from the current position through the waypoints, the last one
+        /// included, forms a complete path; an empty list throws on path[0].
         /// </summary>
         public bool CheckPath(List<Vector3> path, Vector3 position)
         {
@@ -327,7 +327,7 @@ namespace TorroNia
             Vector3 start = position;
             Vector3 end = path[0];
 
-            for (int i = 0; i < count - 1; i++)
+            for (int i = 0; i < count; i++)
             {
                 if (NavMesh.CalculatePath(start, end, 255, mPath))
                 {
@@ -335,7 +335,7 @@ namespace TorroNia
                         return false;
                     start = end;
 
-                    end = path[i + 1];
+                    end = path[Mathf.Min(i + 1, count - 1)];
                 }
                 else
                 {

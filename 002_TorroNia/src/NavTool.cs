@@ -15,10 +15,8 @@ namespace TorroNia
         public static Vector3 GetRandomLocation()
         {
             NavMeshTriangulation navMeshData = NavMesh.CalculateTriangulation();
-            // Picks a random index into the flat indices array; it is not aligned to triangle
-            // starts, so the three indices may span two triangles, and a mesh with fewer than 3
-            // indices throws.
-            int t = UnityEngine.Random.Range(0, navMeshData.indices.Length - 3);
+            // Picks a random triangle, every one of them alike; a mesh with no triangle throws.
+            int t = UnityEngine.Random.Range(0, navMeshData.indices.Length / 3) * 3;
             // Lerping twice gives a point inside the triangle, though the spread is not uniform
             // over its area.
             Vector3 point = Vector3.Lerp(

@@ -127,7 +127,7 @@ namespace TorroNia
 
         public static int GetId()
         {
-            return Count++;
+            return ++Count;
         }
 
         public static void RemoveUI(int id)

@@ -7,7 +7,7 @@ namespace TorroNia
     public static class RandomTool
     {
         /// <summary>
-        /// Weighted pick. It returns the first index whose running weight sum reaches a draw in [0,
+        /// Weighted pick. It returns the first index whose running weight sum exceeds a draw in [0,
         /// total). An empty list returns 0.
         /// </summary>
         public static int MachineRandom(List<int> list)
@@ -23,7 +23,7 @@ namespace TorroNia
             for (int i = 0; i < list.Count; i++)
             {
                 totalInterval2 = totalInterval2 + list[i];
-                if (randomNum <= totalInterval2)
+                if (randomNum < totalInterval2)
                 {
                     nextID = i;
                     break;
@@ -44,6 +44,8 @@ namespace TorroNia
             System.Random random = new System.Random((int)DateTime.Now.Ticks);
             //用于存储生成的数字
             int[] resultArr = new int[num];
+            // Slots not yet filled hold a value below the range, so they never count as taken.
+            Array.Fill(resultArr, minValue - 1);
             //生成的临时数字
             int tmp = 0;
             for (int i = 0; i <= num - 1; i++)
@@ -69,8 +71,7 @@ namespace TorroNia
             {
                 if (arrNum[i] == tmp)
                 {
-                    tmp = ra.Next(minValue, maxValue);
-                    GetNum(arrNum, tmp, minValue, maxValue, ra);
+                    return GetNum(arrNum, ra.Next(minValue, maxValue), minValue, maxValue, ra);
                 }
             }
             return tmp;
@@ -239,9 +240,9 @@ namespace TorroNia
             {
                 return true;
             }
-            // The draw covers ratio - 1 values, so the chance is 1/(ratio - 1); e.g. ratio 5 draws
-            // 1..4 and hits on 2, 1 in 4.
-            if (rand.Next(1, ratio) == (ratio / 2))
+            // The draw covers ratio values, so the chance is 1/ratio; e.g. ratio 5 draws 0..4 and
+            // hits on 2, 1 in 5.
+            if (rand.Next(0, ratio) == (ratio / 2))
             {
                 return true;
             }

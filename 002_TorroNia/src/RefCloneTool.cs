@@ -51,7 +51,7 @@ namespace TorroNia
 
                     CloneWork(fieldInfoArray[i].GetValue(sourceObj).GetType(), targetFiled.FieldType, fieldInfoArray[i].GetValue(sourceObj), targetFiled.GetValue(targetObj));
                 }
-                if (targetFiled != null)
+                else
                 {
                     tmpValue = fieldInfoArray[i].GetValue(sourceObj);
                     targetFiled.SetValue(targetObj, tmpValue);

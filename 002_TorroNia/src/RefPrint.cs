@@ -77,9 +77,10 @@ namespace TorroNia
                         sb.AppendLine(fieldInfo.GetValue(obj).ToString());
                     }
 
-                    return;
+                    break;
                 }
-                t = fieldInfo.GetType();
+                obj = fieldInfo.GetValue(obj);
+                t = fieldInfo.FieldType;
             }
 
             PrintTool.WriteLine(sb.ToString());

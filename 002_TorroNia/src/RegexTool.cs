@@ -31,10 +31,10 @@ namespace TorroNia
             dic.Add(ERegexVerify.IP, @"\d+\.\d+\.\d+\.\d+");
             dic.Add(ERegexVerify.QQ, @"[1-9][0-9]{4,}");
             dic.Add(ERegexVerify.ChinaPostalCode, @"[1-9]\d{5}(?!\d)");
-            dic.Add(ERegexVerify.Iphone, @"^(13[0-9]|14[5|7]|15[0|1|2|3|5|6|7|8|9]|18[0|1|2|3|5|6|7|8|9])\d{8}$");
-            dic.Add(ERegexVerify.InternetURL, @"[a-zA-z]+://[^\s]* 或 ^http://([\w-]+\.)+[\w-]+(/[\w-./?%&=]*)?$");
+            dic.Add(ERegexVerify.Iphone, @"^(13[0-9]|14[57]|15[0-35-9]|18[0-35-9])\d{8}$");
+            dic.Add(ERegexVerify.InternetURL, @"[a-zA-z]+://[^\s]*");
             dic.Add(ERegexVerify.Email, @"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
-            dic.Add(ERegexVerify.ChinaIdentity, @"^\d{15}|\d{18}$");
+            dic.Add(ERegexVerify.ChinaIdentity, @"^(\d{15}|\d{18})$");
             // * also allows zero digits, so the empty string passes.
             dic.Add(ERegexVerify.Number, @"^[0-9]*$");
             dic.Add(ERegexVerify.Letter24, @"^[A-Za-z]+$");
@@ -52,7 +52,7 @@ namespace TorroNia
         /// <param name="value"></param>
         public static bool IsChar(string value)
         {
-            return Regex.IsMatch(value, "^'s'");
+            return Regex.IsMatch(value, "^'.'$");
         }
 
         /// <summary>

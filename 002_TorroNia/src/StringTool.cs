@@ -63,6 +63,13 @@ namespace TorroNia
         /// <returns></returns>
         public static string NumberToChinese(int number)
         {
+            // From six digits on the number is read in groups of 万: 1234567 gives 一百二十三万 +
+            // 四千五百六十七.
+            if (number >= 100000)
+            {
+                int low = number % 10000;
+                return NumberToChinese(number / 10000) + "万" + (low == 0 ? "" : (low < 1000 ? "零" : "") + NumberToChinese(low));
+            }
             string chineseStr = string.Empty;
             string numStr = number.ToString();
             // The leading digit is converted, then its place unit is added, then the rest of the
@@ -102,15 +109,13 @@ namespace TorroNia
             }
             if (numStr.Length > 1)
             {
-                // Only lengths 2 to 7 add a unit. Lengths 6 and 7 reuse 十 and 百.
+                // Lengths 2 to 5 add a unit.
                 switch (numStr.Length)
                 {
                     case 2:
-                    case 6:
                         chineseStr = chineseStr + "十";
                         break;
                     case 3:
-                    case 7:
                         chineseStr = chineseStr + "百";
                         break;
                     case 4:
@@ -122,7 +127,12 @@ namespace TorroNia
                     default:
                         break;
                 }
-                chineseStr = chineseStr + NumberToChinese(int.Parse(numStr.Substring(1, numStr.Length - 1)));
+                // A zero rest adds nothing; skipped places read as one 零: 105 gives 一百零五.
+                int rest = int.Parse(numStr.Substring(1, numStr.Length - 1));
+                if (rest != 0)
+                {
+                    chineseStr = chineseStr + (rest.ToString().Length < numStr.Length - 1 ? "零" : "") + NumberToChinese(rest);
+                }
             }
             return chineseStr;
         }
@@ -281,7 +291,8 @@ namespace TorroNia
                     t1 = tlist1[i].Substring(1);
                 }
 
-                string t2 = tlist2[i];
+                // A missing part of B counts as 0.
+                string t2 = i < tlist2.Length ? tlist2[i] : "0";
                 if (i == 0 && tlist2[i].StartsWith("v"))
                 {
                     t2 = tlist2[i].Substring(1);
@@ -289,9 +300,10 @@ namespace TorroNia
 
                 int v1 = Convert.ToInt32(t1);
                 int v2 = Convert.ToInt32(t2);
-                if (v1 > v2)
+                // The first part that differs decides.
+                if (v1 != v2)
                 {
-                    isNew = true;
+                    return v1 > v2;
                 }
             }
             return isNew;

@@ -78,7 +78,7 @@ namespace TorroNia
             // The depth is one more than this node's: a parent at 2 gives a child at 3 and
             // grandchildren at 4.
             node.index = this.index + 1;
-            UpdateMaxIndex(node);
+            node.UpdateMaxIndex(node);
             UpdateChildIndex(node, node.index);
         }
 
@@ -146,7 +146,8 @@ namespace TorroNia
         private void UpdateMaxIndex(TreeStruct<T> node)
         {
             // Recomputes this node's own depth by counting its ancestors (a node with a parent and
-            // a grandparent gets 2), then raises the shared maxIndex if needed.
+            // a grandparent gets 2), then raises the shared maxIndex if needed; AddChild calls it on
+            // the new child.
             index = 0;
             var p = Parent;
             int searchCount = 0;

@@ -31,7 +31,7 @@ namespace TorroNia
         /// </summary>
         public static int PlayerTerrainConstruction => 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Terrain") | 1 << LayerMask.NameToLayer("Construction");
         public static int PlayerTerrainConstructionUIEntity => 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Terrain") | 1 << LayerMask.NameToLayer("Construction") | 1 << LayerMask.NameToLayer("UI")| 1 << LayerMask.NameToLayer("Entity");
-        public static int ConstructionObstacle => 1 << LayerMask.NameToLayer(Terrain)| 1 << LayerMask.NameToLayer(Construction);
+        public static int ConstructionObstacle => 1 << LayerMask.NameToLayer(Construction)| 1 << LayerMask.NameToLayer(Obstacle);
         public static int EffectPlayer => 1 << LayerMask.NameToLayer(Effect)| 1 << LayerMask.NameToLayer(Player);
     }
 

@@ -131,6 +131,10 @@ namespace Player
                 case "type": Type(Target(), parts.Length > 2 ? parts[2] : ""); return null;
                 case "toggle": Toggle(Target(), parts.Length > 2 && parts[2] == "on"); return null;
                 case "wait": Engine.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture), Program.paced); return null;
+                case "wechat":
+                    valtalix.social.com.handler.WeiXinTool.openid = parts.Length > 1 ? parts[1] : null;
+                    valtalix.social.com.handler.WeiXinTool.nickname = parts.Length > 2 ? parts[2] : null;
+                    return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
             }

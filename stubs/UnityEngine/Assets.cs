@@ -15,8 +15,9 @@ namespace UnityEngine
     /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; fields set on the last
     /// component; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
-    /// (made when the file does not name it), and that child's components are filled the same way; a list or
-    /// array field takes the children of the child named after it. Fields of engine components are filled only
+    /// (else the deeper object of that name; made when the file does not name it), and that child's components are
+    /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
+    /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
     /// from children that the file names.
     /// </summary>
     public static class Views
@@ -76,7 +77,7 @@ namespace UnityEngine
                     node.transform.SetParent(parent.transform, false);
                     Apply(node, spec.Substring(spec.IndexOf(namePart) + namePart.Length + (copies > 1 ? 1 + copies.ToString().Length : 0)), false);
                 }
-                stack.RemoveRange(Math.Min(depth + 1, stack.Count), stack.Count - Math.Min(depth + 1, stack.Count));
+                stack.RemoveRange(Math.Min(depth, stack.Count), stack.Count - Math.Min(depth, stack.Count));
                 stack.Add(node);
             }
             Fill(root);
@@ -119,8 +120,18 @@ namespace UnityEngine
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
-            object v = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
+                : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+        }
+
+        /// <summary>A list or array of n blank assets (sprites, textures, ...): "[iconSpr=4]".</summary>
+        static object Placeholders(Type type, int n)
+        {
+            var et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var items = Array.CreateInstance(et, n);
+            for (int i = 0; i < n; i++) items.SetValue(Activator.CreateInstance(et, true), i);
+            return type.IsArray ? items : Activator.CreateInstance(type, new object[] { items });
         }
 
         static bool IsRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
@@ -142,7 +153,7 @@ namespace UnityEngine
                 if (IsRef(ft))
                 {
                     if (f.GetValue(c) is Object o && o) continue;
-                    var child = node.transform.Find(f.Name);
+                    var child = node.transform.Find(f.Name) ?? node.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == f.Name);
                     if (child == null && (!game || ft.IsAbstract || ft.IsInterface)) continue;
                     bool made = child == null;
                     if (made)
