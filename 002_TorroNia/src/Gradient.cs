@@ -26,10 +26,11 @@ namespace TorroNia
                 vertexList.Add(uiVertex);
             }
 
-            // Seeded from the first and last vertex, and the loop widens the range from there.
+            // Seeded from the first and last vertex, and the loop over every vertex widens the range
+            // from there.
             var leftX = vertexList[0].position.x; //获取最左顶点 x坐标的值
             var rightX = vertexList[vertexList.Count - 1].position.x; //获取最右顶点的 x坐标的值
-            for (int j = 1; j < count; j++)//遍历顶点,从第二个开始  并查找 出x坐标的值的极限值
+            for (int j = 0; j < count; j++)//遍历顶点  并查找 出x坐标的值的极限值
             {
                 float x = vertexList[j].position.x;
                 if (x > rightX)

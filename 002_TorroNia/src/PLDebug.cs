@@ -46,14 +46,19 @@ namespace TorroNia
                 return;
             }
             isInit = true;
+            mIsSendServer = true;
             errorRepetion.Clear();
             Application.logMessageReceived -= OnLogError;
             Application.logMessageReceived += OnLogError;
         }
 
+        /// <summary>
+        /// Runs after the first scene loads; with isOpen set by then, the log hook goes on.
+        /// </summary>
         [RuntimeInitializeOnLoadMethod]
         static void HookDebug()
         {
+            Init();
         }
 
         public static void Log(object s)
@@ -74,8 +79,8 @@ namespace TorroNia
         static bool mIsSendServer = false;
 
         /// <summary>
-        /// Posts an error report only when mIsSendServer is set; with no Unity stack trace it
-        /// builds one from the current managed call stack.
+        /// Posts an error report only when mIsSendServer is set (Init sets it); with no Unity stack
+        /// trace it builds one from the current managed call stack.
         /// </summary>
         public static void SendError(string condition, string stackTrace)
         {

@@ -8,7 +8,7 @@ namespace TorroNia
         /// <summary>
         /// Loads an asset from the bundles already opened with LoadAB (Unity lists their asset paths
         /// in lower case). A loaded asset is kept in allObjectDic and handed out again from there.
-        /// Returns null when no loaded bundle holds the path; loadComplete gets the result either way.
+        /// Returns null when no loaded bundle holds the path; Load hands the result to loadComplete.
         /// </summary>
         private static T TestABLoad<T>(string path, Action<T> loadComplete) where T : UObject
         {
@@ -20,12 +20,7 @@ namespace TorroNia
                 o = abDic[abName].LoadAsset<T>(path);
                 allObjectDic[path] = o;
             }
-            T t = o as T;
-            if (loadComplete != null)
-            {
-                loadComplete(t);
-            }
-            return t;
+            return o as T;
         }
     }
 }

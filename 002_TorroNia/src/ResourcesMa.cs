@@ -43,7 +43,7 @@ namespace TorroNia
             return Resources.Load<T>(path);
         }
         /// <summary>
-        ///  Load Resource 异步
+        ///  Load Resource 异步; Load takes this path in Resource mode while isResourcesAsync is set.
         /// </summary>
         private static T ResourceLoadAsync<T>(string path, Action<T> loadComplete = null) where T : UObject
         {
@@ -123,14 +123,19 @@ namespace TorroNia
                     {
                         path = path.Substring(0, path.LastIndexOf("."));
                     }
+                    if (isResourcesAsync)
+                    {
+                        // loadComplete gets the asset once the request is done; nothing is returned.
+                        return ResourceLoadAsync(path, loadComplete);
+                    }
                     t = ResourceLoad<T>(path);
                     break;
                 case ELoadType.TestAB:
                     t = TestABLoad<T>(path, loadComplete);
                     break;
-                // Editor mode loads nothing here, so t stays null and the not-found error is
-                // logged.
+                // Editor mode reads the asset straight from its project path.
                 case ELoadType.Editor:
+                    t = UnityEditor.AssetDatabase.LoadAssetAtPath<T>(path);
                     break;
                 default:
                     Debug.LogError(loadType);
@@ -144,8 +149,7 @@ namespace TorroNia
             {
                 t = InstanceObj(t);
             }
-            // The callback fires even when t is null, so callers must handle a null result. In AB
-            // and TestAB modes loadComplete is also passed to TestABLoad.
+            // The callback fires even when t is null, so callers must handle a null result.
             if (loadComplete != null)//假设加载失败也回调
             {
                 loadComplete(t);
@@ -177,15 +181,23 @@ namespace TorroNia
             List<string> pathList = memoryABNameDic[abName].pathList;
             for (int i = 0; i < pathList.Count; i++)
             {
-                // Each path must still be in allObjectDic. Paths added by LoadAB from
-                // GetAllAssetNames are not, so the lookup throws for them.
-                UObject o = allObjectDic[pathList[i]];
-                GameObject.DestroyImmediate(o);
-                Resources.UnloadAsset(o);
-                allObjectDic.Remove(pathList[i]);
+                // Paths listed by LoadAB that were never loaded have no object. Loaded assets are
+                // unloaded, not destroyed (the engine refuses to destroy assets).
+                UObject o;
+                if (allObjectDic.TryGetValue(pathList[i], out o))
+                {
+                    Resources.UnloadAsset(o);
+                    allObjectDic.Remove(pathList[i]);
+                }
+                globalPathABDic.Remove(pathList[i]);
             }
-            // globalPathABDic and abDic are left unchanged, so loading the same bundle again makes
-            // their Add calls throw.
+            // The bundle itself goes too, so it can be loaded again.
+            AssetBundle ab;
+            if (abDic.TryGetValue(abName, out ab))
+            {
+                ab.Unload(true);
+                abDic.Remove(abName);
+            }
             memoryABNameDic.Remove(abName);
         }
 

@@ -37,6 +37,8 @@ namespace TorroNia
             {
                 AsyncOperation async = SceneManager.LoadSceneAsync(scene);
                 async.allowSceneActivation = true;
+                // A loading bar (UILoad) follows the load through this operation.
+                EventMa.Notify(CurrentLoadEndSceneArgs.EventId, new CurrentLoadEndSceneArgs() { async = async });
                 yield return async;
                 //加载完成事件通知
                 EndLoadEndSceneArgs a = new EndLoadEndSceneArgs();

@@ -82,12 +82,12 @@ namespace TorroNia
             if (layoutType == LayoutType.Center)
             {
                 // Centre mode starts at minus half the total run, so with maxWidth 320 the first
-                // child sits at -310 after adding space.
-                item.anchoredPosition = new Vector2(-maxWidth / 2 + addUpWidth + space, 0f);
+                // child sits at -160; each later one adds one gap.
+                item.anchoredPosition = new Vector2(-maxWidth / 2 + addUpWidth + space * i, 0f);
                 addUpWidth += item.rect.width;
             }else {
                 // Only Center is checked here, so Up and Bottom both lay out from zero.
-                item.anchoredPosition = new Vector2(addUpWidth + space, 0f);
+                item.anchoredPosition = new Vector2(addUpWidth + space * i, 0f);
                 addUpWidth += item.rect.width;
             }
         }
@@ -102,9 +102,9 @@ namespace TorroNia
                 item.anchoredPosition = new Vector2(0f, maxHeight / 2f + addUpHeight - halfHeight- space*i);
             }
             else {
-                // Stacks downward from zero with a fixed half-gap offset; the running total
-                // excludes the gap.
-                item.anchoredPosition = new Vector2(0f, addUpHeight - halfHeight - space/2);
+                // Stacks downward from zero, one gap per preceding child; the running total
+                // excludes the gaps.
+                item.anchoredPosition = new Vector2(0f, addUpHeight - halfHeight - space * i);
             }
             // addUpHeight only ever decreases, so children go downward in child order.
             addUpHeight -= item.rect.height;

@@ -173,6 +173,7 @@ public class GameInit: GameFrameWorkMa
     IEnumerator IELocation()
     {
         yield return new WaitForSeconds(5);
+        yield return new WaitUntil(() => PlayerMa.I.user.id != null);
         LocationSDK.I.SingleLocation();
     }
 }

@@ -13,7 +13,8 @@ namespace Player
 {
     public static class ConsoleView
     {
-        public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds> | quit";
+        public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -77,7 +78,7 @@ namespace Player
         {
             if (go.GetComponent<InputField>() is InputField input) return $"[input] \"{input.text}\"";
             if (go.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {(toggle.isOn ? "on" : "off")}]" + Label(go);
-            if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go);
+            if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go) + (go.GetComponent<RawImage>()?.texture is Texture t ? $" [image {t.width}x{t.height}]" : "");
             if (go.GetComponent<Slider>() is Slider slider) return $"[slider {slider.value.ToString(CultureInfo.InvariantCulture)}]";
             if (go.GetComponent<Dropdown>() is Dropdown dd) return $"[dropdown {dd.value}]";
             if (go.GetComponent<Text>() is Text text && !string.IsNullOrEmpty(text.text) && go.GetComponentInParent<Button>() == null && go.GetComponentInParent<Toggle>() == null)
@@ -134,6 +135,10 @@ namespace Player
                 case "wechat":
                     valtalix.social.com.handler.WeiXinTool.openid = parts.Length > 1 ? parts[1] : null;
                     valtalix.social.com.handler.WeiXinTool.nickname = parts.Length > 2 ? parts[2] : null;
+                    return null;
+                case "native":
+                    var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
+                    com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
                     return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);

@@ -53,6 +53,8 @@ namespace Player
             Add<MapDelayMa>(root);
             Add<AverageInstance>(root);
             root.SetActive(true);
+            // The iPhone's native side tells the game that it runs iOS 13 or later (Apple sign-in).
+            if (Application.platform == RuntimePlatform.IPhonePlayer) com.unity3d.player.UnityPlayer.UnitySendMessage("IOSSDK", "OnIOSSystem13", "true");
             return game;
         }
 

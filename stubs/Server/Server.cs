@@ -112,7 +112,14 @@ namespace ServerStub
                 {
                     return;
                 }
-                Serve(context);
+                try
+                {
+                    Serve(context);
+                }
+                catch (Exception)
+                {
+                    // The client or the listener (Stop) went away while the answer was written.
+                }
             }
         }
 

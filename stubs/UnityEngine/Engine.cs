@@ -260,6 +260,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.all.ToArray()) if (go.transform.parentT == null) go.DestroyNow();
             GameObject.all.Clear();
+            AssetBundle.UnloadAllAssetBundles(true);
             destroyQueue.Clear();
             invokes.Clear();
             pendingStart.Clear();

@@ -261,6 +261,7 @@ namespace UnityEngine.SceneManagement
         public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<Scene> loaded = new List<Scene>();
         static int nextHandle = 1;
+        static bool started;
         static Scene active;
         internal static Scene dontDestroyScene = new Scene { handleValue = -1, nameValue = "DontDestroyOnLoad" };
 
@@ -343,6 +344,11 @@ namespace UnityEngine.SceneManagement
             var old = active;
             active = scene;
             build();
+            if (!started)
+            {
+                started = true;
+                RuntimeInitialize.Run();
+            }
             op?.Complete();
             sceneLoaded?.Invoke(scene, mode);
             activeSceneChanged?.Invoke(old, scene);
@@ -352,6 +358,7 @@ namespace UnityEngine.SceneManagement
         {
             loaded.Clear();
             active = default;
+            started = false;
         }
     }
 }

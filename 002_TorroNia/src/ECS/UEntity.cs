@@ -381,6 +381,11 @@ namespace TorroNia.ECS
                     PLDebug.LogError("not init Ma :" + list[i].IsInit);
                 }
             }
+            // The template systems start with the entity, as Release ends them with it.
+            for (int i = 0; i < systemList.Count; i++)
+            {
+                systemList[i].Init();
+            }
             // Order: entity listeners, then the subclass hook, then each system's
             // EntityCompleteInit, then isInit for UEntityPack.
             if (onComplete != null)

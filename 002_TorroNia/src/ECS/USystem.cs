@@ -4,19 +4,20 @@ namespace TorroNia.ECS
     public class USystem : IMa
     {
         /// <summary>
-        /// Has no setter, so it always reads false.
+        /// A system sets it once its Init is done; the entity's template systems are initialised
+        /// with the entity and released with it.
         /// </summary>
         public bool IsInit
         {
-            get;
+            get; protected set;
         }
 
-        public void Release()
+        public virtual void Release()
         {
             
         }
 
-        public void Init()
+        public virtual void Init()
         {
             
         }
