@@ -67,6 +67,3 @@ namespace UnityEngine.U2D
     }
 }
 
-// The game names these namespaces in using lines but calls nothing in them.
-namespace UnityEngine.Rendering { internal static class NamespaceInUse { } }
-namespace UnityEngine.Playables { internal static class NamespaceInUse { } }
