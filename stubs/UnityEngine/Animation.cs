@@ -24,16 +24,14 @@ namespace UnityEngine
         T Get<T>(string name) => parameters.TryGetValue(StringToHash(name), out var v) && v is T t ? t : default;
 
         public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
-        public bool GetBool(string name) => Get<bool>(name);
         public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
         public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-        public float GetFloat(string name) => Get<float>(name);
 
         /// <summary>Moves the value toward the target, the more so the longer the frame is against the damping time.</summary>
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
-            var cur = GetFloat(name);
+            var cur = Get<float>(name);
             SetFloat(name, dampTime <= 0 ? value : cur + (value - cur) * deltaTime / (dampTime + deltaTime));
         }
 

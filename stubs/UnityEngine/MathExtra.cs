@@ -66,7 +66,6 @@ namespace UnityEngine
         static System.Random rng = new System.Random();
 
         /// <summary>Restarts the sequence from a seed (tests use it to repeat a run).</summary>
-        public static void InitState(int seed) => rng = new System.Random(seed);
 
         /// <summary>A whole number from min up to, but not including, max.</summary>
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
