@@ -8,61 +8,14 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static ServerStub.Server;
+using static Game.Tests.TestWorld;
 
 namespace Game.Tests
 {
     /// <summary>From the login screen to the home screen, through the server stand-in (JOBS.md L3–L8, S6, R11, D4, D7).</summary>
     [Collection("engine")]
-    public class LoginTests : IDisposable
+    public class LoginTests : ServerTest
     {
-        readonly ServerStub.Server server = new ServerStub.Server();
-
-        public LoginTests()
-        {
-            TestWorld.Reset();
-            server.Start(0);
-            WebRedirect.server = server.Url;
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-            WebRedirect.server = null;
-            foreach (var setting in new[] { "PLAYER_PLATFORM", "APPLE_USER", "APPLE_NICKNAME", "PLAYER_LOCATION" })
-                Environment.SetEnvironmentVariable(setting, null);
-        }
-
-        static bool Shows(string screen) => ConsoleView.Screens().Any(s => s.name == screen + "(Clone)");
-
-        static string Text(string path) => ConsoleView.Find(path).GetComponent<Text>().text;
-
-        static void Click(string path)
-        {
-            ConsoleView.Click(ConsoleView.Find(path));
-            Engine.Run(2);
-        }
-
-        /// <summary>A start that reaches the login screen (consent given earlier), with the terms accepted earlier or not.</summary>
-        static void Start(bool terms = true)
-        {
-            PlayerData.I.PrivacyPolicy = 1;
-            if (terms) PlayerPrefs.SetString("Comments", "1");
-            SceneManager.LoadScene("Boot");
-            if (Application.platform == RuntimePlatform.IPhonePlayer) ConsoleView.Execute("native IOSSDK OnIOSSystem13 true");
-            Assert.True(Engine.RunUntil(() => Shows("UILogin"), 10));
-            Engine.Run(3);
-        }
-
-        static void Home(string nickname) =>
-            Assert.True(Engine.RunUntil(() => Shows("UIMain") && Text("UIMain/mNickname") == nickname, 10), ConsoleView.Show());
-
-        static void WeChat(string openid, string nickname)
-        {
-            ConsoleView.Execute($"wechat {openid} {nickname}");
-            Click("UILogin/mBtnWeiXin");
-            Home(nickname);
-        }
-
         [Fact]
         public void L3_S6_R11_TestAccountLoginShowsTheHomeScreenFromTheServer()
         {

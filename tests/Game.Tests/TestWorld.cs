@@ -6,6 +6,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Player;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -47,6 +51,39 @@ namespace Game.Tests
             Player.SceneBuilder.Setup(Root);
         }
 
+        public static bool Shows(string screen) => ConsoleView.Screens().Any(s => s.name == screen + "(Clone)");
+
+        public static string Text(string path) => ConsoleView.Find(path).GetComponent<Text>().text;
+
+        /// <summary>A touch on the object at the path, then two frames.</summary>
+        public static void Click(string path)
+        {
+            ConsoleView.Click(ConsoleView.Find(path));
+            Engine.Run(2);
+        }
+
+        /// <summary>A start that reaches the login screen (consent given earlier), with the terms accepted earlier or not.</summary>
+        public static void Start(bool terms = true)
+        {
+            PlayerData.I.PrivacyPolicy = 1;
+            if (terms) PlayerPrefs.SetString("Comments", "1");
+            SceneManager.LoadScene("Boot");
+            if (Application.platform == RuntimePlatform.IPhonePlayer) ConsoleView.Execute("native IOSSDK OnIOSSystem13 true");
+            Assert.True(Engine.RunUntil(() => Shows("UILogin"), 10));
+            Engine.Run(3);
+        }
+
+        public static void Home(string nickname) =>
+            Assert.True(Engine.RunUntil(() => Shows("UIMain") && Text("UIMain/mNickname") == nickname, 10), ConsoleView.Show());
+
+        /// <summary>The WeChat sign-in with the account the person picks, up to the home screen.</summary>
+        public static void WeChat(string openid, string nickname)
+        {
+            ConsoleView.Execute($"wechat {openid} {nickname}");
+            Click("UILogin/mBtnWeiXin");
+            Home(nickname);
+        }
+
         static IEnumerable<Type> Closed(Type t)
         {
             for (var b = t; b != null; b = b.BaseType)
@@ -61,6 +98,27 @@ namespace Game.Tests
             var copyCtor = v is IEnumerable ? v.GetType().GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsInstanceOfType(v) && c.GetParameters()[0].ParameterType.IsInterface) : null;
             if (copyCtor != null) return copyCtor.Invoke(new[] { v });
             return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+        }
+    }
+
+    /// <summary>A test on a fresh game against the server stand-in on a free loopback port.</summary>
+    public abstract class ServerTest : IDisposable
+    {
+        protected readonly ServerStub.Server server = new ServerStub.Server();
+
+        protected ServerTest()
+        {
+            TestWorld.Reset();
+            server.Start(0);
+            WebRedirect.server = server.Url;
+        }
+
+        public virtual void Dispose()
+        {
+            server.Stop();
+            WebRedirect.server = null;
+            foreach (var setting in new[] { "PLAYER_PLATFORM", "APPLE_USER", "APPLE_NICKNAME", "PLAYER_LOCATION", "PLAYER_PERMISSIONS" })
+                Environment.SetEnvironmentVariable(setting, null);
         }
     }
 }
