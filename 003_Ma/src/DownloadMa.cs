@@ -283,6 +283,8 @@ public class DownloadMa : MaMono<DownloadMa>
         {
             UnityEngine.Debug.LogError("保存Server版本文件错误 " + e.Message);
         }
+        // The downloaded version is now the local one: the bundles load from the persistent folder.
+        selectPath = perDir;
     }
     /// <summary>
     ///首包服务器版本 Server.txt 和 长连接 Version.txt 版本最新

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's scenes: builds each scene's root objects in code (scenes are not written as
 // files), the way the boot scene and the "Game" scene hold them on the phone.
+using System;
 using System.IO;
 using TorroNia;
 using UnityEngine;
@@ -36,8 +37,10 @@ namespace Player
             var game = root.AddComponent<GameInit>();
             game.type = ESocialType.Release;
             game.hotVersion = "1.0.0";
-            game.isDownloadDLL = false;
-            game.isDownloadABB = false;
+            // The boot scene's switches for the code and asset downloads: the setting PLAYER_DOWNLOAD ("ab,dll").
+            var download = (Environment.GetEnvironmentVariable("PLAYER_DOWNLOAD") ?? "").Split(',');
+            game.isDownloadDLL = Array.IndexOf(download, "dll") >= 0;
+            game.isDownloadABB = Array.IndexOf(download, "ab") >= 0;
             game.uiCanvas = canvas;
             Add<Ma.HTTPMa>(root);
             Add<Ma.ILRuntimeMa>(root);

@@ -49,8 +49,8 @@ namespace ServerStub
         public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         /// <summary>Every request received, in order.</summary>
         public List<Request> Requests = new List<Request>();
-        /// <summary>Folder served for the asset, code and model hosts (path under it = URL path).</summary>
-        public string FileRoot = Path.Combine("Assets", "Server");
+        /// <summary>Folder served for the asset, code and model hosts (path under it = URL path); the setting SERVER_FILES.</summary>
+        public string FileRoot = Environment.GetEnvironmentVariable("SERVER_FILES") ?? Path.Combine("Assets", "Server");
         public string Url;
 
         HttpListener listener;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's asset loading: Resources, AssetBundle and prefabs. A prefab is a view file
-// (plain text, read by Views below); an asset bundle is a text file that lists the asset paths it holds.
+// (plain text, read by Views below); an asset bundle is a text file that lists the asset paths it holds (and may
+// carry a view of its own under a path).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,6 +49,13 @@ namespace UnityEngine
             go = Engine.BuildAsset(() => Build(Path.GetFileNameWithoutExtension(file), File.ReadAllLines(file)));
             cache[file] = go;
             return go;
+        }
+
+        /// <summary>The prefab asset of a view that an asset bundle carries (key: the bundle and the asset path).</summary>
+        public static GameObject Load(string key, string[] lines)
+        {
+            if (cache.TryGetValue(key, out var go) && go) return go;
+            return cache[key] = Engine.BuildAsset(() => Build(Path.GetFileNameWithoutExtension(key), lines));
         }
 
         static GameObject Build(string rootName, string[] lines)
@@ -315,12 +323,25 @@ namespace UnityEngine
         readonly List<string> assets = new List<string>();
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
 
-        /// <summary>A bundle file lists the asset paths it holds, one a line ('#' starts a comment).</summary>
-        static AssetBundle Read(string text, string name)
+        /// <summary>Views the bundle carries itself (asset path → lines), as a built bundle holds its assets.</summary>
+        readonly Dictionary<string, List<string>> inline = new Dictionary<string, List<string>>();
+        string origin = "";
+
+        /// <summary>A bundle file lists the asset paths it holds, one a line ('#' starts a comment); lines indented
+        /// two spaces under a prefab's path are its view, carried in the bundle instead of the project's file.</summary>
+        static AssetBundle Read(string text, string name, string origin = "")
         {
             if (text.IndexOf('\0') >= 0) return null;
-            var ab = new AssetBundle { name = name };
-            ab.assets.AddRange(text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")));
+            var ab = new AssetBundle { name = name, origin = origin };
+            foreach (var line in text.Split('\n').Select(l => l.TrimEnd('\r')))
+            {
+                if (line.StartsWith("  ") && ab.assets.Count > 0)
+                {
+                    if (!ab.inline.ContainsKey(ab.assets[^1])) ab.inline[ab.assets[^1]] = new List<string>();
+                    ab.inline[ab.assets[^1]].Add(line.Substring(2));
+                }
+                else if (line.Trim().Length > 0 && !line.Trim().StartsWith("#")) ab.assets.Add(line.Trim());
+            }
             if (loaded.Any(b => b && b.name == name && name.Length > 0))
             {
                 Debug.LogError($"The AssetBundle '{name}' can't be loaded because another AssetBundle with the same files is already loaded.");
@@ -337,7 +358,7 @@ namespace UnityEngine
                 Debug.LogError($"Unable to open archive file: {path}");
                 return null;
             }
-            return Read(File.ReadAllText(path), Path.GetFileName(path));
+            return Read(File.ReadAllText(path), Path.GetFileName(path), Path.GetFullPath(path));
         }
 
         public static AssetBundle LoadFromMemory(byte[] binary) => binary == null ? null : Read(System.Text.Encoding.UTF8.GetString(binary), "");
@@ -371,6 +392,11 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             var path = Resolve(name);
+            if (path != null && inline.TryGetValue(path, out var lines))
+            {
+                var go = Views.Load(origin + "|" + path, lines.ToArray());
+                return type.IsInstanceOfType(go) ? go : typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+            }
             return path == null ? null : AssetLoader.LoadFile(Views.AssetFile(path), type);
         }
 

@@ -100,7 +100,7 @@ namespace Ma{
             wq = UnityWebRequest.Get(streamingPath);
             yield return wq.SendWebRequest();
             readVersionByte = wq.downloadHandler.data;
-            if (readVersionByte.Length != 0)
+            if (readVersionByte != null && readVersionByte.Length != 0)
             {
                 s = UTF8NoBom.GetString(readVersionByte);
                 s = s.Trim();
@@ -220,10 +220,10 @@ namespace Ma{
             CheckError(wq);
             byte[] pdb = wq.downloadHandler.data;
 
-            fs = new MemoryStream(dll);
-            p = new MemoryStream(pdb);
             try
             {
+                fs = new MemoryStream(dll);
+                p = new MemoryStream(pdb);
                 appdomain.LoadAssembly(fs, p, new PdbReaderProvider());
             }
             catch (Exception e)
