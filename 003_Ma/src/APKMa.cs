@@ -92,6 +92,11 @@ public class APKMa : BaseLogicMa<APKMa>
     {
         yield return request.SendWebRequest();
 
+        if (request.result != UnityWebRequest.Result.Success)
+        {
+            Debug.LogError("下载失败: " + request.error);
+            yield break;
+        }
         AndroidCommonSDK.I.InstallAPK(downPath);
     }
 

@@ -14,7 +14,7 @@ namespace Player
     public static class ConsoleView
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
-            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | log [<count>] | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -59,6 +59,7 @@ namespace Player
                 sb.AppendLine(text != null ? $" \"{text.text}\"" : "");
                 Describe(screen.transform, Name(screen), sb);
             }
+            if (GameObject.Find("Reporter") != null) sb.AppendLine("== Reporter (log viewer: log)");
             return sb.ToString();
         }
 
@@ -140,6 +141,11 @@ namespace Player
                     var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
                     com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
                     return null;
+                case "log":
+                    var reporter = GameObject.Find("Reporter")?.GetComponent<Reporter>();
+                    if (reporter == null) return "the log viewer is closed\n";
+                    lock (reporter.logs)
+                        return string.Join("\n", reporter.logs.TakeLast(parts.Length > 1 ? int.Parse(parts[1]) : 20)) + "\n";
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
             }

@@ -30,6 +30,7 @@ namespace Player
             canvas.AddComponent<CanvasScaler>();
             canvas.AddComponent<GraphicRaycaster>();
             new GameObject("EventSystem", typeof(EventSystem));
+            new GameObject("Reporter", typeof(Reporter));
 
             var root = new GameObject("GameInit");
             root.SetActive(false);

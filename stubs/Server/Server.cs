@@ -65,6 +65,15 @@ namespace ServerStub
             {
                 State = JsonNode.Parse(seed).AsObject();
             }
+            // The setting SERVER_DATA names a data file whose top-level entries replace the seed's.
+            string data = Environment.GetEnvironmentVariable("SERVER_DATA");
+            if (!string.IsNullOrEmpty(data))
+            {
+                foreach (var entry in JsonNode.Parse(System.IO.File.ReadAllText(data)).AsObject().ToList())
+                {
+                    State[entry.Key] = entry.Value?.DeepClone();
+                }
+            }
             routes = Routes();
         }
 
@@ -139,6 +148,7 @@ namespace ServerStub
                 }
                 response.StatusCode = answer.code;
                 response.ContentType = answer.type;
+                response.ContentLength64 = answer.data.Length;
                 response.OutputStream.Write(answer.data);
             }
             catch (Exception e)

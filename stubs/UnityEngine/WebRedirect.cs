@@ -1,5 +1,6 @@
 // Stand-in for the phone's network: the one setting that sends every web request, whatever scheme and host the
-// code names, to one address on this machine, keeping path and query and passing the original host in a header.
+// code names, to one address on this machine, keeping path and query and passing the original host in a header;
+// another that sets its speed.
 using System;
 using System.Net.Http;
 
@@ -12,6 +13,9 @@ namespace UnityEngine.Networking
 
         /// <summary>"http://127.0.0.1:port" of the server stand-in; from the setting PLAYER_SERVER unless set here.</summary>
         public static string server = Environment.GetEnvironmentVariable("PLAYER_SERVER");
+
+        /// <summary>Bytes a second that web requests receive, from the setting PLAYER_NETWORK_RATE; 0 = no limit.</summary>
+        public static int rate = int.TryParse(Environment.GetEnvironmentVariable("PLAYER_NETWORK_RATE"), out var r) ? r : 0;
 
         /// <summary>One client for every request of the game.</summary>
         public static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
