@@ -14,7 +14,7 @@ namespace Player
     public static class ConsoleView
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
-            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | web <path> | timezone <zone> | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -59,8 +59,12 @@ namespace Player
                 sb.AppendLine(text != null ? $" \"{text.text}\"" : "");
                 Describe(screen.transform, Name(screen), sb);
             }
+            foreach (var web in WebViews()) sb.AppendLine($"== UniWebView \"{web.Url}\"");
             return sb.ToString();
         }
+
+        /// <summary>The web views shown over the app.</summary>
+        public static IEnumerable<UniWebView> WebViews() => UnityEngine.Object.FindObjectsOfType<UniWebView>().Where(w => w.Visible);
 
         static void Describe(Transform t, string path, StringBuilder sb)
         {
@@ -78,12 +82,14 @@ namespace Player
         {
             if (go.GetComponent<InputField>() is InputField input) return $"[input] \"{input.text}\"";
             if (go.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {(toggle.isOn ? "on" : "off")}]" + Label(go);
-            if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go) + (go.GetComponent<RawImage>()?.texture is Texture t ? $" [image {t.width}x{t.height}]" : "");
+            if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go) + (go.GetComponent<RawImage>()?.texture is Texture t ? $" [image {t.width}x{t.height}]" : "")
+                + (go.GetComponent<Image>()?.sprite is Sprite s && s.name != "" ? $" [sprite {s.name}]" : "");
             if (go.GetComponent<Slider>() is Slider slider) return $"[slider {slider.value.ToString(CultureInfo.InvariantCulture)}]";
             if (go.GetComponent<Dropdown>() is Dropdown dd) return $"[dropdown {dd.value}]";
             if (go.GetComponent<Text>() is Text text && !string.IsNullOrEmpty(text.text) && go.GetComponentInParent<Button>() == null && go.GetComponentInParent<Toggle>() == null)
                 return $"\"{text.text}\"";
             if (go.GetComponent<RawImage>() is RawImage raw && raw.texture != null) return $"[image {raw.texture.width}x{raw.texture.height}]";
+            if (go.GetComponent<Image>()?.sprite is Sprite sprite && sprite.name != "") return $"[sprite {sprite.name}]";
             return null;
         }
 
@@ -140,6 +146,17 @@ namespace Player
                     var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
                     com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
                     return null;
+                case "web":
+                    var pages = WebViews().ToList();
+                    if (pages.Count == 0) throw new ArgumentException("no web view shown");
+                    foreach (var web in pages) web.Send("uniwebview://" + (parts.Length > 1 ? parts[1] : ""));
+                    return null;
+                case "timezone":
+                    // The phone's (and the server stand-in's) clock: e.g. Etc/GMT+12 and Etc/GMT-14 always fall on two dates.
+                    TimeZoneInfo.FindSystemTimeZoneById(parts[1]);
+                    Environment.SetEnvironmentVariable("TZ", parts[1]);
+                    TimeZoneInfo.ClearCachedData();
+                    return DateTime.Now.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + "\n";
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
             }

@@ -42,7 +42,7 @@ namespace ServerStub
                 ["api /api/getCarouselMap"] = r => Ok(Each("slideshow_url second:i", List("carousel"))),
                 ["api /api/uerSignGet"] = SignGet,
                 ["api /api/userSign"] = UserSign,
-                ["api /api/getCoverPhoto"] = r => Ok(new JsonArray()),
+                ["api /api/getCoverPhoto"] = r => Ok(Each("cover_url status:i", List("covers"))),
                 ["api /index/checkversion"] = CheckVersion,
                 ["api /index/testversion"] = r => new JsonObject
                 {
@@ -421,16 +421,34 @@ namespace ServerStub
             };
         }
 
-        bool Claimed(string me, string taskId)
+        /// <summary>A task's day: today for a daily task, "" (ever) for a growth task.</summary>
+        static string Day(JsonNode task)
         {
-            return List("claims").Any(c => S(c["user_id"]) == me && S(c["task_id"]) == taskId);
+            return S(task["task_type"]) == "everyday" ? DateTime.Today.ToString("yyyy-MM-dd") : "";
+        }
+
+        bool Claimed(string me, JsonNode task)
+        {
+            return List("claims").Any(c => S(c["user_id"]) == me && S(c["task_id"]) == S(task["task_id"]) && S(c["date"]).StartsWith(Day(task)));
+        }
+
+        /// <summary>How often the user did what the task counts (its list: signs, moments, friends) on the task's day.</summary>
+        int Done(string me, JsonNode task)
+        {
+            return Where(S(task["counts"]), "user_id", me).Count(x => (S(x["date"]) + S(x["create_time"])).StartsWith(Day(task)));
+        }
+
+        /// <summary>2 to do, 3 done and the reward waiting, 4 rewarded.</summary>
+        string Status(string me, JsonNode task)
+        {
+            return Claimed(me, task) ? "4" : Done(me, task) >= Int(S(task["total_num"])) ? "3" : "2";
         }
 
         JsonNode TaskList(Request r)
         {
             var tasks = Where("tasks", "task_type", r.Get("task_type")).Select(t => (JsonNode)Pick(
                 "task_id:i task_name finish_num total_num:i status gold:i href_type:i exp:i level",
-                Claimed(r.Me, S(t["task_id"])) ? new JsonObject { ["status"] = "4" } : null, t));
+                new JsonObject { ["finish_num"] = Math.Min(Done(r.Me, t), Int(S(t["total_num"]))).ToString(), ["status"] = Status(r.Me, t) }, t));
             return Ok(new JsonObject { ["TaskList"] = new JsonArray(tasks.ToArray()) });
         }
 
@@ -438,16 +456,16 @@ namespace ServerStub
         JsonNode GetUserGoldExp(Request r)
         {
             var task = Where("tasks", "task_id", r.Get("task_id")).FirstOrDefault();
-            if (task == null || S(task["status"]) != "3" || Claimed(r.Me, r.Get("task_id")))
+            if (task == null || Status(r.Me, task) != "3")
             {
-                return Fail(task == null ? "No such task" : Claimed(r.Me, r.Get("task_id")) ? "Already claimed" : "Task not finished");
+                return Fail(task == null ? "No such task" : Claimed(r.Me, task) ? "Already claimed" : "Task not finished");
             }
             var user = User(r.Me);
             int exp = Int(S(user["exp"])) + Int(S(task["exp"]));
             user["gold"] = (Int(S(user["gold"])) + Int(S(task["gold"]))).ToString();
             user["exp"] = exp.ToString();
             user["levels"] = (exp / Int(S(State["level_exp"])) + 1).ToString();
-            return Add("claims", new JsonObject { ["user_id"] = r.Me, ["task_id"] = r.Get("task_id") },
+            return Add("claims", new JsonObject { ["user_id"] = r.Me, ["task_id"] = r.Get("task_id"), ["date"] = DateTime.Today.ToString("yyyy-MM-dd") },
                 "+" + S(task["gold"]) + " gold, +" + S(task["exp"]) + " exp");
         }
 

@@ -120,17 +120,21 @@ namespace UnityEngine
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
-            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
+            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
                 : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
         }
 
-        /// <summary>A list or array of n blank assets (sprites, textures, ...): "[iconSpr=4]".</summary>
-        static object Placeholders(Type type, int n)
+        /// <summary>A list or array of n blank assets (sprites, textures, ...): "[iconSpr=4]", named iconSpr0 ... iconSpr3.</summary>
+        static object Placeholders(Type type, int n, string name)
         {
             var et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
             var items = Array.CreateInstance(et, n);
-            for (int i = 0; i < n; i++) items.SetValue(Activator.CreateInstance(et, true), i);
+            for (int i = 0; i < n; i++)
+            {
+                items.SetValue(Activator.CreateInstance(et, true), i);
+                if (items.GetValue(i) is Object asset) asset.name = name + i;
+            }
             return type.IsArray ? items : Activator.CreateInstance(type, new object[] { items });
         }
 

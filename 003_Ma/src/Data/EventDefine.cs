@@ -210,7 +210,7 @@ namespace Data
     public class CoverJson : BaseResponse
     {
 
-        private List<CoverPackJson> result = new List<CoverPackJson>();
+        public List<CoverPackJson> result = new List<CoverPackJson>();
     }
 
 

@@ -91,7 +91,7 @@ namespace Ma
         public void OnGetCoverPhoton(JsonData obj)
         {
             Debug.Log(obj.ToJson());
-            var cover = JsonUtility.FromJson<CoverJson>(obj.ToJson());
+            coverImg = JsonUtility.FromJson<CoverJson>(obj.ToJson());
         }
 
         void OnDownWallTexture(Texture t)
