@@ -169,12 +169,12 @@ public class UICreateGameRoomOption : BaseILUI
     });
     roomArray.Add(new GameRoomData()
     {
-      name = "五子棋",
+      name = "书山题海",
       peopleIndex = "2 人"
     });
     roomArray.Add(new GameRoomData()
     {
-      name = "书山题海",
+      name = "五子棋",
       peopleIndex = "2 人"
     });
   }

@@ -13,7 +13,7 @@ namespace UnityEngine
     /// Builds prefab assets from view files. A view file stands in for a prefab: line 1 names the components on the
     /// root (the root is named after the file); each further line, indented two spaces a level, is a child:
     /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; fields set on the last
-    /// component; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
+    /// component, a reference field to the object of that name in the file; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
     /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
@@ -80,9 +80,14 @@ namespace UnityEngine
                 stack.RemoveRange(Math.Min(depth, stack.Count), stack.Count - Math.Min(depth, stack.Count));
                 stack.Add(node);
             }
+            foreach (var link in links) link(root);
+            links.Clear();
             Fill(root);
             return root;
         }
+
+        /// <summary>Reference fields set by name ("[group=tg]"), joined once the whole file is built.</summary>
+        static readonly List<Action<GameObject>> links = new List<Action<GameObject>>();
 
         static void Apply(GameObject node, string spec, bool isRoot)
         {
@@ -120,6 +125,16 @@ namespace UnityEngine
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
+            if (IsRef(type))
+            {
+                links.Add(root =>
+                {
+                    var go = root.GetComponentsInChildren<Transform>(true).First(x => x.name == value).gameObject;
+                    object r = type == typeof(GameObject) ? go : go.GetComponent(type);
+                    if (f != null) f.SetValue(target, r); else p.SetValue(target, r);
+                });
+                return;
+            }
             object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
                 : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);

@@ -189,9 +189,8 @@ namespace Ma
         {
             roomList= JsonUtility.FromJson<RoomListJson>(obj.ToJson());
             var arg = new RefreshRoomArgs();
-            // Listeners read the new list from roomList, because the notification carries no
-            // payload.
-            EventMa.Notify(RefreshRoomArgs.EventId);
+            // Listeners read the new list from roomList.
+            EventMa.Notify(RefreshRoomArgs.EventId, arg);
         }
 
       
