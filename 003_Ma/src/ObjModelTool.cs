@@ -67,8 +67,8 @@ public class ObjModelTool
 			}
 			if (lineStr.StartsWith("f "))
 			{
-				// Missing or empty indices such as in "1//3" become 0; valid indices stay 1-based
-				// as in the file.
+				// Missing or empty indices such as in "1//3" or "1" become 0; valid indices stay
+				// 1-based as in the file.
 				System.Func<string, int> Convert = (inArg) =>
 				{
 					int result = -1;//system默认的 未知是-1;
@@ -95,10 +95,8 @@ public class ObjModelTool
 					if (targetItem != null)
 					{
 						fpItem.vertexIndex = Convert(targetItem[0]);
-						// Each corner needs at least two slashes, as in "v/t/n", or the index
-						// access throws.
-						fpItem.textureIndex = Convert(targetItem[1]);
-						fpItem.normalIndex = Convert(targetItem[2]);
+						fpItem.textureIndex = Convert(targetItem.Length > 1 ? targetItem[1] : "");
+						fpItem.normalIndex = Convert(targetItem.Length > 2 ? targetItem[2] : "");
 						face.points[j] = fpItem;
 					}
 				}

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: starts the server stand-in beside it (unless PLAYER_SERVER names one), loads
-// the boot scene, runs the frame loop in pace and reads typed commands from standard input.
+// the first scene (the boot scene unless PLAYER_SCENE names another), runs the frame loop in pace and reads typed
+// commands from standard input.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -35,7 +36,8 @@ namespace Player
             }
             Console.WriteLine("server " + WebRedirect.server);
             SceneBuilder.Setup(root);
-            SceneManager.LoadScene("Boot");
+            // The first scene, as the player starts the first scene of the build: the boot scene, or the one PLAYER_SCENE names.
+            SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAYER_SCENE") ?? "Boot");
 
             var lines = new BlockingCollection<string>();
             new Thread(() =>

@@ -18,19 +18,18 @@ namespace Player
             Application.dataPath = Path.Combine(projectRoot, "Assets");
             SceneManager.builders["Boot"] = () => BuildBoot();
             SceneManager.builders["Game"] = () => { };
+            // Developer scenes, started by naming one in PLAYER_SCENE: the UI test bench and the samples.
+            SceneManager.builders["TestInit"] = () => UICanvas().AddComponent<TestInit>();
+            SceneManager.builders["TestDragUI"] = () => new GameObject("TestDragUI", typeof(RectTransform), typeof(Image), typeof(TestDragUI)).transform.SetParent(UICanvas().transform, false);
+            SceneManager.builders["TestConvertScreenPos"] = () => BuildTestConvertScreenPos();
+            SceneManager.builders["TestMinQuick"] = () => new GameObject("TestMinQuick").AddComponent<TestMinQuick>();
         }
 
         /// <summary>The boot scene: GameInit with the UI canvas and the objects the flow finds by type or by
         /// name (the phone's plug-ins address them by GameObject name).</summary>
         public static GameInit BuildBoot()
         {
-            var canvas = new GameObject("UICanvas");
-            canvas.tag = "UIRoot";
-            ((RectTransform)canvas.AddComponent<RectTransform>()).sizeDelta = new Vector2(Screen.width, Screen.height);
-            canvas.AddComponent<Canvas>();
-            canvas.AddComponent<CanvasScaler>();
-            canvas.AddComponent<GraphicRaycaster>();
-            new GameObject("EventSystem", typeof(EventSystem));
+            var canvas = UICanvas();
 
             var root = new GameObject("GameInit");
             root.SetActive(false);
@@ -66,6 +65,28 @@ namespace Player
             var go = new GameObject(typeof(T).Name);
             go.transform.SetParent(parent.transform, false);
             go.AddComponent<T>();
+        }
+
+        /// <summary>The UI canvas that a scene's screens sit on, and the event system that takes the touches.</summary>
+        static GameObject UICanvas()
+        {
+            var canvas = new GameObject("UICanvas");
+            canvas.tag = "UIRoot";
+            ((RectTransform)canvas.AddComponent<RectTransform>()).sizeDelta = new Vector2(Screen.width, Screen.height);
+            canvas.AddComponent<Canvas>();
+            canvas.AddComponent<CanvasScaler>();
+            canvas.AddComponent<GraphicRaycaster>();
+            new GameObject("EventSystem", typeof(EventSystem));
+            return canvas;
+        }
+
+        /// <summary>The screen position sample: the main camera, and a cube beside its view that the sample watches.</summary>
+        static void BuildTestConvertScreenPos()
+        {
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+            var cube = new GameObject("Cube");
+            cube.transform.position = new Vector3(-20, 0, 10);
+            new GameObject("TestConvertScreenPos").AddComponent<TestConvertScreenPos>().go = cube;
         }
     }
 }

@@ -395,6 +395,8 @@ namespace Ma
             {
                 var pack = responseAry[index];
                 responseAry[index] = null;
+                // method names the class with its namespace, then the method: HTTPRedirect.HTTPHook.Login22
+                hur.methodInfo ??= Type.GetType(hur.method.Substring(0, hur.method.LastIndexOf('.'))).GetMethod(hur.method.Substring(hur.method.LastIndexOf('.') + 1));
                 hur.methodInfo.Invoke(null, new object[] { pack });
                 return true;
             }

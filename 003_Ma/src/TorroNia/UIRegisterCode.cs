@@ -109,7 +109,7 @@ namespace TorroNia {/// <summary>
             UIMa.AddUIInfo(EUI.UITaskCenter, "Assets/SollalorAsset/Prefab/UI/UITaskCenter.prefab");
             UIMa.AddUIId("UITaskCenter", EUI.UITaskCenter);
             UIMa.AddUIInfo(EUI.UITestDemo, "Assets/SollalorAsset/Prefab/UI/UITestDemo.prefab");
-            UIMa.AddUIId("UITestDemo", EUI.UITestDemo);
+            UIMa.AddUIId("UITestDemo1", EUI.UITestDemo);
             UIMa.AddUIInfo(EUI.UITestRuntime, "Assets/SollalorAsset/Prefab/UI/UITestRuntime.prefab");
             UIMa.AddUIId("UITestRuntime", EUI.UITestRuntime);
             UIMa.AddUIInfo(EUI.UIUpdateNote, "Assets/SollalorAsset/Prefab/UI/UIUpdateNote.prefab");
@@ -249,7 +249,7 @@ namespace TorroNia {/// <summary>
             UIMa.AddUIInfo(EUI.UITaskCenter, "Assets/SollalorAsset/Prefab/UI/UITaskCenter.prefab");
             UIMa.AddUIId("UITaskCenter", EUI.UITaskCenter);
             UIMa.AddUIInfo(EUI.UITestDemo, "Assets/SollalorAsset/Prefab/UI/UITestDemo.prefab");
-            UIMa.AddUIId("UITestDemo", EUI.UITestDemo);
+            UIMa.AddUIId("UITestDemo1", EUI.UITestDemo);
             UIMa.AddUIInfo(EUI.UITestRuntime, "Assets/SollalorAsset/Prefab/UI/UITestRuntime.prefab");
             UIMa.AddUIId("UITestRuntime", EUI.UITestRuntime);
             UIMa.AddUIInfo(EUI.UIUpdateNote, "Assets/SollalorAsset/Prefab/UI/UIUpdateNote.prefab");

@@ -46,7 +46,8 @@ namespace TorroNia.QuadTree {
                         test.x = centerv3.x + i * extents.x;
                         test.y = centerv3.y + j * extents.y;
                         test.z = centerv3.z + k * extents.z;
-                        nums &= Check(worldAndPro * test * viewRatio);
+                        var clip = worldAndPro * test;
+                        nums &= Check(new Vector4(clip.x * viewRatio, clip.y * viewRatio, clip.z * viewRatio, clip.w));
                     }
                 }
             }
