@@ -19,11 +19,6 @@ public class ImSDK : SingletonMono<ImSDK>
         toID = id;
         name = Singleton<TIMMa>.I.GetName();
 
-       // Overwrites the id argument. The request uses the TIMMa id, while toID keeps the value
-       // passed in.
-       id = Singleton<TIMMa>.I.GetID();
-        Debug.Log(id);
-        
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("user_id", Singleton<PlayerMa>.I.userId);
         dic.Add("to_id", id);

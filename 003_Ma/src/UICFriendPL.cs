@@ -18,17 +18,15 @@ public class UICFriendPL : MonoBehaviour
     public Button btnSearch;
     public GameObject addressItem;
 
-    private bool isEmpty;
+    private string searched = "";
     void Start()
     {
-        TorroNia.Singleton<FriendMa>.I.PostMyFriend("", OnGetFriendInfo);
         btnSearch.onClick.AddListener(OnBtnSearch);
     }
 
     private void OnEnable()
     {
         TorroNia.Singleton<FriendMa>.I.PostMyFriend("", OnGetFriendInfo);
-        btnSearch.onClick.AddListener(OnBtnSearch);
     }
 
     private void OnDisable()
@@ -42,18 +40,20 @@ public class UICFriendPL : MonoBehaviour
     }
 
     /// <summary>
-    /// Each frame with non-empty text re-runs the filter; isEmpty then lets one pass with empty
-    /// text restore the full list. isEmpty is never reset, so the full list is rebuilt every frame
-    /// while the field stays empty.
+    /// The list is filtered again when the text changes; emptying the field restores the full list.
     /// </summary>
     void Update()
     {
-        if (inputField.text != "")
+        if (inputField.text == searched)
         {
-            SearchFriend(inputField.text);
-            isEmpty = true;
+            return;
         }
-        if (inputField.text == "" && isEmpty == true)
+        searched = inputField.text;
+        if (searched != "")
+        {
+            SearchFriend(searched);
+        }
+        else
         {
             RefreshAllFriend(TorroNia.Singleton<FriendMa>.I.friendData);
         }
@@ -84,10 +84,11 @@ public class UICFriendPL : MonoBehaviour
             return StringCompare(a.note_name, b.note_name);
         });
         RefreshAllFriend(TorroNia.Singleton<FriendMa>.I.friendData);
+        searched = "";
     }
     /// <summary>
     /// Ordinal char-by-char comparison. When one name is a prefix of the other the shorter sorts
-    /// after, and two equal names compare as 1 rather than 0, e.g. "ab" vs "abc" gives 1.
+    /// after, e.g. "ab" vs "abc" gives 1; equal names give 0.
     /// </summary>
     int StringCompare(string a, string b)
     {
@@ -98,7 +99,9 @@ public class UICFriendPL : MonoBehaviour
             if (result != 0)
                 return result;
         }
-        if (a.Length <= b.Length)
+        if (a.Length == b.Length)
+            return 0;
+        if (a.Length < b.Length)
             return 1;
         return -1;
     }

@@ -171,7 +171,7 @@ public class UICMommentItem : MonoBehaviour
 
     void OnConcern(BestHTTP.JSON.LitJson.JsonData obj)
     {
-        var d = JsonUtility.FromJson<Data.UserInfo>(TorroNia.SingletonMono<Ma.HTTPMa>.I.returnJson);
+        var d = JsonUtility.FromJson<Data.UserInfo>(obj["result"].ToJson());
         if (d != null)
         {
             PersonCardArgs args = new PersonCardArgs();

@@ -425,6 +425,7 @@ public class UIPersonCard : BaseILUI
                 TorroNia.Singleton<TIMMa>.I.ShowConversationUI(0, 0);
             }
             msg = personCardArgs.toID;
+            toID = personCardArgs.user != null ? personCardArgs.user.id : personCardArgs.toID;
             if (personCardArgs.user != null)
             {
                 user = personCardArgs.user;
@@ -437,8 +438,6 @@ public class UIPersonCard : BaseILUI
                 SingletonMono<Ma.HTTPMa>.I.SendHTTP("api/getUserDynamic", dictionary, OnGetUserInfo);
             }
             dynamic.isMe = false;
-            // toID is read from personCardArgs.user, so that user must be non-null here.
-            toID = personCardArgs.user.id;
             if (toID == TorroNia.Singleton<PlayerMa>.I.userId)
             {
                 dynamic.isMe = true;
@@ -527,11 +526,7 @@ public class UIPersonCard : BaseILUI
         {
 			SingletonMono<Ma.HTTPMa>.I.DownloadTexture(user.imgs[i], OnGetTexture);
         }
-        // The album row is only hidden here and is never reactivated in this class.
-        if (user.imgs.Length == 0)
-        {
-            mQuickAblumRow.gameObject.SetActive(value: false);
-        }
+        mQuickAblumRow.gameObject.SetActive(user.imgs.Length > 0);
         // The signature is cut to 25 UTF-16 units. This changes the user object itself, so the
         // shortened text remains wherever that object is shared.
         if (user.signature.Length > 25)

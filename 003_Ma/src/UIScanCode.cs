@@ -131,9 +131,8 @@ public class UIScanCode : BaseILUI
             }
         }
 
-        // Restarts the camera whenever it is missing or stopped, including after a successful
-        // decode stops it.
-        if (webCamTexture == null || !webCamTexture.isPlaying)
+        // Starts the camera while it is missing; after a decode it stays stopped.
+        if (webCamTexture == null)
         {
             DeviceInit();
         }

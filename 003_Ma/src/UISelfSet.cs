@@ -143,7 +143,7 @@ public class UISelfSet : BaseILUI
     /// <summary>
     /// Upper bound for the accepted birth year; years above it are rejected by the confirm handler.
     /// </summary>
-    readonly int curYear = 2021;
+    readonly int curYear = DateTime.Now.Year;
     /// <summary>
     /// Months checked against a 31-day limit; February is handled separately below.
     /// </summary>
@@ -185,7 +185,7 @@ public class UISelfSet : BaseILUI
             }
             else
             {
-                mInputDay.text = month.ToString();
+                mInputMonth.text = month.ToString();
             }
             
         }

@@ -34,21 +34,22 @@ public class UIUpdateNote : BaseILUI {
 
                 Text personalizedSignature = uISelfSet.mTextNickname;
                 personalizedSignature.text = mInputField.text;
-                UIMa.DisplayUI(EUI.UIUpdateNote, false);
                 if (mInputField.text.Length>0)
                 {
                     uISelfSet.dic["nickname"] = mInputField.text;
                 }
                 mInputField.text = "";
-                // The label, the "nameUpd" notice and the cached note_name all take at most 8
-                // characters, while dic keeps the full text.
+                // The label, the "nameUpd" notice and the cached nickname all take at most 8
+                // characters, while dic keeps the full text. The screen closes last, since closing
+                // refreshes the profile screen from the cached nickname.
                 if (personalizedSignature.text.Length > 8)
                 {
                     personalizedSignature.text = personalizedSignature.text.Substring(0, 8);
                 }
                 ObserverMa.I.Notify("nameUpd", personalizedSignature.text);
                 Singleton<PlayerMa>.I.SetPlayerCache(uISelfSet.dic);
-                Singleton<PlayerMa>.I.user.note_name = personalizedSignature.text;
+                Singleton<PlayerMa>.I.user.nickname = personalizedSignature.text;
+                UIMa.DisplayUI(EUI.UIUpdateNote, false);
             }
         }
         else

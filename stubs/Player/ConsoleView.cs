@@ -14,7 +14,8 @@ namespace Player
     public static class ConsoleView
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
-            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | camera [<image file>]"
+            + " | save <path> <png file> | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -140,6 +141,22 @@ namespace Player
                     var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
                     com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
                     return null;
+                case "camera":
+                    // The picture in front of the phone's camera: an image file, or none (a black picture).
+                    WebCamTexture.frame = null;
+                    if (parts.Length > 1)
+                    {
+                        var frame = new Texture2D(2, 2);
+                        var file = line.Substring(line.IndexOf(' ') + 1).Trim();
+                        if (!frame.LoadImage(System.IO.File.ReadAllBytes(file))) throw new ArgumentException("not an image: " + file);
+                        WebCamTexture.frame = frame;
+                    }
+                    return null;
+                case "save":
+                    // A screenshot of the picture shown at the path, kept as a PNG file.
+                    var shown = Target().GetComponent<RawImage>()?.texture as Texture2D ?? throw new ArgumentException("no picture at " + parts[1]);
+                    System.IO.File.WriteAllBytes(parts[2], shown.EncodeToPNG());
+                    return "saved " + parts[2] + "\n";
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
             }

@@ -23,6 +23,13 @@ namespace ServerStub
         static readonly string[] Editable =
             "game headImg wall_image nickname address social_value constellation signature sex birthday nearby_status".Split(' ');
 
+        // The sign of a birthday (month * 100 + day it starts on), as the profile shows it; earlier in January is Capricorn.
+        static readonly (int Start, string Name)[] Signs =
+        {
+            (120, "Aquarius"), (219, "Pisces"), (321, "Aries"), (420, "Taurus"), (521, "Gemini"), (622, "Cancer"), (723, "Leo"),
+            (823, "Virgo"), (923, "Libra"), (1024, "Scorpio"), (1123, "Sagittarius"), (1222, "Capricorn")
+        };
+
         readonly Dictionary<string, Func<Request, JsonNode>> routes;
 
         Dictionary<string, Func<Request, JsonNode>> Routes()
@@ -320,7 +327,8 @@ namespace ServerStub
             return Ok(new JsonObject { ["token"] = token, ["user_id"] = S(user["id"]) });
         }
 
-        /// <summary>Copies the profile fields sent; an uploaded file becomes that field's URL, answered as result.data.</summary>
+        /// <summary>Copies the profile fields sent (a birthday also sets age and sign); an uploaded file becomes that field's URL,
+        /// answered as result.data.</summary>
         JsonNode UserInfoUpd(Request r)
         {
             var user = User(r.Me);
@@ -332,6 +340,8 @@ namespace ServerStub
             {
                 var today = DateTime.Today;
                 user["age"] = today.Year - birthday.Year - (birthday.AddYears(today.Year - birthday.Year) > today ? 1 : 0);
+                int monthDay = birthday.Month * 100 + birthday.Day;
+                user["constellation"] = Signs.LastOrDefault(sign => monthDay >= sign.Start).Name ?? "Capricorn";
             }
             string data = "";
             foreach (var file in r.Files)

@@ -16,14 +16,18 @@ namespace UnityEngine
     /// component; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
-    /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
+    /// filled the same way; a list or array field takes the children of the child named after it (or of the object itself when it
+    /// bears the field's name), or, for assets,
     /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
-    /// from children that the file names.
+    /// from children that the file names. <c>[field=name]</c> points a component or GameObject field at the object
+    /// of that name; <c>[sizeDelta=400 400]</c> sets a vector.
     /// </summary>
     public static class Views
     {
         static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        // Fields that the file points at an object by its name ("[dynamic=mDynamicNode]"), set once the tree is built.
+        static readonly List<(object, FieldInfo, string)> links = new List<(object, FieldInfo, string)>();
 
         /// <summary>The project folder that holds Assets/.</summary>
         public static string ProjectRoot => Path.GetDirectoryName(Application.dataPath.TrimEnd('/', '\\'));
@@ -80,6 +84,12 @@ namespace UnityEngine
                 stack.RemoveRange(Math.Min(depth, stack.Count), stack.Count - Math.Min(depth, stack.Count));
                 stack.Add(node);
             }
+            foreach (var (target, field, name) in links)
+            {
+                var named = root.GetComponentsInChildren<Transform>(true).First(x => x.name == name).gameObject;
+                field.SetValue(target, field.FieldType == typeof(GameObject) ? named : named.GetComponent(field.FieldType));
+            }
+            links.Clear();
             Fill(root);
             return root;
         }
@@ -120,7 +130,9 @@ namespace UnityEngine
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
-            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
+            if (IsRef(type) && f != null) { links.Add((target, f, value)); return; }
+            var xy = type == typeof(Vector2) ? value.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray() : null;
+            object v = xy != null ? new Vector2(xy[0], xy[1]) : type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
                 : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
         }
@@ -170,7 +182,7 @@ namespace UnityEngine
                 }
                 else if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && IsRef(ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0]))
                 {
-                    var holder = node.transform.Find(f.Name);
+                    var holder = node.transform.Find(f.Name) ?? (node.name == f.Name ? node.transform : null);
                     if (holder == null) continue;
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     var items = holder.children.Select(ch => et == typeof(GameObject) ? (object)ch.gameObject : typeof(Transform).IsAssignableFrom(et) ? ch : ch.GetComponent(et))
