@@ -187,7 +187,7 @@ namespace UnityEngine
         public string name { get; internal set; }
     }
 
-    /// <summary>The phone's camera; what it sees is the picture in <see cref="frame"/>, handed in by the person or a test.</summary>
+    /// <summary>The phone's camera; what it sees is the picture in <see cref="frame"/>, handed in by the person (console `camera <file>`) or a test.</summary>
     public sealed class WebCamTexture : Texture
     {
         /// <summary>The picture in front of the camera (a stand-in setting); null shows a black picture.</summary>
