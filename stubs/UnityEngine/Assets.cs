@@ -16,8 +16,8 @@ namespace UnityEngine
     /// component; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
-    /// filled the same way; a list or array field takes the children of the child named after it (or of the object itself when it
-    /// bears the field's name), or, for assets,
+    /// filled the same way; a list or array field takes the children of the child named after it (or of the object
+    /// itself when it bears the field's name), or, for assets,
     /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
     /// from children that the file names. <c>[field=name]</c> points a component or GameObject field at the object
     /// of that name; <c>[sizeDelta=400 400]</c> sets a vector.
