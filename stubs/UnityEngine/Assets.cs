@@ -14,17 +14,20 @@ namespace UnityEngine
     /// Builds prefab assets from view files. A view file stands in for a prefab: line 1 names the components on the
     /// root (the root is named after the file); each further line, indented two spaces a level, is a child:
     /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; fields set on the last
-    /// component, a reference field to the object of that name in the file; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
+    /// component, a reference field to the object of that name in the file; the text goes to its Text; off =
+    /// inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
-    /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
+    /// filled the same way; a list or array field takes the children of the child named after it (or of the object
+    /// itself when it bears the field's name), or, for assets,
     /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
-    /// from children that the file names.
+    /// from children that the file names. <c>[sizeDelta=400 400]</c> sets a vector.
     /// </summary>
     public static class Views
     {
         static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        // Fields that the file points at an object by its name ("[dynamic=mDynamicNode]"), set once the tree is built.
 
         /// <summary>The project folder that holds Assets/.</summary>
         public static string ProjectRoot => Path.GetDirectoryName(Application.dataPath.TrimEnd('/', '\\'));
@@ -143,7 +146,8 @@ namespace UnityEngine
                 });
                 return;
             }
-            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
+            var xy = type == typeof(Vector2) ? value.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray() : null;
+            object v = xy != null ? new Vector2(xy[0], xy[1]) : type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
                 : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
         }
@@ -197,7 +201,7 @@ namespace UnityEngine
                 }
                 else if ((ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && IsRef(ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0]))
                 {
-                    var holder = node.transform.Find(f.Name);
+                    var holder = node.transform.Find(f.Name) ?? (node.name == f.Name ? node.transform : null);
                     if (holder == null) continue;
                     var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     var items = holder.children.Select(ch => et == typeof(GameObject) ? (object)ch.gameObject : typeof(Transform).IsAssignableFrom(et) ? ch : ch.GetComponent(et))
