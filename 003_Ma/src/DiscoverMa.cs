@@ -146,6 +146,8 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
     public void GetDiscoverInfos(DynamicType dynamicType, int toID = -1)
     {
         this.dynamicType = dynamicType;
+        // The newest data is page 1 of this feed, whatever page another feed had reached.
+        page = 1;
 
         dic.Clear();
         dic.Add("page", page.ToString());

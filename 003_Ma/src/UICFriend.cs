@@ -34,9 +34,12 @@ public class UICFriend : MonoBehaviour
     {
         int curPage = TorroNia.Singleton<MommentsMa>.I.friendPage.curPage;
         List<Data.PerUserData> mList = TorroNia.Singleton<MommentsMa>.I.friendData[curPage];
+        // This page's rows follow the rows of the pages before it.
+        int first = 0;
+        for (int p = 1; p < curPage; p++) first += TorroNia.Singleton<MommentsMa>.I.friendData[p].Count;
         for (int i = 0; i < mList.Count; i++)
         {
-            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, i);
+            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, first + i);
 
             perMoment.GetComponent<UICMommentItem>().Refresh(mList[i]);
         }

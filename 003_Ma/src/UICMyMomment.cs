@@ -239,7 +239,8 @@ public class UICMyMomment : BaseILUI
             mBtnLike.GetComponent<Image>().sprite = ResourcesMa.Load<Sprite>(path);
         }
 
-        // A post with a video shows only the video and returns early, skipping text and images.
+        mTextInput.text = data.content;
+        // A post with a video shows the video and returns early, skipping images.
         if (data.video_text != "")
         {
             GameObject mediaPlayerCtrl = GameObject.Instantiate(mImgPic, mTextInput.transform);
@@ -264,8 +265,6 @@ public class UICMyMomment : BaseILUI
             this.GetComponent<RectTransform>().sizeDelta += new Vector2(0, sd.perHeight);
             return;
         }
-
-        mTextInput.text = data.content;
 
 
         // Text lines are estimated at perRowText characters each; 65 characters give 65 / 30 + 1 =

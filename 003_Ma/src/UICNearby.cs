@@ -32,9 +32,12 @@ public class UICNearby : MonoBehaviour
     {
         int curPage = TorroNia.Singleton<MommentsMa>.I.nearbyPage.curPage;
         List<Data.PerUserData> mList = TorroNia.Singleton<MommentsMa>.I.nearbyData[curPage];
+        // This page's rows follow the rows of the pages before it.
+        int first = 0;
+        for (int p = 1; p < curPage; p++) first += TorroNia.Singleton<MommentsMa>.I.nearbyData[p].Count;
         for (int i = 0; i < mList.Count; i++)
         {
-            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, i);
+            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, first + i);
 
             perMoment.GetComponent<UICMommentItem>().Refresh(mList[i]);
         }

@@ -332,8 +332,8 @@ public class UICShareMoment : MonoBehaviour
             mBtnLike.GetComponent<Image>().sprite = ResourcesMa.Load<Sprite>(setImage);
         }
 
-        // A non-empty video_text takes precedence. Content text and pictures are not shown in that
-        // case.
+        mTextInput.text = data.content;
+        // A non-empty video_text takes precedence. Pictures are not shown in that case.
         if (data.video_text != "")
         {
             GameObject clone;
@@ -365,7 +365,6 @@ public class UICShareMoment : MonoBehaviour
         }
         else
         {
-            mTextInput.text = data.content;
             //行数相关 高度
             int letterNum = 0;
             if (data.content != "")

@@ -32,9 +32,12 @@ public class UICSquare : MonoBehaviour
     {
         int curPage = TorroNia.Singleton<MommentsMa>.I.squarePage.curPage;
         List<Data.PerUserData> mList = TorroNia.Singleton<MommentsMa>.I.squareData[curPage];
+        // This page's rows follow the rows of the pages before it.
+        int first = 0;
+        for (int p = 1; p < curPage; p++) first += TorroNia.Singleton<MommentsMa>.I.squareData[p].Count;
         for (int i = 0; i < mList.Count; i++)
         {
-            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, i);
+            var perMoment = TorroNia.Singleton<MommentsMa>.I.GetChild(tfContent, itemPerfab, first + i);
 
             perMoment.GetComponent<UICMommentItem>().Refresh(mList[i]);
         }
@@ -64,7 +67,10 @@ public class UICSquare : MonoBehaviour
     }
     public void CloseMommentPage()
     {
-
+        for (int j = 0; j < tfContent.childCount; j++)
+        {
+            tfContent.GetChild(j).gameObject.SetActive(false);
+        }
     }
 
     public void SetScrollTop()

@@ -130,7 +130,7 @@ public class UIMainDiscover : BaseILUI
     public override void NormalRefresh()
     {
         // Passing 1 as the refresh argument clears the loaded state and reopens the square view.
-        if ((int)arg == 1)
+        if (arg is int && (int)arg == 1)
         {
             isBackAutoRefresh = true;
             TorroNia.Singleton<DiscoverMa>.I.Reset();

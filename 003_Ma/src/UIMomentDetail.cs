@@ -84,9 +84,8 @@ public class UIMomentDetail : BaseILUI
 
     public void SetData(ScrollDa da, Texture[] imgs)
     {
-        images = new Texture[imgs.Length];
-        // The new array is dropped straight away; images refers to the caller's array, so the
-        // viewer shares its textures.
+        // images refers to the caller's array (null for a moment without pictures), so the viewer
+        // shares its textures.
         images = imgs;
         //设置详情
         UICShareMoment details = perMoment.GetComponent<UICShareMoment>();
@@ -101,7 +100,9 @@ public class UIMomentDetail : BaseILUI
         dynamicID = da.data.dynamic_id.ToString();
 
         //图片
-        Transform imgT = details.mTextInput.transform.GetChild(0);
+        // The children of the moment shown before are destroyed only at the end of the frame, so the
+        // new pictures or video are the last child.
+        Transform imgT = details.mTextInput.transform.GetChild(details.mTextInput.transform.childCount - 1);
         Debug.Log(imgT.name);
         for (int i = 0; i < imgT.childCount; i++)
         {

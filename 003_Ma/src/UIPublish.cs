@@ -45,7 +45,7 @@ public class UIPublish : BaseILUI
     private bool isVideo;
 
     /// <summary>
-    /// Photo textures in pick order. For photos, imgs[i] is expected to line up with rawImgs[i].
+    /// Photo textures in pick order; rawImgs holds the thumbnails of photos and videos.
     /// </summary>
     List<Texture2D> imgs = new List<Texture2D>();
     List<GameObject> rawImgs = new List<GameObject>();
@@ -197,8 +197,8 @@ public class UIPublish : BaseILUI
     public override void NormalInit()
     {
         InitUI();
-        // Registered once per screen lifetime, so picks are handled only while this instance
-        // exists.
+        // Registered once per screen lifetime; OnChooseTexture takes a pick only while the screen
+        // shows.
         EventMa.Register<ChoosePictureArgs>(ChoosePictureArgs.EventId, OnChooseTexture);
 
         // The design height is the baseline that RefreshHeight grows from.
@@ -219,6 +219,10 @@ public class UIPublish : BaseILUI
 
     void OnChooseTexture(ChoosePictureArgs args)
     {
+        if (!gameObject.activeInHierarchy)
+        {
+            return;
+        }
         // Picks beyond maxRow are dropped without a message.
         if (imgs.Count >= maxRow)
         {
@@ -244,26 +248,23 @@ public class UIPublish : BaseILUI
         go.name = index.ToString();
         go.transform.SetParent(mChooseContent.transform);
         go.transform.transform.SetSiblingIndex(index);
+        var path = videoPath[videoPath.Count - 1];
         var videoPlayer = go.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
-        videoPlayer.url = videoPath[index];
+        videoPlayer.url = path;
         rawImgs.Add(go);
         
         go.GetComponent<Button>().onClick.AddListener(delegate()
         {
-            var rowIndex = rawImgs.Count - 1;
-            videoPath.RemoveAt(rowIndex);
-            var vgo = rawImgs[rowIndex];
-            rawImgs.RemoveAt(rowIndex);
-            GameObject.DestroyImmediate(vgo);
+            videoPath.Remove(path);
+            rawImgs.Remove(go);
+            GameObject.DestroyImmediate(go);
             RefreshHeight();
             if (videoPath.Count <= 0)
             {
                 this.isVideo =false;
             }
         });
-        var valueIndex = videoPath.Count - 1;
-        rawImgs[valueIndex].GetComponent<UnityEngine.Video.VideoPlayer>().url= videoPath[valueIndex];
-        rawImgs[valueIndex].GetComponent<UICChooseVideo>().DelayPlay();
+        go.GetComponent<UICChooseVideo>().DelayPlay();
         RefreshHeight();
     }
 
@@ -275,21 +276,17 @@ public class UIPublish : BaseILUI
         go.transform.SetParent(mChooseContent.transform);
         go.transform.transform.SetSiblingIndex(index);
         var img = go.GetComponentInChildren<RawImage>();
+        var texture = imgs[imgs.Count - 1];
         rawImgs.Add(go);
         go.GetComponent<Button>().onClick.AddListener(delegate()
         {
-            var rowIndex = rawImgs.Count - 1;
-            imgs.RemoveAt(rowIndex);
-            var vgo = rawImgs[rowIndex];
-            rawImgs.RemoveAt(rowIndex);
-            GameObject.DestroyImmediate(vgo);
+            imgs.Remove(texture);
+            rawImgs.Remove(go);
+            GameObject.DestroyImmediate(go);
             RefreshHeight();
         });
 
-        for (int i = 0; i < imgs.Count; i++)
-        {
-            rawImgs[i].GetComponentInChildren<RawImage>().texture = imgs[i];
-        }
+        img.texture = texture;
         RefreshHeight();
     }
 

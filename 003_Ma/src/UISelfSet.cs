@@ -517,6 +517,11 @@ public class UISelfSet : BaseILUI
     
     void OnChooseTexture(ChoosePictureArgs args)
     {
+        // A pick is taken only while this screen shows, so a photo picked for a post is not an avatar.
+        if (!gameObject.activeInHierarchy)
+        {
+            return;
+        }
         Debug.Log("返回相册图片");
        
         // Shows the picked picture at once, before the upload finishes.

@@ -42,7 +42,7 @@ public class UITipsOffPanel : BaseILUI
         // least one active toggle, or GetFirstActiveToggle returns null.
         dataDic.Add("report_type", toggleGroup.GetFirstActiveToggle().gameObject.name);
         dataDic.Add("report_content", mText.text);
-        if (!isReportUser) {
+        if (isReportUser) {
             HTTPMa.I.SendHTTP("/api/reportUser", dataDic, OnTipsOff, BestHTTP.HTTPMethods.Post);
         }
         else

@@ -14,7 +14,7 @@ namespace Player
     public static class ConsoleView
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
-            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | pick [<file>] | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -25,7 +25,7 @@ namespace Player
                 if (path == name) return screen;
                 if (path.StartsWith(name + "/"))
                 {
-                    var t = screen.transform.Find(path.Substring(name.Length + 1));
+                    var t = Child(screen.transform, path.Substring(name.Length + 1));
                     if (t != null) return t.gameObject;
                 }
             }
@@ -33,6 +33,31 @@ namespace Player
         }
 
         static string Name(GameObject screen) => screen.name.Replace("(Clone)", "");
+
+        /// <summary>A child's name in a path: the second and later children of the same name get "#2", "#3", ...</summary>
+        static string PathName(Transform c)
+        {
+            int k = 1;
+            foreach (Transform s in c.parent)
+            {
+                if (s == c) break;
+                if (s.name == c.name) k++;
+            }
+            return k == 1 ? c.name : c.name + "#" + k;
+        }
+
+        static Transform Child(Transform t, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                Transform found = null;
+                foreach (Transform c in t)
+                    if (PathName(c) == part) { found = c; break; }
+                if (found == null) return null;
+                t = found;
+            }
+            return t;
+        }
 
         /// <summary>The active screens, lowest layer first, in sibling order.</summary>
         public static IEnumerable<GameObject> Screens()
@@ -67,7 +92,7 @@ namespace Player
             foreach (Transform c in t)
             {
                 if (!c.gameObject.activeInHierarchy) continue;
-                var p = path + "/" + c.name;
+                var p = path + "/" + PathName(c);
                 var line = Line(c.gameObject);
                 if (line != null) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
                 if (c.GetComponent<InputField>() == null) Describe(c, p, sb);
@@ -76,6 +101,8 @@ namespace Player
 
         static string Line(GameObject go)
         {
+            if (go.GetComponent<UnityEngine.Video.VideoPlayer>() is UnityEngine.Video.VideoPlayer video && video.isPrepared)
+                return $"[video {video.frameCount} frames{(video.isPlaying ? ", playing" : "")}]" + (go.GetComponent<Button>() != null ? " [button]" : "");
             if (go.GetComponent<InputField>() is InputField input) return $"[input] \"{input.text}\"";
             if (go.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {(toggle.isOn ? "on" : "off")}]" + Label(go);
             if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go) + (go.GetComponent<RawImage>()?.texture is Texture t ? $" [image {t.width}x{t.height}]" : "");
@@ -139,6 +166,9 @@ namespace Player
                 case "native":
                     var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
                     com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
+                    return null;
+                case "pick":
+                    valtalix.social.com.systemTool.SystemTool.Pick(line.Length > 4 ? line.Substring(4).Trim() : null);
                     return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);

@@ -17,13 +17,16 @@ namespace UnityEngine
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
     /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
-    /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
-    /// from children that the file names.
+    /// <c>[field=N]</c> gives N blank ones; <c>[field=name]</c> on a component or GameObject field or property points it
+    /// at the object of that name in the file, <c>[field=null]</c> leaves it empty. Fields of engine components are
+    /// filled only from children that the file names.
     /// </summary>
     public static class Views
     {
         static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly List<Action<GameObject>> links = new List<Action<GameObject>>();
+        static readonly HashSet<(object, string)> empty = new HashSet<(object, string)>();
 
         /// <summary>The project folder that holds Assets/.</summary>
         public static string ProjectRoot => Path.GetDirectoryName(Application.dataPath.TrimEnd('/', '\\'));
@@ -80,7 +83,10 @@ namespace UnityEngine
                 stack.RemoveRange(Math.Min(depth, stack.Count), stack.Count - Math.Min(depth, stack.Count));
                 stack.Add(node);
             }
+            foreach (var link in links) link(root);
+            links.Clear();
             Fill(root);
+            empty.Clear();
             return root;
         }
 
@@ -120,6 +126,17 @@ namespace UnityEngine
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
+            if (IsRef(type))
+            {
+                if (value == "null") empty.Add((target, name));
+                else links.Add(root =>
+                {
+                    var o = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == value) ?? throw new ArgumentException("view: no object named " + value);
+                    object r = type == typeof(GameObject) ? o.gameObject : typeof(Transform).IsAssignableFrom(type) ? o : o.GetComponent(type);
+                    if (f != null) f.SetValue(target, r); else p.SetValue(target, r);
+                });
+                return;
+            }
             object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
                 : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
@@ -152,7 +169,7 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (IsRef(ft))
                 {
-                    if (f.GetValue(c) is Object o && o) continue;
+                    if (f.GetValue(c) is Object o && o || empty.Contains((c, f.Name))) continue;
                     var child = node.transform.Find(f.Name) ?? node.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == f.Name);
                     if (child == null && (!game || ft.IsAbstract || ft.IsInterface)) continue;
                     bool made = child == null;
