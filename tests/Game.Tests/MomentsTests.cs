@@ -1,0 +1,355 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using Player;
+using TorroNia;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Xunit;
+using static ServerStub.Server;
+using static Game.Tests.TestWorld;
+
+namespace Game.Tests
+{
+    /// <summary>Moments: feeds, publish with the phone's pickers, likes, comments, reports, delete, viewers (JOBS.md M1–M11, D2).</summary>
+    [Collection("engine")]
+    public class MomentsTests : ServerTest
+    {
+        const string Square = "UIMommentsPage/panelSquare/tfContent/itemPerfab(Clone)";
+        const string Card = "UIPersonCard/mDynamicNode/scroll/contentTf/mMomment(Clone)";
+        const string CardList = "UIPersonCard/mDynamicNode/scroll/contentTf";
+
+        static string Row(string list, int n) => n == 1 ? list : list + "#" + n;
+
+        static bool Until(Func<bool> condition) => Engine.RunUntil(condition, 10);
+
+        /// <summary>The texts of the rows shown in a list, in order.</summary>
+        static string[] Rows(string list) => ConsoleView.Find(list).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.Find("mTextInput").GetComponent<Text>().text).ToArray();
+
+        bool Sent(string path)
+        {
+            lock (server.State) return server.Requests.Any(r => r.Path == path);
+        }
+
+        JsonNode Moment(string content)
+        {
+            lock (server.State) return server.State["moments"].AsArray().LastOrDefault(m => S(m["content"]) == content);
+        }
+
+        /// <summary>The seeded user 1 (Ming) on the Discover tab, the square feed loaded.</summary>
+        void Discover()
+        {
+            Start();
+            WeChat("seed-1", "Ming");
+            Click("UIMainBottom/mBottom/mBtnDiscover");
+            Assert.True(Until(() => ConsoleView.Find(Square + "/mTextInput") != null), ConsoleView.Show());
+            Settle();
+        }
+
+        /// <summary>The wait circle closes a second later, and closing it reloads the feed on top.</summary>
+        void Settle()
+        {
+            Engine.RunSeconds(1.5f);
+            Assert.True(Until(() => ConsoleView.Find(Square).activeSelf));
+        }
+
+        /// <summary>A file on this machine for the phone's pickers.</summary>
+        static string File(string name, byte[] data)
+        {
+            var dir = Directory.CreateDirectory(Application.persistentDataPath + "-media").FullName;
+            System.IO.File.WriteAllBytes(Path.Combine(dir, name), data);
+            return Path.Combine(dir, name);
+        }
+
+        static byte[] Png(int width, int height) => new Texture2D(width, height).EncodeToPNG();
+
+        /// <summary>An MP4 header only: the movie header box with a timescale of 1000.</summary>
+        static byte[] Mp4(int seconds) => Box("ftyp", Encoding.ASCII.GetBytes("isom"), new byte[4])
+            .Concat(Box("moov", Box("mvhd", new byte[12], Be(1000), Be(seconds * 1000), new byte[80]))).ToArray();
+
+        static byte[] Box(string type, params byte[][] body) =>
+            Be(8 + body.Sum(b => b.Length)).Concat(Encoding.ASCII.GetBytes(type)).Concat(body.SelectMany(b => b)).ToArray();
+
+        static byte[] Be(int v) => BitConverter.GetBytes(v).Reverse().ToArray();
+
+        void Publish(Action pick)
+        {
+            Click("UIMommentsPage/btnPublish");
+            Click("UIPublish/mDropContent/mChooseContent/mBtnAdd");
+            pick();
+            Click("UIPublish/mBtnPublish");
+            Assert.True(Until(() => !Shows("UIPublish")), ConsoleView.Show());
+            Settle();
+        }
+
+        [Fact]
+        public void M5_D2_PublishTwoPhotosThenAVideoAndAnEmptyMomentIsRefused()
+        {
+            Discover();
+            Click("UIMommentsPage/btnPublish");
+            Click("UIPublish/mBtnPublish");
+            Assert.Contains("== POP \"至少发布内容，照片，视频中的一条数据\"", ConsoleView.Show());
+            Assert.False(Sent("/api/releaseDynamic"));
+            Assert.Throws<InvalidOperationException>(() => ConsoleView.Execute("pick " + File("a.png", Png(4, 4))));
+
+            ConsoleView.Type(ConsoleView.Find("UIPublish/mContentInput"), "Two photos");
+            Click("UIPublish/mDropContent/mChooseContent/mBtnAdd");
+            Click("UIPublish/mBottomContent/mBtnOpenAlbum");
+            ConsoleView.Execute("pick " + File("hill.png", Png(64, 48)));
+            Engine.Run(3);
+            Click("UIPublish/mBottomContent/mBtnCamera");
+            ConsoleView.Execute("pick " + File("sea.png", Png(32, 32)));
+            Engine.Run(3);
+            Click("UIPublish/mBottomContent/mBtnOpenAlbum");
+            ConsoleView.Execute("pick " + File("sky.png", Png(16, 16)));
+            Engine.Run(3);
+            Assert.Equal(new[] { "0", "1", "2", "mBtnAdd" }, ConsoleView.Find("UIPublish/mDropContent/mChooseContent").transform.Cast<Transform>().Select(t => t.name));
+            Assert.Equal(48, ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0/img").GetComponent<RawImage>().texture.height);
+            // A thumbnail's delete takes its own photo out of the draft.
+            Click("UIPublish/mDropContent/mChooseContent/0");
+            Click("UIPublish/mBtnPublish");
+            Assert.True(Until(() => !Shows("UIPublish")));
+            var uploaded = Moment("Two photos")["picture_text"].AsArray().Select(p =>
+            {
+                var t = new Texture2D(2, 2);
+                lock (server.State) Assert.True(t.LoadImage(server.Files[new Uri(S(p)).AbsolutePath]));
+                return t.width;
+            });
+            Assert.Equal(new[] { 32, 16 }, uploaded);
+
+            var clip = File("clip.mp4", Mp4(3));
+            Publish(() =>
+            {
+                Click("UIPublish/mBottomContent/mBtnVideo");
+                ConsoleView.Execute("pick " + clip);
+                Assert.True(Until(() => ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0")?.GetComponent<VideoPlayer>().isPlaying == true));
+                Assert.Equal(90ul, ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0").GetComponent<VideoPlayer>().frameCount);
+            });
+            var video = new Uri(S(Moment("")["video_text"])).AbsolutePath;
+            lock (server.State) Assert.Equal(System.IO.File.ReadAllBytes(clip), server.Files[video]);
+            Assert.True(Until(() => Text(Square + "/mUserName") == "Ming" && Text(Row(Square, 2) + "/mTextInput") == "Two photos"));
+        }
+
+        [Fact]
+        public void D2_APickGoesOnlyToTheScreenThatShows()
+        {
+            Start();
+            WeChat("seed-1", "Ming");
+            Click("UIMainBottom/mBottom/mBtnMe");
+            Click("UIMainMe/card/btnRow");
+            Click("UIPersonCard/mBtnDetail");
+            Click("UISelfSet/mBtnHeadImg");
+            ConsoleView.Execute("pick " + File("me.png", Png(8, 8)));
+            Assert.True(Until(() => Sent("/api/userInfoUpd")));
+            Click("UISelfSet/mBtnBack");
+
+            Click("UIMainBottom/mBottom/mBtnDiscover");
+            Click("UIMommentsPage/btnPublish");
+            Click("UIPublish/mDropContent/mChooseContent/mBtnAdd");
+            Click("UIPublish/mBottomContent/mBtnOpenAlbum");
+            ConsoleView.Execute("pick " + File("post.png", Png(8, 8)));
+            Assert.True(Until(() => ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0") != null));
+            Engine.Run(30);
+            lock (server.State) Assert.Single(server.Requests, r => r.Path == "/api/userInfoUpd");
+        }
+
+        [Fact]
+        public void M1_M4_TheFeedsShowNewestFirstAndALikeTogglesOnTheServer()
+        {
+            Discover();
+            Assert.Equal(("Hong", "View from the hill", "1"), (Text(Square + "/mUserName"), Text(Square + "/mTextInput"), Text(Square + "/mBtnLike/mLikeNum")));
+            Assert.Equal("First day here", Text(Row(Square, 2) + "/mTextInput"));
+            Assert.Null(ConsoleView.Find("UIMommentsPage/panelNearby/tfContent/itemPerfab(Clone)#2"));
+
+            Click(Row(Square, 2) + "/mBtnLike");
+            Assert.True(Until(() => Text(Row(Square, 2) + "/mBtnLike/mLikeNum") == "1"));
+            lock (server.State) Assert.Contains(server.State["likes"].AsArray(), l => S(l["dynamic_id"]) == "1" && S(l["user_id"]) == "1");
+            Click(Row(Square, 2) + "/mBtnLike");
+            Assert.True(Until(() => Text(Row(Square, 2) + "/mBtnLike/mLikeNum") == "0"));
+            lock (server.State) Assert.DoesNotContain(server.State["likes"].AsArray(), l => S(l["dynamic_id"]) == "1");
+        }
+
+        [Fact]
+        public void M1_TheNextPageOfTheSquareFollowsTheFirst()
+        {
+            lock (server.State)
+                for (int i = 3; i <= 25; i++)
+                    server.State["moments"].AsArray().Add(new JsonObject
+                    {
+                        ["dynamic_id"] = i, ["user_id"] = "2", ["content"] = "Moment " + i, ["create_time"] = "2026-12-03 10:00:00",
+                        ["picture_text"] = new JsonArray(), ["video_text"] = ""
+                    });
+            Discover();
+            Assert.Equal(20, ConsoleView.Find("UIMommentsPage/panelSquare/tfContent").transform.childCount);
+            ConsoleView.Find("UIMommentsPage/panelSquare").GetComponent<UICSquare>().verticalBar.value = -0.1f;
+            Assert.True(Until(() => ConsoleView.Find("UIMommentsPage/panelSquare/tfContent").transform.childCount == 25));
+            Assert.Equal(("Moment 25", "Moment 5", "First day here"), (Text(Square + "/mTextInput"), Text(Row(Square, 21) + "/mTextInput"), Text(Row(Square, 25) + "/mTextInput")));
+        }
+
+        [Fact]
+        public void M2_M3_ACommentFromTheCardAndOneFromTheDetailReachTheServerAndTheList()
+        {
+            Discover();
+            Click(Square + "/mBtnComment");
+            Click("UIMainBottom/goComment/mSendBtn");
+            Assert.Contains("\"评论内容不能为空！\"", ConsoleView.Show());
+            ConsoleView.Type(ConsoleView.Find("UIMainBottom/goComment/mInputField"), "Great view");
+            Click("UIMainBottom/goComment/mSendBtn");
+            Assert.True(Until(() => Text(Square + "/mBtnComment/mCommentNum") == "2"));
+            Assert.False(Shows("UIMainBottom/goComment"));
+
+            Click(Square + "/mBtnDetail1");
+            Assert.True(Until(() => ConsoleView.Find("UIDetailMomment/commentScroll/content/scrollItemGo(Clone)#2") != null));
+            ConsoleView.Type(ConsoleView.Find("UIDetailMomment/inputF"), "Where is it?");
+            Click("UIDetailMomment/sendBtn");
+            Assert.True(Until(() => ConsoleView.Find("UIDetailMomment/commentScroll/content/scrollItemGo(Clone)#3") != null));
+            Assert.Equal("Where is it?", Text("UIDetailMomment/commentScroll/content/scrollItemGo(Clone)/contentTxt"));
+            Assert.Equal("View from the hill", Text("UIDetailMomment/perMoment/mTextInput"));
+            lock (server.State)
+                Assert.Equal(new[] { "Nice view", "Great view", "Where is it?" }, server.State["comments"].AsArray()
+                    .Where(c => S(c["dynamic_id"]) == "2").Select(c => S(c["content"])));
+        }
+
+        [Fact]
+        public void M6_AMomentIsReportedToDynamicReportAndAUserToReportUser()
+        {
+            Discover();
+            Click(Square + "/mBtnOther");
+            Click("UIMainBottom/goTipsOff/tipsOffBtn");
+            Assert.True(Until(() => ConsoleView.Find("UICTipsOffPanel/mTogGroup/2") != null));
+            Click("UICTipsOffPanel/mTogGroup/2");
+            ConsoleView.Type(ConsoleView.Find("UICTipsOffPanel/mInputFiled"), "Rude");
+            Click("UICTipsOffPanel/mSubmitBtn");
+            Assert.True(Until(() => ConsoleView.Show().Contains("== POP \"Report received\"")));
+            Settle();
+
+            Click(Square + "/mBtnHead");
+            Assert.True(Until(() => Shows("UIPersonCard")));
+            Click("UIPersonCard/mBtnReport");
+            Click("UICTipsOffPanel/mSubmitBtn");
+            Assert.True(Until(() => { lock (server.State) return server.State["reports"].AsArray().Count == 2; }));
+            lock (server.State)
+                Assert.Equal(new[] { "/api/dynamicReport 2 2 Rude", "/api/reportUser 2 2 " }, server.State["reports"].AsArray()
+                    .Select(r => string.Join(" ", new[] { "path", "be_report_user_id", "report_type", "report_content" }.Select(k => S(r[k])))));
+        }
+
+        /// <summary>Own card, Dynamic tab.</summary>
+        void MyMoments()
+        {
+            Click("UIMainBottom/mBottom/mBtnMe");
+            Click("UIMainMe/card/btnRow");
+            Click("UIPersonCard/mBtnDynamic");
+            Assert.True(Until(() => ConsoleView.Find(Card + "/mTextInput") != null));
+        }
+
+        [Fact]
+        public void M7_DeletingAnOwnMomentOnTheCardRemovesItFromTheServerAndTheList()
+        {
+            Discover();
+            Publish(() => ConsoleView.Type(ConsoleView.Find("UIPublish/mContentInput"), "Delete me"));
+            MyMoments();
+            Assert.Equal("Delete me", Rows(CardList)[0]);
+            Click(Card + "/mBtnOther");
+            Click("UIPersonCard/panDelete/btnDelete");
+            // The reply shows the card again, on its basic tab.
+            Assert.True(Until(() => Moment("Delete me") == null && !ConsoleView.Find("UIPersonCard/mDynamicNode").activeSelf));
+            Click("UIPersonCard/mBtnDynamic");
+            Assert.True(Until(() => Rows(CardList).SequenceEqual(new[] { "First day here" })));
+            Click("UIMainBottom/mBottom/mBtnDiscover");
+            Assert.True(Until(() => Rows("UIMommentsPage/panelSquare/tfContent").SequenceEqual(new[] { "View from the hill", "First day here" })));
+        }
+
+        [Fact]
+        public void M9_M10_TheCardsDetailOpensTheImageViewerAtTheTappedPicture()
+        {
+            Discover();
+            Publish(() =>
+            {
+                Click("UIPublish/mBottomContent/mBtnOpenAlbum");
+                ConsoleView.Execute("pick " + File("a.png", Png(30, 20)));
+                Engine.Run(3);
+                Click("UIPublish/mBottomContent/mBtnOpenAlbum");
+                ConsoleView.Execute("pick " + File("b.png", Png(10, 40)));
+                Engine.Run(3);
+            });
+            MyMoments();
+            Assert.True(Until(() => ConsoleView.Find(Card + "/mTextInput/imgContent(Clone)/mImgPic(Clone)#2").GetComponent<RawImage>().texture != null));
+            Click(Card + "/mBtnDetail");
+            Click("UIMomentDetail/perMoment/mTextInput/imgContent(Clone)/mImgPic(Clone)#2");
+            Assert.True(Shows("UIImgPanel"));
+            Assert.Equal(new[] { 20, 40 }, new[] { "", "#2" }.Select(n => ConsoleView.Find("UIImgPanel/scrollR/content/imgObj(Clone)" + n + "/img").GetComponent<RawImage>().texture.height));
+            Assert.Equal(-750, ConsoleView.Find("UIImgPanel/scrollR/content").transform.localPosition.x);
+            Click("UIImgPanel/backBtn");
+            Assert.False(Shows("UIImgPanel"));
+        }
+
+        [Fact]
+        public void M11_AVideoMomentPlaysInThePlayerForItsLength()
+        {
+            lock (server.State)
+            {
+                server.Files["/upload/v.mp4"] = Mp4(2);
+                server.State["moments"].AsArray().Add(new JsonObject
+                {
+                    ["dynamic_id"] = 3, ["user_id"] = "1", ["content"] = "My clip", ["create_time"] = "2026-12-03 10:00:00",
+                    ["picture_text"] = new JsonArray(), ["video_text"] = "http://assets.social.example/upload/v.mp4"
+                });
+            }
+            Discover();
+            MyMoments();
+            // A detail seen before leaves its children to be destroyed at the end of the frame.
+            Click(Row(Card, 2) + "/mBtnDetail");
+            Click("UIMomentDetail/returnBtn");
+            Click(Card + "/mBtnDetail");
+            Assert.Equal("My clip", Text("UIMomentDetail/perMoment/mTextInput"));
+            Engine.Run(2);
+            Click("UIMomentDetail/perMoment/mTextInput/mImgPic(Clone)");
+            Assert.True(Shows("videoPanel"));
+            var player = ConsoleView.Find("videoPanel/videoPlay").GetComponent<VideoPlayer>();
+            Assert.True(Until(() => player.isPlaying));
+            Assert.Equal(60ul, player.frameCount);
+            Engine.RunSeconds(1);
+            Assert.InRange(ConsoleView.Find("videoPanel/playSlider").GetComponent<Slider>().value, 0.3f, 0.7f);
+            Engine.RunSeconds(1.5f);
+            Assert.False(player.isPlaying);
+            Click("videoPanel/backBtn");
+            Assert.False(Shows("videoPanel"));
+        }
+
+        [Fact]
+        public void M8_TheLegacyFeedBehindTheDetailLoadsItsTabsAndPages()
+        {
+            Discover();
+            MyMoments();
+            Click(Card + "/mBtnDetail");
+            Click("UIMomentDetail/returnBtn");
+            Assert.True(Shows("UIMainDiscover"));
+            const string Legacy = "UIMainDiscover/mPanels/mFriendPanel/friendScro/mFriendContent/scrollItemGo(Clone)";
+            Click("UIMainDiscover/mBtnFriend");
+            Assert.True(Until(() => ConsoleView.Find(Row(Legacy, 2)) != null));
+            Assert.Equal(("View from the hill", "First day here"), (Text(Legacy + "/mTextInput"), Text(Row(Legacy, 2) + "/mTextInput")));
+
+            lock (server.State)
+                for (int i = 3; i <= 22; i++)
+                    server.State["moments"].AsArray().Add(new JsonObject
+                    {
+                        ["dynamic_id"] = i, ["user_id"] = "2", ["content"] = "Moment " + i, ["create_time"] = "2026-12-03 10:00:00",
+                        ["picture_text"] = new JsonArray(), ["video_text"] = ""
+                    });
+            Click("UIMainDiscover/mBtnSquare");
+            const string Squares = "UIMainDiscover/mPanels/mSquarePanel/squareScro/mSquareContent";
+            Assert.True(Until(() => ConsoleView.Find(Squares).transform.childCount == 20));
+            ConsoleView.Find("UIMainDiscover/mPanels/mSquarePanel/squareScro").GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
+            Assert.True(Until(() => ConsoleView.Find(Squares).transform.childCount == 22));
+            Assert.Equal("First day here", Text(Squares + "/scrollItemGo(Clone)#22/mTextInput"));
+            // Another feed starts again from its first page.
+            Click("UIMainDiscover/mBtnFriend");
+            Assert.True(Until(() => Rows("UIMainDiscover/mPanels/mFriendPanel/friendScro/mFriendContent").Length == 20));
+            Assert.Equal("Moment 22", Text(Legacy + "/mTextInput"));
+        }
+    }
+}
