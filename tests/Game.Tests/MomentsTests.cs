@@ -76,6 +76,25 @@ namespace Game.Tests
 
         static byte[] Be(int v) => BitConverter.GetBytes(v).Reverse().ToArray();
 
+        void Pick(string button, string name, int width, int height)
+        {
+            Click("UIPublish/mBottomContent/" + button);
+            ConsoleView.Execute("pick " + File(name, Png(width, height)));
+            Engine.Run(3);
+        }
+
+        /// <summary>Moments 3 to last by user 2 (Hong), or one moment of user 1 with a video.</summary>
+        void AddMoments(int last, string video = null)
+        {
+            lock (server.State)
+                for (int i = 3; i <= last; i++)
+                    server.State["moments"].AsArray().Add(new JsonObject
+                    {
+                        ["dynamic_id"] = i, ["user_id"] = video == null ? "2" : "1", ["content"] = video == null ? "Moment " + i : "My clip",
+                        ["create_time"] = "2026-12-03 10:00:00", ["picture_text"] = new JsonArray(), ["video_text"] = video ?? ""
+                    });
+        }
+
         void Publish(Action pick)
         {
             Click("UIMommentsPage/btnPublish");
@@ -98,15 +117,9 @@ namespace Game.Tests
 
             ConsoleView.Type(ConsoleView.Find("UIPublish/mContentInput"), "Two photos");
             Click("UIPublish/mDropContent/mChooseContent/mBtnAdd");
-            Click("UIPublish/mBottomContent/mBtnOpenAlbum");
-            ConsoleView.Execute("pick " + File("hill.png", Png(64, 48)));
-            Engine.Run(3);
-            Click("UIPublish/mBottomContent/mBtnCamera");
-            ConsoleView.Execute("pick " + File("sea.png", Png(32, 32)));
-            Engine.Run(3);
-            Click("UIPublish/mBottomContent/mBtnOpenAlbum");
-            ConsoleView.Execute("pick " + File("sky.png", Png(16, 16)));
-            Engine.Run(3);
+            Pick("mBtnOpenAlbum", "hill.png", 64, 48);
+            Pick("mBtnCamera", "sea.png", 32, 32);
+            Pick("mBtnOpenAlbum", "sky.png", 16, 16);
             Assert.Equal(new[] { "0", "1", "2", "mBtnAdd" }, ConsoleView.Find("UIPublish/mDropContent/mChooseContent").transform.Cast<Transform>().Select(t => t.name));
             Assert.Equal(48, ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0/img").GetComponent<RawImage>().texture.height);
             // A thumbnail's delete takes its own photo out of the draft.
@@ -176,13 +189,7 @@ namespace Game.Tests
         [Fact]
         public void M1_TheNextPageOfTheSquareFollowsTheFirst()
         {
-            lock (server.State)
-                for (int i = 3; i <= 25; i++)
-                    server.State["moments"].AsArray().Add(new JsonObject
-                    {
-                        ["dynamic_id"] = i, ["user_id"] = "2", ["content"] = "Moment " + i, ["create_time"] = "2026-12-03 10:00:00",
-                        ["picture_text"] = new JsonArray(), ["video_text"] = ""
-                    });
+            AddMoments(25);
             Discover();
             Assert.Equal(20, ConsoleView.Find("UIMommentsPage/panelSquare/tfContent").transform.childCount);
             ConsoleView.Find("UIMommentsPage/panelSquare").GetComponent<UICSquare>().verticalBar.value = -0.1f;
@@ -269,12 +276,8 @@ namespace Game.Tests
             Discover();
             Publish(() =>
             {
-                Click("UIPublish/mBottomContent/mBtnOpenAlbum");
-                ConsoleView.Execute("pick " + File("a.png", Png(30, 20)));
-                Engine.Run(3);
-                Click("UIPublish/mBottomContent/mBtnOpenAlbum");
-                ConsoleView.Execute("pick " + File("b.png", Png(10, 40)));
-                Engine.Run(3);
+                Pick("mBtnOpenAlbum", "a.png", 30, 20);
+                Pick("mBtnOpenAlbum", "b.png", 10, 40);
             });
             MyMoments();
             Assert.True(Until(() => ConsoleView.Find(Card + "/mTextInput/imgContent(Clone)/mImgPic(Clone)#2").GetComponent<RawImage>().texture != null));
@@ -290,15 +293,8 @@ namespace Game.Tests
         [Fact]
         public void M11_AVideoMomentPlaysInThePlayerForItsLength()
         {
-            lock (server.State)
-            {
-                server.Files["/upload/v.mp4"] = Mp4(2);
-                server.State["moments"].AsArray().Add(new JsonObject
-                {
-                    ["dynamic_id"] = 3, ["user_id"] = "1", ["content"] = "My clip", ["create_time"] = "2026-12-03 10:00:00",
-                    ["picture_text"] = new JsonArray(), ["video_text"] = "http://assets.social.example/upload/v.mp4"
-                });
-            }
+            lock (server.State) server.Files["/upload/v.mp4"] = Mp4(2);
+            AddMoments(3, "http://assets.social.example/upload/v.mp4");
             Discover();
             MyMoments();
             // A detail seen before leaves its children to be destroyed at the end of the frame.
@@ -333,13 +329,7 @@ namespace Game.Tests
             Assert.True(Until(() => ConsoleView.Find(Row(Legacy, 2)) != null));
             Assert.Equal(("View from the hill", "First day here"), (Text(Legacy + "/mTextInput"), Text(Row(Legacy, 2) + "/mTextInput")));
 
-            lock (server.State)
-                for (int i = 3; i <= 22; i++)
-                    server.State["moments"].AsArray().Add(new JsonObject
-                    {
-                        ["dynamic_id"] = i, ["user_id"] = "2", ["content"] = "Moment " + i, ["create_time"] = "2026-12-03 10:00:00",
-                        ["picture_text"] = new JsonArray(), ["video_text"] = ""
-                    });
+            AddMoments(22);
             Click("UIMainDiscover/mBtnSquare");
             const string Squares = "UIMainDiscover/mPanels/mSquarePanel/squareScro/mSquareContent";
             Assert.True(Until(() => ConsoleView.Find(Squares).transform.childCount == 20));
