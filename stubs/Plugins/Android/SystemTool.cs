@@ -34,11 +34,14 @@ namespace valtalix.social.com.systemTool
         public static void Pick(string file)
         {
             if (callback == null) throw new InvalidOperationException("no gallery, camera or video picker is open");
+            if (!string.IsNullOrEmpty(file))
+            {
+                file = Path.GetFullPath(file);
+                if (!File.Exists(file)) throw new FileNotFoundException("no file " + file);
+            }
             var method = callback;
             callback = null;
             if (string.IsNullOrEmpty(file)) return;
-            file = Path.GetFullPath(file);
-            if (!File.Exists(file)) throw new FileNotFoundException("no file " + file);
             if (method == "OnGetVideo")
             {
                 UnityPlayer.UnitySendMessage("AndroidCommonSDK", method, "content://valtalix.social.com.fileprovider/external_files/" + Path.GetRelativePath("/sdcard", file));
