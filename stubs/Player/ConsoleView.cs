@@ -15,7 +15,7 @@ namespace Player
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
             + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | log [<count>] | web <path>"
-            + " | timezone <zone> | camera [<image file>] | save <path> <png file> | quit";
+            + " | timezone <zone> | camera [<image file>] | save <path> <png file> | pick [<file>] | quit";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -26,7 +26,7 @@ namespace Player
                 if (path == name) return screen;
                 if (path.StartsWith(name + "/"))
                 {
-                    var t = screen.transform.Find(path.Substring(name.Length + 1));
+                    var t = Child(screen.transform, path.Substring(name.Length + 1));
                     if (t != null) return t.gameObject;
                 }
             }
@@ -34,6 +34,31 @@ namespace Player
         }
 
         static string Name(GameObject screen) => screen.name.Replace("(Clone)", "");
+
+        /// <summary>A child's name in a path: the second and later children of the same name get "#2", "#3", ...</summary>
+        static string PathName(Transform c)
+        {
+            int k = 1;
+            foreach (Transform s in c.parent)
+            {
+                if (s == c) break;
+                if (s.name == c.name) k++;
+            }
+            return k == 1 ? c.name : c.name + "#" + k;
+        }
+
+        static Transform Child(Transform t, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                Transform found = null;
+                foreach (Transform c in t)
+                    if (PathName(c) == part) { found = c; break; }
+                if (found == null) return null;
+                t = found;
+            }
+            return t;
+        }
 
         /// <summary>The active screens, lowest layer first, in sibling order.</summary>
         public static IEnumerable<GameObject> Screens()
@@ -73,7 +98,7 @@ namespace Player
             foreach (Transform c in t)
             {
                 if (!c.gameObject.activeInHierarchy) continue;
-                var p = path + "/" + c.name;
+                var p = path + "/" + PathName(c);
                 var line = Line(c.gameObject);
                 if (line != null) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
                 if (c.GetComponent<InputField>() == null) Describe(c, p, sb);
@@ -82,6 +107,8 @@ namespace Player
 
         static string Line(GameObject go)
         {
+            if (go.GetComponent<UnityEngine.Video.VideoPlayer>() is UnityEngine.Video.VideoPlayer video && video.isPrepared)
+                return $"[video {video.frameCount} frames{(video.isPlaying ? ", playing" : "")}]" + (go.GetComponent<Button>() != null ? " [button]" : "");
             if (go.GetComponent<InputField>() is InputField input) return $"[input] \"{input.text}\"";
             if (go.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {(toggle.isOn ? "on" : "off")}]" + Label(go);
             if (go.GetComponent<Button>() is Button button) return "[button]" + Label(go) + (go.GetComponent<RawImage>()?.texture is Texture t ? $" [image {t.width}x{t.height}]" : "")
@@ -180,6 +207,9 @@ namespace Player
                     var shown = Target().GetComponent<RawImage>()?.texture as Texture2D ?? throw new ArgumentException("no picture at " + parts[1]);
                     System.IO.File.WriteAllBytes(parts[2], shown.EncodeToPNG());
                     return "saved " + parts[2] + "\n";
+                case "pick":
+                    valtalix.social.com.systemTool.SystemTool.Pick(line.Length > 4 ? line.Substring(4).Trim() : null);
+                    return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);
             }

@@ -20,14 +20,16 @@ namespace UnityEngine
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
     /// filled the same way; a list or array field takes the children of the child named after it (or of the object
     /// itself when it bears the field's name), or, for assets,
-    /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
-    /// from children that the file names. <c>[sizeDelta=400 400]</c> sets a vector.
+    /// <c>[field=N]</c> gives N blank ones; <c>[field=name]</c> on a component or GameObject field or property points it
+    /// at the object of that name in the file, <c>[field=null]</c> leaves it empty. Fields of engine components are
+    /// filled only from children that the file names. <c>[sizeDelta=400 400]</c> sets a vector.
     /// </summary>
     public static class Views
     {
         static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         // Fields that the file points at an object by its name ("[dynamic=mDynamicNode]"), set once the tree is built.
+        static readonly HashSet<(object, string)> empty = new HashSet<(object, string)>();
 
         /// <summary>The project folder that holds Assets/.</summary>
         public static string ProjectRoot => Path.GetDirectoryName(Application.dataPath.TrimEnd('/', '\\'));
@@ -94,6 +96,7 @@ namespace UnityEngine
             foreach (var link in links) link(root);
             links.Clear();
             Fill(root);
+            empty.Clear();
             return root;
         }
 
@@ -138,10 +141,11 @@ namespace UnityEngine
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
             if (IsRef(type))
             {
-                links.Add(root =>
+                if (value == "null") empty.Add((target, name));
+                else links.Add(root =>
                 {
-                    var go = root.GetComponentsInChildren<Transform>(true).First(x => x.name == value).gameObject;
-                    object r = type == typeof(GameObject) ? go : go.GetComponent(type);
+                    var o = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == value) ?? throw new ArgumentException("view: no object named " + value);
+                    object r = type == typeof(GameObject) ? o.gameObject : typeof(Transform).IsAssignableFrom(type) ? o : o.GetComponent(type);
                     if (f != null) f.SetValue(target, r); else p.SetValue(target, r);
                 });
                 return;
@@ -183,7 +187,7 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (IsRef(ft))
                 {
-                    if (f.GetValue(c) is Object o && o) continue;
+                    if (f.GetValue(c) is Object o && o || empty.Contains((c, f.Name))) continue;
                     var child = node.transform.Find(f.Name) ?? node.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == f.Name);
                     if (child == null && (!game || ft.IsAbstract || ft.IsInterface)) continue;
                     bool made = child == null;

@@ -235,7 +235,7 @@ namespace Game.Tests
             Click("UIPersonCard/mBtnDynamic");
             Assert.True(Until(() => ConsoleView.Show().Contains(Moment + "/mTextInput \"First day here\"")));
             Click(Moment + "/mBtnOther");
-            Click(Moment + "/panDelete/btnDelete");
+            Click("UIPersonCard/panDelete/btnDelete");
             Assert.True(Until(() => !ConsoleView.Show().Contains(Moment)));
             lock (server.State) Assert.Single(server.State["moments"].AsArray());
             Click("UIPersonCard/mBtnBack");
