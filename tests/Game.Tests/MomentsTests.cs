@@ -148,7 +148,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void D2_APickGoesOnlyToTheScreenThatShows()
+        public void P4_D2_TheAvatarIsUploadedAndShownAndAPickGoesOnlyToTheScreenThatShows()
         {
             Start();
             WeChat("seed-1", "Ming");
@@ -156,8 +156,16 @@ namespace Game.Tests
             Click("UIMainMe/card/btnRow");
             Click("UIPersonCard/mBtnDetail");
             Click("UISelfSet/mBtnHeadImg");
-            ConsoleView.Execute("pick " + File("me.png", Png(8, 8)));
+            ConsoleView.Execute("pick " + File("me.png", Png(8, 6)));
             Assert.True(Until(() => Sent("/api/userInfoUpd")));
+            // The new avatar is kept by the server and shown on the Me page ("headImgUpd").
+            Assert.True(Until(() => ConsoleView.Find("UIMainMe/mHead").GetComponent<RawImage>().texture?.width == 8));
+            lock (server.State)
+            {
+                var url = S(server.User("1")["headImg"]);
+                Assert.Equal(url, Singleton<PlayerMa>.I.user.headImg);
+                Assert.Equal(6, new Texture2D(2, 2) is var t && t.LoadImage(server.Files[new Uri(url).AbsolutePath]) ? t.height : 0);
+            }
             Click("UISelfSet/mBtnBack");
 
             Click("UIMainBottom/mBottom/mBtnDiscover");
@@ -167,7 +175,7 @@ namespace Game.Tests
             ConsoleView.Execute("pick " + File("post.png", Png(8, 8)));
             Assert.True(Until(() => ConsoleView.Find("UIPublish/mDropContent/mChooseContent/0") != null));
             Engine.Run(30);
-            lock (server.State) Assert.Single(server.Requests, r => r.Path == "/api/userInfoUpd");
+            lock (server.State) Assert.Single(server.Requests, r => r.Path == "/api/userInfoUpd" && r.Files.Count > 0);
         }
 
         [Fact]
