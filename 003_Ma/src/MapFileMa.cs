@@ -111,9 +111,9 @@ public class MapFileMa : Singleton<MapFileMa> {
             }
         }
 
-        // A new guid is made on every call; it is sent as a form field and used to match the
-        // response to this pack.
-        string guid = System.Guid.NewGuid().ToString();
+        // The guid is sent as a form field and used to match the response to this pack; a pack that
+        // replaces an unfinished one keeps its guid, so the request already sent still finds it.
+        string guid = isPack ? packHTTPs[idx].guid : System.Guid.NewGuid().ToString();
 
         ModelHTTPPack pack = new ModelHTTPPack();
         pack.guid = guid;

@@ -16,5 +16,12 @@ public class MapInteractionSuperman : MonoBehaviour
     /// </summary>
     public void LongPressSus()
     {
+        // A superman's finger held on a shop logo counts towards the logo's long press.
+        RaycastHit hit;
+        if (Input.touchCount == 1 && Singleton<PlayerMa>.I.IsSuperman()
+            && Physics.Raycast(main.camera.ScreenPointToRay(Input.touches[0].position), out hit, 10000f, main.buildLogoLayer))
+        {
+            hit.collider.GetComponent<MapLogo>()?.LongKeySus();
+        }
     }
 }

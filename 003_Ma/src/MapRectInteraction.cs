@@ -320,9 +320,8 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 			ReleaseAllAreaLogo();
 			return;
 		}
-		// While the map is still in its default state the refresh is queued and run once after the
-		// next rebuild finishes.
-		if (ma.state == EMapState.Default)
+		// While a rebuild is running the refresh is queued and run once after it finishes.
+		if (ma.state == EMapState.GenerateMap)
 		{
 			queueCount = 1;
 			return;

@@ -92,7 +92,7 @@ public class UICMyStoreRow : MonoBehaviour
         // Cleared on refresh so a reused row does not act on a download started for the previous
         // shop.
         isCenterStore = false;
-        mTitle.text = store.store_name + "({" + StringTool.SubstringMaxLen(store.address, 1, "...") + "})";
+        mTitle.text = store.store_name + "(" + StringTool.SubstringMaxLen(store.address, 10, "...") + ")";
         Debug.Log(store.android_ab_file);
     }
 }

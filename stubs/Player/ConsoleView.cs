@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -14,7 +15,8 @@ namespace Player
     public static class ConsoleView
     {
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
-            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit";
+            + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | quit"
+            + " | tap <x> <y> | press <x> <y> [<seconds>] | drag <x1> <y1> <x2> <y2> [<seconds>] | pinch <x> <y> <from> <to> [<seconds>]";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -25,7 +27,7 @@ namespace Player
                 if (path == name) return screen;
                 if (path.StartsWith(name + "/"))
                 {
-                    var t = screen.transform.Find(path.Substring(name.Length + 1));
+                    var t = Child(screen.transform, path.Substring(name.Length + 1));
                     if (t != null) return t.gameObject;
                 }
             }
@@ -33,6 +35,25 @@ namespace Player
         }
 
         static string Name(GameObject screen) => screen.name.Replace("(Clone)", "");
+
+        /// <summary>The child at a path of names, where "name#N" is the N-th child of that name (as Show prints
+        /// children whose names repeat).</summary>
+        static Transform Child(Transform t, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                var m = Regex.Match(part, @"^(.*)#(\d+)$");
+                var name = m.Success ? m.Groups[1].Value : part;
+                t = t?.Cast<Transform>().Where(c => c.name == name).Skip(m.Success ? int.Parse(m.Groups[2].Value) - 1 : 0).FirstOrDefault();
+            }
+            return t;
+        }
+
+        static string Numbered(Transform c)
+        {
+            int n = c.parent.Cast<Transform>().TakeWhile(x => x != c).Count(x => x.name == c.name) + 1;
+            return n == 1 ? c.name : c.name + "#" + n;
+        }
 
         /// <summary>The active screens, lowest layer first, in sibling order.</summary>
         public static IEnumerable<GameObject> Screens()
@@ -52,6 +73,18 @@ namespace Player
         public static string Show()
         {
             var sb = new StringBuilder();
+            // The scene's objects that a touch reaches (a collider on something drawn) where the main camera shows them.
+            var camera = Camera.main;
+            var touchable = camera == null ? new string[0] : UnityEngine.Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && c.GetComponentInChildren<Renderer>() != null)
+                .Select(c => (c.name, p: camera.WorldToScreenPoint(c.transform.position)))
+                .Where(o => o.p.z > 0 && o.p.x >= 0 && o.p.y >= 0 && o.p.x <= Screen.width && o.p.y <= Screen.height)
+                .Select(o => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", o.p.x, o.p.y, o.name)).ToArray();
+            // The map's view: its centre and zoom level.
+            if (UnityEngine.Object.FindObjectOfType<TencentMap.API.MapController>() is TencentMap.API.MapController map)
+                touchable = touchable.Prepend(string.Format(CultureInfo.InvariantCulture, "  [map] {0:F5},{1:F5} zoom {2}",
+                    map.GetCoordinate().latitude, map.GetCoordinate().lontitude, map.GetZoomLevel())).ToArray();
+            if (touchable.Length > 0) sb.AppendLine("== scene").AppendLine(string.Join(Environment.NewLine, touchable));
             foreach (var screen in Screens())
             {
                 sb.Append("== ").Append(Name(screen));
@@ -66,12 +99,19 @@ namespace Player
         {
             foreach (Transform c in t)
             {
-                if (!c.gameObject.activeInHierarchy) continue;
-                var p = path + "/" + c.name;
+                if (!c.gameObject.activeInHierarchy || OffScreen(c)) continue;
+                var p = path + "/" + Numbered(c);
                 var line = Line(c.gameObject);
                 if (line != null) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
                 if (c.GetComponent<InputField>() == null) Describe(c, p, sb);
             }
+        }
+
+        /// <summary>Parked a screen or more beyond the screen's edges, where nobody sees it.</summary>
+        static bool OffScreen(Transform t)
+        {
+            var d = t.position - TorroNia.UIMa.UIRoot.transform.position;
+            return Math.Abs(d.x) > 1.5f * Screen.width || Math.Abs(d.y) > 1.5f * Screen.height;
         }
 
         static string Line(GameObject go)
@@ -113,12 +153,36 @@ namespace Player
 
         public static void Toggle(GameObject go, bool on) => go.GetComponent<Toggle>().isOn = on;
 
+        /// <summary>Fingers on the screen (pixels from the bottom left) for the given time, each moving evenly from its
+        /// start to its end point, then lifted; the first finger also moves the mouse, as on a phone.</summary>
+        public static void Touch(float seconds, params (Vector2 from, Vector2 to)[] fingers)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Time.fixedStep));
+            for (int f = 0; f <= frames; f++)
+            {
+                var touches = fingers.Select(p => new UnityEngine.Touch
+                {
+                    position = Vector2.Lerp(p.from, p.to, (float)f / frames),
+                    phase = f == 0 ? TouchPhase.Began : f == frames ? TouchPhase.Ended : p.from == p.to ? TouchPhase.Stationary : TouchPhase.Moved,
+                }).ToArray();
+                Input.SetTouches(touches);
+                Input.SetMouse(touches[0].position, f < frames);
+                Engine.Run(1, Program.paced);
+            }
+        }
+
+        static float Number(string[] parts, int i, float otherwise) =>
+            parts.Length > i ? float.Parse(parts[i], CultureInfo.InvariantCulture) : otherwise;
+
+        static Vector2 Point(string[] parts, int i) =>
+            parts.Length > i + 1 ? new Vector2(Number(parts, i, 0), Number(parts, i + 1, 0)) : throw new ArgumentException("a screen position is x y");
+
         /// <summary>Carries out one typed command; the answer to print, or null.</summary>
         public static string Execute(string line)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) return null;
-            var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            var parts = line.Split(new[] { ' ' }, Regex.IsMatch(line, @"^(tap|press|drag|pinch) ") ? 7 : 3, StringSplitOptions.RemoveEmptyEntries);
             GameObject Target()
             {
                 var go = parts.Length > 1 ? Find(parts[1]) : null;
@@ -139,6 +203,20 @@ namespace Player
                 case "native":
                     var call = (parts.Length > 2 ? parts[2] : "").Split(new[] { ' ' }, 2);
                     com.unity3d.player.UnityPlayer.UnitySendMessage(parts[1], call[0], call.Length > 1 ? call[1] : "");
+                    return null;
+                case "tap":
+                    Touch(0, (Point(parts, 1), Point(parts, 1)));
+                    return null;
+                case "press":
+                    Touch(Number(parts, 3, 2), (Point(parts, 1), Point(parts, 1)));
+                    return null;
+                case "drag":
+                    Touch(Number(parts, 5, 0.5f), (Point(parts, 1), Point(parts, 3)));
+                    return null;
+                case "pinch":
+                    var centre = Point(parts, 1);
+                    Vector2 from = new Vector2(Number(parts, 3, 0) / 2, 0), to = new Vector2(Number(parts, 4, 0) / 2, 0);
+                    Touch(Number(parts, 5, 1), (centre - from, centre - to), (centre + from, centre + to));
                     return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);

@@ -1,6 +1,9 @@
 // Stand-in for the Unity player's scenes: builds each scene's root objects in code (scenes are not written as
 // files), the way the boot scene and the "Game" scene hold them on the phone.
+using System.Collections.Generic;
 using System.IO;
+using DigitalRubyShared;
+using TencentMap.API;
 using TorroNia;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,6 +20,8 @@ namespace Player
             Application.dataPath = Path.Combine(projectRoot, "Assets");
             SceneManager.builders["Boot"] = () => BuildBoot();
             SceneManager.builders["Game"] = () => { };
+            SceneManager.builders["BaseMap"] = () => BuildBaseMap();
+            SceneManager.builders["MapBuild"] = () => BuildMapBuild();
         }
 
         /// <summary>The boot scene: GameInit with the UI canvas and the objects the flow finds by type or by
@@ -52,17 +57,89 @@ namespace Player
             Add<VersionCheckMa>(root);
             Add<MapDelayMa>(root);
             Add<AverageInstance>(root);
+            // The map's pooled prefabs: the shop logo (on layer BuildLogo, where the map's taps look) and the area point.
+            var logo = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/MapBuildLogo.prefab"));
+            logo.layer = LayerMask.NameToLayer("BuildLogo");
+            Add<PoolMonoMa>(root).prepare = new List<PoolMonoMa.PoolDic>
+            {
+                new PoolMonoMa.PoolDic { name = Data.WuConstant.MapBuildLogo, go = logo },
+                new PoolMonoMa.PoolDic { name = Data.WuConstant.UICAreaPoint, go = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/UICAreaPoint.prefab")) },
+            };
             root.SetActive(true);
             // The iPhone's native side tells the game that it runs iOS 13 or later (Apple sign-in).
             if (Application.platform == RuntimePlatform.IPhonePlayer) com.unity3d.player.UnityPlayer.UnitySendMessage("IOSSDK", "OnIOSSystem13", "true");
             return game;
         }
 
-        static void Add<T>(GameObject parent) where T : Component
+        /// <summary>The map scene "BaseMap" (JOBS.md S7): the Tencent map and the rig of its camera, the map's
+        /// interaction objects with their inspector values (zoom levels and the detail shown at each), the gestures,
+        /// the ground (layer Floor) and the map's scene references.</summary>
+        public static MapInteraction BuildBaseMap()
+        {
+            var map = new GameObject("Map").AddComponent<MapController>();
+            var camera = new GameObject("MapCamera");
+            camera.tag = "MainCamera";
+            camera.transform.SetParent(new GameObject("MapCameraRig").transform, false);
+            map.mapCamera = camera.AddComponent<Camera>();
+            camera.AddComponent<IMapCamera>();
+            var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Floor") }.AddComponent<BoxCollider>();
+            floor.size = new Vector3(4e7f, 1, 4e7f);
+            floor.center = new Vector3(0, -0.5f, 0);
+            var info = new GameObject("MapInfo").AddComponent<MapInfo>();
+            info.recycleShopPos = new GameObject("RecycleShopPos").transform;
+            info.recycleShopPos.position = new Vector3(0, -100000, 0);
+            info.mapModifyLogo = new GameObject("MapModifyLogo");
+            info.mapModifyLogo.SetActive(false);
+            info.mapModifyLogo.AddComponent<MapModifyLogo>();
+            new GameObject("MapSceneInfo").AddComponent<MapSceneInfo>();
+            var fingers = new GameObject("Fingers");
+            fingers.SetActive(false);
+            fingers.AddComponent<FingersScript>();
+
+            var root = new GameObject("MapInteraction");
+            root.SetActive(false);
+            var main = root.AddComponent<MapInteraction>();
+            main.gestureGO = fingers;
+            main.scaleSpeed = 12;
+            main.mapTreeInter = root.AddComponent<MapRectInteraction>();
+            main.mapTreeInter.mapController = map;
+            main.mapTreeInter.mainCamera = map.mapCamera;
+            main.mapTreeInter.pointParent = root.transform;
+            main.mapTreeInter.isScreenAutoSplit = true;
+            main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.None, minLevel = 0, maxLevel = 12, size = 1000000 });
+            main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.Street, minLevel = 13, maxLevel = 15, size = 100000 });
+            main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.Point, minLevel = 16, maxLevel = 20, size = 10000 });
+            (main.pcOperation = root.AddComponent<MapInteractionPC>()).main = main;
+            (main.phoneOperation = root.AddComponent<MapInteractionPhone>()).main = main;
+            (main.supermanOperation = root.AddComponent<MapInteractionSuperman>()).main = main;
+            root.SetActive(true);
+            return main;
+        }
+
+        /// <summary>The shop scene "MapBuild" (JOBS.md S8): MapBuild with the ground, the camera that looks at the
+        /// place where the shop's model is set, and the material the model gets.</summary>
+        public static MapBuild BuildMapBuild()
+        {
+            var root = new GameObject("MapBuild");
+            root.SetActive(false);
+            var build = root.AddComponent<MapBuild>();
+            build.floor = new GameObject("Floor").transform;
+            build.buildSetPos = new GameObject("BuildSetPos").transform;
+            var camera = new GameObject("BuildCamera");
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0, 2, -6);
+            camera.transform.rotation = Quaternion.LookRotation(new Vector3(0, -1.5f, 6));
+            build.buildCamera = camera.AddComponent<Camera>();
+            build.mat = new Material(Shader.Find("Custom/map_building_surface_shader"));
+            root.SetActive(true);
+            return build;
+        }
+
+        static T Add<T>(GameObject parent) where T : Component
         {
             var go = new GameObject(typeof(T).Name);
             go.transform.SetParent(parent.transform, false);
-            go.AddComponent<T>();
+            return go.AddComponent<T>();
         }
     }
 }

@@ -104,8 +104,8 @@ namespace ServerStub
                     new JsonObject { ["log"] = S(User(r.Me)["longitude"]), ["lat"] = S(User(r.Me)["latitude"]) }, User(r.Me))),
                 ["map /api/search"] = r => Ok(Each("id:i name code prov_code", List("regions").Where(x => S(x["level"]) == r.Get("method_name")
                     && (r.Get("method_name") == "province" || S(x["prov_code"]) == r.Get("code"))))),
-                ["map /api/getsearch"] = r => Ok(Each(CouponShape, List("coupons").Where(c => S(c["name"]).Contains(r.Get("content"))))),
-                ["map /api/getmch"] = r => Ok(Coupons(r)),
+                ["map /api/getsearch"] = r => Ok(Pick(CouponShape.Replace(":i", ""), List("coupons").FirstOrDefault(c => S(c["name"]).Contains(r.Get("content"))))),
+                ["map /api/getmch"] = r => Ok(Pick(CouponShape.Replace(":i", ""), Where("coupons", "mch_id", r.Get("mch_id")).FirstOrDefault())),
                 ["map /api/gps"] = r =>
                 {
                     var shop = Where("shops", "id", r.Get("id")).FirstOrDefault();

@@ -13,12 +13,12 @@ namespace UnityEngine
     /// Builds prefab assets from view files. A view file stands in for a prefab: line 1 names the components on the
     /// root (the root is named after the file); each further line, indented two spaces a level, is a child:
     /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; fields set on the last
-    /// component; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
+    /// component, a vector written "x y"; the text goes to its Text; off = inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
     /// filled the same way; a list or array field takes the children of the child named after it, or, for assets,
     /// <c>[field=N]</c> gives N blank ones. Fields of engine components are filled only
-    /// from children that the file names.
+    /// from children (else siblings, as a toggle's group) that the file names.
     /// </summary>
     public static class Views
     {
@@ -121,8 +121,15 @@ namespace UnityEngine
             var p = f == null ? t.GetProperty(name) : null;
             var type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException($"view: {t.Name} has no {name}");
             object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value))
-                : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+                : type == typeof(Vector2) || type == typeof(Vector3) ? Vector(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+        }
+
+        /// <summary>A vector written "x y" or "x y z": "[anchoredPosition=0 -4000]".</summary>
+        static object Vector(Type type, string value)
+        {
+            var n = value.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
         }
 
         /// <summary>A list or array of n blank assets (sprites, textures, ...): "[iconSpr=4]".</summary>
@@ -193,7 +200,7 @@ namespace UnityEngine
                 foreach (var p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
                 {
                     if (!p.CanWrite || !p.CanRead || !IsRef(p.PropertyType) || p.GetIndexParameters().Length > 0 || p.Name == "gameObject" || p.Name == "transform") continue;
-                    var child = node.transform.Find(p.Name);
+                    var child = node.transform.Find(p.Name) ?? node.transform.parent?.Find(p.Name);
                     if (child == null) continue;
                     p.SetValue(c, p.PropertyType == typeof(GameObject) ? child.gameObject : typeof(Transform).IsAssignableFrom(p.PropertyType) ? child : child.GetComponent(p.PropertyType));
                 }

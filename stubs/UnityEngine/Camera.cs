@@ -40,11 +40,13 @@ namespace UnityEngine
             return transform.position + transform.rotation * l;
         }
 
-        /// <summary>The ray starts on the near plane.</summary>
+        /// <summary>The ray starts on the near plane; its direction comes from the rotation, so that it stays exact far
+        /// from the world origin.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
             var origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
+            var local = new Vector3((position.x / pixelWidth * 2 - 1) * HalfHeight * aspect, (position.y / pixelHeight * 2 - 1) * HalfHeight, 1);
+            return new Ray(origin, orthographic ? transform.forward : transform.rotation * local);
         }
 
         /// <summary>World to camera space, where the camera looks down -z (OpenGL's convention, as Unity).</summary>

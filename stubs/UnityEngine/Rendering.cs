@@ -33,6 +33,9 @@ namespace UnityEngine
 
         public Material(Shader shader) { this.shader = shader; }
 
+        // A blank material, as a view file gives a renderer ("[sharedMaterials=1]").
+        Material() { }
+
         public Material(Material source)
         {
             shader = source.shader;

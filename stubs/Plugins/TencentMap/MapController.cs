@@ -1,4 +1,8 @@
-// Stand-in for the Tencent Map SDK's map view: settings kept, coordinates mapped by a plain Web-Mercator projection.
+// Stand-in for the Tencent Map SDK's map view: no tiles are drawn; the view it is asked for (centre, zoom level,
+// rotation) is where it puts the map camera's rig, and coordinates map to the ground (y = 0) in Web-Mercator metres
+// from the first centre it was given, at the scale of 256-pixel tiles (one screen height covers Screen.height
+// pixels of the zoom level). The camera looks straight down, as the map's code projects screen points to the
+// ground at the camera's height; the tilt (overlooking) is kept as a value.
 using System;
 using TencentMap.CoordinateSystem;
 using UnityEngine;
@@ -9,22 +13,40 @@ namespace TencentMap.API
     {
         const double EarthRadius = 6378137;
 
-        // The coordinate at the world origin: the centre as last set; MoveOffset pans the centre within this frame.
+        /// <summary>The map camera; the controller moves its parent (the rig), the camera sits at the rig's origin.</summary>
+        public Camera mapCamera;
+
+        // The world origin is the first centre set; the centre moves within that frame.
         Coordinate origin, centre;
+        bool hasOrigin;
         double zoomLevel = 16, rotation, overlooking;
         int mapStyle;
         bool buildingEnabled = true;
 
         public Coordinate GetCoordinate() => centre;
 
-        public void SetCoordinate(Coordinate coordinate) => origin = centre = coordinate;
+        public void SetCoordinate(Coordinate coordinate)
+        {
+            if (!hasOrigin) origin = coordinate;
+            hasOrigin = true;
+            centre = coordinate;
+            PlaceCamera();
+        }
 
         public double GetZoomLevel() => zoomLevel;
 
-        public void SetZoomLevel(double level) => zoomLevel = level;
+        public void SetZoomLevel(double level)
+        {
+            zoomLevel = level;
+            PlaceCamera();
+        }
 
         /// <summary>Moves the centre by world units east (x) and north (y).</summary>
-        public void MoveOffset(float x, float y) => centre = ToCoordinate(ConvertCoordinateToWorld(centre) + new Vector3(x, 0, y));
+        public void MoveOffset(float x, float y)
+        {
+            centre = ToCoordinate(ConvertCoordinateToWorld(centre) + new Vector3(x, 0, y));
+            PlaceCamera();
+        }
 
         /// <summary>x east, z north; 1 world unit = 1 Web-Mercator metre from the origin.</summary>
         public Vector3 ConvertCoordinateToWorld(Coordinate coordinate) =>
@@ -39,7 +61,11 @@ namespace TencentMap.API
 
         public bool DidRender() => true;
 
-        public void RotateDelta(double degrees) => rotation = ((rotation + degrees) % 360 + 360) % 360;
+        public void RotateDelta(double degrees)
+        {
+            rotation = ((rotation + degrees) % 360 + 360) % 360;
+            PlaceCamera();
+        }
 
         public double GetRotation() => rotation;
 
@@ -53,6 +79,18 @@ namespace TencentMap.API
 
         /// <summary>No buildings are drawn here, so there is nothing to hide.</summary>
         public void HidePartialBuilding(Coordinate coordinate, int width, int height) { }
+
+        /// <summary>The rig looks down at the centre, turned by the rotation, from the height at which the screen
+        /// height spans the zoom level's metres.</summary>
+        void PlaceCamera()
+        {
+            if (mapCamera == null || mapCamera.transform.parent == null) return;
+            var rig = mapCamera.transform.parent;
+            double metres = Screen.height * 2 * Math.PI * EarthRadius / 256 / Math.Pow(2, zoomLevel);
+            float distance = (float)(metres / 2 / Math.Tan(mapCamera.fieldOfView * Math.PI / 360));
+            rig.rotation = Quaternion.Euler(90, (float)rotation, 0);
+            rig.position = ConvertCoordinateToWorld(centre) - rig.forward * distance;
+        }
 
         static double MercatorX(Coordinate c) => EarthRadius * c.lontitude * Math.PI / 180;
 
