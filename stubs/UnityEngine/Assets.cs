@@ -22,7 +22,8 @@ namespace UnityEngine
     /// itself when it bears the field's name), or, for assets,
     /// <c>[field=N]</c> gives N blank ones; <c>[field=name]</c> on a component or GameObject field or property points it
     /// at the object of that name in the file, <c>[field=null]</c> leaves it empty. Fields of engine components are
-    /// filled only from children that the file names. <c>[sizeDelta=400 400]</c> sets a vector.
+    /// filled only from children (else siblings, as a toggle's group) that the file names. A vector is written "x y"
+    /// or "x y z": <c>[sizeDelta=400 400]</c>.
     /// </summary>
     public static class Views
     {
@@ -150,10 +151,16 @@ namespace UnityEngine
                 });
                 return;
             }
-            var xy = type == typeof(Vector2) ? value.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray() : null;
-            object v = xy != null ? new Vector2(xy[0], xy[1]) : type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
-                : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            object v = type.IsEnum ? Enum.Parse(type, value) : type.IsArray || type.IsGenericType ? Placeholders(type, int.Parse(value), name)
+                : type == typeof(Vector2) || type == typeof(Vector3) ? Vector(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+        }
+
+        /// <summary>A vector written "x y" or "x y z": "[anchoredPosition=0 -4000]".</summary>
+        static object Vector(Type type, string value)
+        {
+            var n = value.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
         }
 
         /// <summary>A list or array of n blank assets (sprites, textures, ...): "[iconSpr=4]", named iconSpr0 ... iconSpr3.</summary>
@@ -228,7 +235,7 @@ namespace UnityEngine
                 foreach (var p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
                 {
                     if (!p.CanWrite || !p.CanRead || !IsRef(p.PropertyType) || p.GetIndexParameters().Length > 0 || p.Name == "gameObject" || p.Name == "transform") continue;
-                    var child = node.transform.Find(p.Name);
+                    var child = node.transform.Find(p.Name) ?? node.transform.parent?.Find(p.Name);
                     if (child == null) continue;
                     p.SetValue(c, p.PropertyType == typeof(GameObject) ? child.gameObject : typeof(Transform).IsAssignableFrom(p.PropertyType) ? child : child.GetComponent(p.PropertyType));
                 }
