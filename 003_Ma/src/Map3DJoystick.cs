@@ -18,21 +18,21 @@ public class Map3DJoystick : MonoBehaviour
 
         EasyJoystick.On_JoystickMove += OnJoystickMove;
         EasyJoystick.On_JoystickMoveEnd += OnJoystickMoveEnd;
-        EasyJoystick.On_JoystickMoveEnd += OnJoystickMoveStart;
+        EasyJoystick.On_JoystickMoveStart += OnJoystickMoveStart;
     }
 
     private void OnDisable()
     {
         EasyJoystick.On_JoystickMove -= OnJoystickMove;
         EasyJoystick.On_JoystickMoveEnd -= OnJoystickMoveEnd;
-        EasyJoystick.On_JoystickMoveEnd -= OnJoystickMoveStart;
+        EasyJoystick.On_JoystickMoveStart -= OnJoystickMoveStart;
     }
 
     private void OnDestroy()
     {
         EasyJoystick.On_JoystickMove -= OnJoystickMove;
         EasyJoystick.On_JoystickMoveEnd -= OnJoystickMoveEnd;
-        EasyJoystick.On_JoystickMoveEnd -= OnJoystickMoveStart;
+        EasyJoystick.On_JoystickMoveStart -= OnJoystickMoveStart;
     }
 
     /// <summary>

@@ -80,6 +80,12 @@ namespace Player
                 .Select(c => (c.name, p: camera.WorldToScreenPoint(c.transform.position)))
                 .Where(o => o.p.z > 0 && o.p.x >= 0 && o.p.y >= 0 && o.p.x <= Screen.width && o.p.y <= Screen.height)
                 .Select(o => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", o.p.x, o.p.y, o.name)).ToArray();
+            // The controls on the scene's own canvases (not the game's screens).
+            var root = TorroNia.UIMa.UIRoot;
+            touchable = touchable.Concat(UnityEngine.Object.FindObjectsOfType<Graphic>()
+                .Where(g => g.raycastTarget && g.canvas != null && (root == null || !g.transform.IsChildOf(root.transform)))
+                .Select(g => Handler(g.gameObject)).Where(h => h != null).Distinct()
+                .Select(h => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", h.transform.position.x, h.transform.position.y, h.name))).ToArray();
             // The map's view: its centre and zoom level.
             if (UnityEngine.Object.FindObjectOfType<TencentMap.API.MapController>() is TencentMap.API.MapController map)
                 touchable = touchable.Prepend(string.Format(CultureInfo.InvariantCulture, "  [map] {0:F5},{1:F5} zoom {2}",
@@ -158,6 +164,11 @@ namespace Player
         public static void Touch(float seconds, params (Vector2 from, Vector2 to)[] fingers)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / Time.fixedStep));
+            // As the event system: the first finger presses the UI under it, drags it while moving, releases it and
+            // clicks it when lifted over it.
+            var data = new PointerEventData(EventSystem.current) { position = fingers[0].from };
+            var pressed = Pressable(fingers[0].from);
+            if (pressed != null) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerDownHandler);
             for (int f = 0; f <= frames; f++)
             {
                 var touches = fingers.Select(p => new UnityEngine.Touch
@@ -167,8 +178,30 @@ namespace Player
                 }).ToArray();
                 Input.SetTouches(touches);
                 Input.SetMouse(touches[0].position, f < frames);
+                data.position = touches[0].position;
+                if (pressed != null && f > 0 && touches[0].phase == TouchPhase.Moved) ExecuteEvents.Execute(pressed, data, ExecuteEvents.dragHandler);
                 Engine.Run(1, Program.paced);
             }
+            if (pressed == null) return;
+            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+            if (Pressable(fingers[0].to) == pressed) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>What a finger presses at a screen point: the nearest object with a pointer handler above the
+        /// topmost UI graphic there.</summary>
+        static GameObject Pressable(Vector2 point)
+        {
+            var hits = new List<RaycastResult>();
+            foreach (var raycaster in UnityEngine.Object.FindObjectsOfType<GraphicRaycaster>().OrderByDescending(r => r.GetComponent<Canvas>().sortingOrder))
+                if (hits.Count == 0) raycaster.Raycast(new PointerEventData(EventSystem.current) { position = point }, hits);
+            return hits.Count > 0 ? Handler(hits[0].gameObject) : null;
+        }
+
+        static GameObject Handler(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.GetComponent<IPointerDownHandler>() != null || t.GetComponent<IPointerClickHandler>() != null) return t.gameObject;
+            return null;
         }
 
         static float Number(string[] parts, int i, float otherwise) =>

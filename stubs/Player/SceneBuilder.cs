@@ -22,6 +22,7 @@ namespace Player
             SceneManager.builders["Game"] = () => { };
             SceneManager.builders["BaseMap"] = () => BuildBaseMap();
             SceneManager.builders["MapBuild"] = () => BuildMapBuild();
+            SceneManager.builders["3DMapPerson"] = () => Build3DMapPerson();
         }
 
         /// <summary>The boot scene: GameInit with the UI canvas and the objects the flow finds by type or by
@@ -106,6 +107,7 @@ namespace Player
             main.mapTreeInter.mainCamera = map.mapCamera;
             main.mapTreeInter.pointParent = root.transform;
             main.mapTreeInter.isScreenAutoSplit = true;
+            main.mapTreeInter.curMapInfo = new MapLevelInfo();
             main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.None, minLevel = 0, maxLevel = 12, size = 1000000 });
             main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.Street, minLevel = 13, maxLevel = 15, size = 100000 });
             main.mapTreeInter.infos.Add(new MapLevelInfo { levelType = EMapLevel.Point, minLevel = 16, maxLevel = 20, size = 10000 });
@@ -133,6 +135,72 @@ namespace Player
             build.mat = new Material(Shader.Find("Custom/map_building_surface_shader"));
             root.SetActive(true);
             return build;
+        }
+
+        /// <summary>The 3D walk "3DMapPerson" (JOBS.md S9): Map3DInit with the map (its content as the SDK draws it:
+        /// tile, grid, region, vector, line, text, label), the person (Invector's controller, tagged Player) with its
+        /// camera behind it, and the operations UI (joysticks, jump, sprint, camera swipe area), all off until
+        /// Map3DInit turns them on; Map3DLoad; and what else the scene holds: a pickup ahead of the person, the ground
+        /// that follows the person, a ball and a walker on the variable joystick.</summary>
+        public static Map3DInit Build3DMapPerson()
+        {
+            var root = new GameObject("Map3DInit");
+            root.SetActive(false);
+            var init = root.AddComponent<Map3DInit>();
+            var load = root.AddComponent<Map3DLoad>();
+            var mat = new Material(Shader.Find("Universal Render Pipeline/Unlit"));
+            init.mapCon = new GameObject("Map");
+            init.mapCon.SetActive(false);
+            load.map = init.mapCon.AddComponent<MapController>();
+            load.parent = init.mapCon.transform;
+            MapPart<Map3DTilePrefab>(load.map).map3DMat = mat;
+            MapPart<Map3DGridTilePrefab>(load.map);
+            MapPart<Map3DRegionPrefab>(load.map).map3DMat = mat;
+            MapPart<Map3DVectorPrefab>(load.map).map3DMat = mat;
+            MapPart<Map3DLinePrefab>(load.map).map3DMat = mat;
+            MapPart<Map3DTextPrefab>(load.map).map3DMat = mat;
+            MapPart<Map3DLabelPrefab>(load.map);
+
+            var player = init.thirdPersonController = new GameObject("Player", typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer)) { tag = "Player" };
+            player.SetActive(false);
+            player.AddComponent<Invector.vCharacterController.vThirdPersonController>();
+            player.AddComponent<Invector.vCharacterController.vThirdPersonInput>();
+            player.AddComponent<Map3DJoystick>();
+            player.AddComponent<Map3DMoveMap>();
+            load.player = player.transform;
+            init.personCamera = new GameObject("PersonCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+            init.personCamera.gameObject.SetActive(false);
+            init.personCamera.transform.SetParent(player.transform, false);
+            init.personCamera.transform.localPosition = new Vector3(0, 3, -6);
+            init.personCamera.transform.localRotation = Quaternion.LookRotation(new Vector3(0, -2, 6));
+            init.personCamera.gameObject.AddComponent<CameraControl>().target = player.transform;
+            init.easyTouch = Object.Instantiate(Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map3D/EasyTouch.prefab")));
+            init.easyTouch.SetActive(false);
+            init.easyTouch.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+
+            var pickup = new GameObject("Pickup", typeof(BoxCollider), typeof(MeshRenderer), typeof(AudioSource));
+            pickup.transform.position = new Vector3(0, 0, 2);
+            pickup.AddComponent<vPickupItem>()._audioClip = AudioClip.Create("pickup", 22050, 1, 44100, false);
+            new GameObject("Ground").AddComponent<FollowPlane>().follow = player.transform;
+            var stick = init.easyTouch.GetComponentInChildren<VariableJoystick>(true);
+            var ball = new GameObject("Ball", typeof(BoxCollider), typeof(MeshRenderer)).AddComponent<JoystickPlayerExample>();
+            ball.transform.position = new Vector3(3, 0, 6);
+            (ball.variableJoystick, ball.rb, ball.speed) = (stick, ball.gameObject.AddComponent<Rigidbody>(), 5);
+            var walker = new GameObject("Walker", typeof(BoxCollider), typeof(MeshRenderer)).AddComponent<MapPersonController>();
+            walker.transform.position = new Vector3(-3, 0, 6);
+            (walker.joystick, walker.body, walker.animator) = (stick, walker.gameObject.AddComponent<Rigidbody>(), walker.gameObject.AddComponent<Animator>());
+            root.SetActive(true);
+            return init;
+        }
+
+        /// <summary>A piece of the map's content, drawn with the map's own material until its script switches it.</summary>
+        static T MapPart<T>(MapController map) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.SetParent(map.transform, false);
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            if (typeof(T) == typeof(Map3DTextPrefab)) go.AddComponent<TextMesh>();
+            return go.AddComponent<T>();
         }
 
         static T Add<T>(GameObject parent) where T : Component

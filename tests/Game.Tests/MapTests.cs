@@ -234,6 +234,62 @@ namespace Game.Tests
             Assert.Null(Singleton<SupermanMapMa>.I.pack);
         }
 
+        static Transform Person => GameObject.FindGameObjectWithTag("Player").transform;
+
+        /// <summary>From the map into the 3D walk, the person dropped on the map's first piece.</summary>
+        void EnterWalk()
+        {
+            EnterMap();
+            Click("UIMap/mBtnMap3D");
+            Assert.True(Until(() => Shows("UIMap3D") && ShowsText("] joystick") && Text("UIMap3D/tetName") != "" && !Shows("UIWaitCircle")), ConsoleView.Show());
+            Assert.Equal(Vector3.zero, Person.position);
+        }
+
+        [Fact]
+        public void MAP11_S9_TheWalkOpensFromTheMapWhereTheJoystickJumpAndSprintMoveThePerson()
+        {
+            EnterWalk();
+            Assert.False(Shows("UIMap"));
+            Assert.Equal(("Ming", "Wuhou Road 5"), (Text("UIMap3D/tetName"), Text("UIMap3D/curPos")));
+            ConsoleView.Execute("drag 200 300 200 450 1");
+            var walked = Person.position;
+            Assert.True(walked.z > 0.5f && Math.Abs(walked.x) < 0.01f, walked.ToString());
+            ConsoleView.Execute("drag 200 300 350 300 1");
+            Assert.True(Person.position.x > walked.x + 0.5f && Math.Abs(Person.position.z - walked.z) < 0.01f, Person.position.ToString());
+
+            ConsoleView.Execute("press 900 300 0.2");
+            Assert.True(Person.position.y > 0.5f);
+            Engine.RunSeconds(1);
+            Assert.Equal(0f, Person.position.y);
+
+            ConsoleView.Execute("tap 900 560");
+            var before = Person.position.z;
+            ConsoleView.Execute("drag 200 300 200 450 1");
+            Assert.True(Person.position.z - before > 2 * (walked.z + 0.1f), Person.position.ToString());
+
+            ConsoleView.Execute("drag 540 1460 740 1460 0.5");
+            Assert.True(Person.eulerAngles.y > 3 && Person.eulerAngles.y < 180, Person.eulerAngles.ToString());
+            Click("UIMap3D/btnBack");
+            Assert.True(Until(() => Shows("UIMap") && !Shows("UIMap3D") && View != null));
+        }
+
+        [Fact]
+        public void X12_X13_X14_X15_ThePickupTheBallTheWalkerTheCameraAndTheGroundFollowTheTouches()
+        {
+            EnterWalk();
+            var camera = Camera.main.transform;
+            var view = camera.position - Person.position;
+            ConsoleView.Execute("drag 200 300 200 450 1");
+            Assert.True(Until(() => GameObject.Find("Pickup") == null));
+            Assert.Equal(new Vector2(Person.position.x, Person.position.z), new Vector2(GameObject.Find("Ground").transform.position.x, GameObject.Find("Ground").transform.position.z));
+            Assert.Equal(view, camera.position - Person.position);
+
+            ConsoleView.Execute("drag 540 300 690 300 0.5");
+            Assert.NotEqual(view, camera.position - Person.position);
+            Assert.True(GameObject.Find("Ball").GetComponent<Rigidbody>().velocity.x > 0);
+            Assert.NotEqual(0f, GameObject.Find("Walker").transform.eulerAngles.y);
+        }
+
         [Fact]
         public void MAP12_TheMapHostsSearchMerchantAndLocationAreAsked()
         {
