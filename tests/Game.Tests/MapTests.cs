@@ -142,6 +142,7 @@ namespace Game.Tests
         {
             EnterMap();
             HeadFor("Tea House");
+            Assert.True(Until(() => ShowsText("] Noodle Bar")));
             ConsoleView.Execute("tap " + Touch("Tea House"));
             Assert.True(Until(() => Shows("UIMapDetail")));
             Assert.Equal(("Tea House", "Noodle Bar"), (Text("UIMapDetail/mTextShopName"), Text("UIMapDetail/mContent/row/mText")));
