@@ -75,9 +75,9 @@ namespace TorroNia
         protected override void Awake()
         {
             base.Awake();
-            // When isMulti is true this object gets no groups and no DontDestroyOnLoad, and
-            // collects no managers here.
-            if (isMulti) {
+            // When isMulti is true, or MaMono removed the object for waking outside its designated
+            // scene, this object gets no groups and no DontDestroyOnLoad, and collects no managers here.
+            if (isMulti || this == null) {
                 return;
             }
             DontDestroyOnLoad(this.gameObject);

@@ -17,7 +17,7 @@ public class TestMapInit : GameFrameWorkMa
 		GameObject.DontDestroyOnLoad(uiCanvas);
 
 		PlayerData.I.Load();
-		ResourcesMa.loadType = TorroNia.PD.ELoadType.Resource;
+		ResourcesMa.loadType = TorroNia.PD.ELoadType.Editor;
 		UIMa.Init(uiCanvas);
 		UIMa.AddUIExtend(new UIHierarchyCycle());
 		UIRegisterCode.InitUIInfo();

@@ -17,7 +17,8 @@ namespace Player
         public const string Help = "commands: show | click <path> | type <path> <text> | toggle <path> on|off | wait <seconds>"
             + " | wechat [<openid> [<nickname>]] | native <GameObject> <method> [<text>] | log [<count>] | web <path>"
             + " | timezone <zone> | camera [<image file>] | save <path> <png file> | pick [<file>] | quit"
-            + " | tap <x> <y> | press <x> <y> [<seconds>] | drag <x1> <y1> <x2> <y2> [<seconds>] | pinch <x> <y> <from> <to> [<seconds>]";
+            + " | tap <x> <y> | press <x> <y> [<seconds>] | drag <x1> <y1> <x2> <y2> [<seconds>] | pinch <x> <y> <from> <to> [<seconds>]"
+            + " | key <key> [<seconds>]";
 
         /// <summary>The object at a path: "Screen/child/..." under the UI layers, or any active object by path.</summary>
         public static GameObject Find(string path)
@@ -62,10 +63,13 @@ namespace Player
             return t;
         }
 
+        /// <summary>The UI manager's root, or the canvas tagged UIRoot of a scene that starts no UI manager (the samples).</summary>
+        static GameObject Root => TorroNia.UIMa.UIRoot != null ? TorroNia.UIMa.UIRoot : GameObject.FindWithTag("UIRoot");
+
         /// <summary>The active screens, lowest layer first, in sibling order.</summary>
         public static IEnumerable<GameObject> Screens()
         {
-            var root = TorroNia.UIMa.UIRoot;
+            var root = Root;
             if (root == null) yield break;
             foreach (Transform layer in root.transform)
             {
@@ -87,10 +91,13 @@ namespace Player
                 .Select(c => (c.name, p: camera.WorldToScreenPoint(c.transform.position)))
                 .Where(o => o.p.z > 0 && o.p.x >= 0 && o.p.y >= 0 && o.p.x <= Screen.width && o.p.y <= Screen.height)
                 .Select(o => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", o.p.x, o.p.y, o.name)).ToArray();
-            // The map's view: its centre and zoom level.
+            // The map's view: its centre, zoom level, rotation and tilt (overlooking).
             if (UnityEngine.Object.FindObjectOfType<TencentMap.API.MapController>() is TencentMap.API.MapController map)
-                touchable = touchable.Prepend(string.Format(CultureInfo.InvariantCulture, "  [map] {0:F5},{1:F5} zoom {2}",
-                    map.GetCoordinate().latitude, map.GetCoordinate().lontitude, map.GetZoomLevel())).ToArray();
+                touchable = touchable.Prepend(string.Format(CultureInfo.InvariantCulture, "  [map] {0:F5},{1:F5} zoom {2} rotation {3:0.#} overlook {4:0.#}",
+                    map.GetCoordinate().latitude, map.GetCoordinate().lontitude, map.GetZoomLevel(), map.GetRotation(), map.GetOverlooking())).ToArray();
+            // The buttons that the scene's scripts draw on the screen (OnGUI), where a tap presses them.
+            touchable = touchable.Concat(GUI.buttons.Select(b => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}",
+                b.position.center.x, Screen.height - b.position.center.y, b.text))).ToArray();
             if (touchable.Length > 0) sb.AppendLine("== scene").AppendLine(string.Join(Environment.NewLine, touchable));
             foreach (var screen in Screens())
             {
@@ -122,7 +129,7 @@ namespace Player
         /// <summary>Parked a screen or more beyond the screen's edges, where nobody sees it.</summary>
         static bool OffScreen(Transform t)
         {
-            var d = t.position - TorroNia.UIMa.UIRoot.transform.position;
+            var d = t.position - Root.transform.position;
             return Math.Abs(d.x) > 1.5f * Screen.width || Math.Abs(d.y) > 1.5f * Screen.height;
         }
 
@@ -268,6 +275,14 @@ namespace Player
                     var centre = Point(parts, 1);
                     Vector2 from = new Vector2(Number(parts, 3, 0) / 2, 0), to = new Vector2(Number(parts, 4, 0) / 2, 0);
                     Touch(Number(parts, 5, 1), (centre - from, centre - to), (centre + from, centre + to));
+                    return null;
+                case "key":
+                    // A key held down for the time given (default one frame), then let go.
+                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), parts.Length > 1 ? parts[1] : "", true);
+                    Input.SetKey(key, true);
+                    Engine.Run(Math.Max(1, (int)Math.Round(Number(parts, 2, 0) / Time.fixedStep)), Program.paced);
+                    Input.SetKey(key, false);
+                    Engine.Run(1, Program.paced);
                     return null;
                 case "help": return Help;
                 default: throw new ArgumentException("unknown command: " + parts[0] + "\n" + Help);

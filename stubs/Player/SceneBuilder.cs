@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DigitalRubyShared;
 using TencentMap.API;
 using TorroNia;
@@ -28,6 +29,9 @@ namespace Player
             SceneManager.builders["TestMinQuick"] = () => new GameObject("TestMinQuick").AddComponent<TestMinQuick>();
             SceneManager.builders["BaseMap"] = () => BuildBaseMap();
             SceneManager.builders["MapBuild"] = () => BuildMapBuild();
+            SceneManager.builders["CameraMovement"] = () => BuildCameraMovement();
+            SceneManager.builders["TestVideo"] = () => BuildTestVideo();
+            SceneManager.builders["TestMapDir"] = () => new GameObject("TestMapDir").AddComponent<TestMapDir>().map = SampleMap();
         }
 
         /// <summary>The boot scene: GameInit with the UI canvas and the objects the flow finds by type or by
@@ -58,16 +62,7 @@ namespace Player
             Add<LogMa>(root);
             Add<DownloadMa>(root);
             Add<VersionCheckMa>(root);
-            Add<MapDelayMa>(root);
-            Add<AverageInstance>(root);
-            // The map's pooled prefabs: the shop logo (on layer BuildLogo, where the map's taps look) and the area point.
-            var logo = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/MapBuildLogo.prefab"));
-            logo.layer = LayerMask.NameToLayer("BuildLogo");
-            Add<PoolMonoMa>(root).prepare = new List<PoolMonoMa.PoolDic>
-            {
-                new PoolMonoMa.PoolDic { name = Data.WuConstant.MapBuildLogo, go = logo },
-                new PoolMonoMa.PoolDic { name = Data.WuConstant.UICAreaPoint, go = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/UICAreaPoint.prefab")) },
-            };
+            AddMapManagers(root);
             root.SetActive(true);
             // The iPhone's native side tells the game that it runs iOS 13 or later (Apple sign-in).
             if (Application.platform == RuntimePlatform.IPhonePlayer) com.unity3d.player.UnityPlayer.UnitySendMessage("IOSSDK", "OnIOSSystem13", "true");
@@ -79,12 +74,9 @@ namespace Player
         /// the ground (layer Floor) and the map's scene references.</summary>
         public static MapInteraction BuildBaseMap()
         {
-            var map = new GameObject("Map").AddComponent<MapController>();
-            var camera = new GameObject("MapCamera");
-            camera.tag = "MainCamera";
-            camera.transform.SetParent(new GameObject("MapCameraRig").transform, false);
-            map.mapCamera = camera.AddComponent<Camera>();
-            camera.AddComponent<IMapCamera>();
+            BuildTestMapInit();
+            var map = MapView();
+            map.mapCamera.gameObject.AddComponent<IMapCamera>();
             var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Floor") }.AddComponent<BoxCollider>();
             floor.size = new Vector3(4e7f, 1, 4e7f);
             floor.center = new Vector3(0, -0.5f, 0);
@@ -119,6 +111,21 @@ namespace Player
             return main;
         }
 
+        /// <summary>The map scene's own boot for a start in it (JOBS.md X2): TestMapInit with the UI canvas prefab and,
+        /// under it, the managers that the map reaches by type. Woken after a start in another scene, it removes itself.</summary>
+        static void BuildTestMapInit()
+        {
+            var root = new GameObject("TestMapInit");
+            root.SetActive(false);
+            root.AddComponent<TestMapInit>().uiCanvasPrefab = Engine.BuildAsset(UICanvas);
+            new GameObject("EventSystem", typeof(EventSystem));
+            Add<Ma.HTTPMa>(root);
+            Add<LocationSDK>(root);
+            Add<Ma.ILRuntimeMa>(root);
+            AddMapManagers(root);
+            root.SetActive(true);
+        }
+
         /// <summary>The shop scene "MapBuild" (JOBS.md S8): MapBuild with the ground, the camera that looks at the
         /// place where the shop's model is set, and the material the model gets.</summary>
         public static MapBuild BuildMapBuild()
@@ -136,6 +143,64 @@ namespace Player
             build.mat = new Material(Shader.Find("Custom/map_building_surface_shader"));
             root.SetActive(true);
             return build;
+        }
+
+        /// <summary>The Tencent map view and the rig of its camera (the main camera).</summary>
+        static MapController MapView()
+        {
+            var map = new GameObject("Map").AddComponent<MapController>();
+            var camera = new GameObject("MapCamera");
+            camera.tag = "MainCamera";
+            camera.transform.SetParent(new GameObject("MapCameraRig").transform, false);
+            map.mapCamera = camera.AddComponent<Camera>();
+            return map;
+        }
+
+        /// <summary>The map of the map samples, centred where they look.</summary>
+        static MapController SampleMap()
+        {
+            var map = MapView();
+            map.SetCoordinate(new TencentMap.CoordinateSystem.Coordinate(39.984150, 116.307500));
+            return map;
+        }
+
+        /// <summary>The Tencent map sample (JOBS.md X7): the map and the house model that its button sets on the map.</summary>
+        static void BuildCameraMovement()
+        {
+            var sample = new GameObject("CameraMovement").AddComponent<CameraMovement>();
+            typeof(CameraMovement).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sample, SampleMap());
+            sample.houseGameObject = new GameObject("House", typeof(MeshRenderer), typeof(BoxCollider));
+            sample.houseGameObject.SetActive(false);
+        }
+
+        /// <summary>The video sample (JOBS.md X8) on the UI canvas: the video player, which plays the file or URL of the
+        /// setting PLAYER_VIDEO, and the picture it plays into.</summary>
+        static void BuildTestVideo()
+        {
+            var screen = new GameObject("TestVideo", typeof(RectTransform));
+            screen.transform.SetParent(UICanvas().transform, false);
+            var sample = screen.AddComponent<TestVideo>();
+            sample.video = new GameObject("video").AddComponent<UnityEngine.Video.VideoPlayer>();
+            sample.video.url = Environment.GetEnvironmentVariable("PLAYER_VIDEO");
+            sample.video.transform.SetParent(screen.transform, false);
+            sample.raw = new GameObject("raw", typeof(RectTransform)).AddComponent<RawImage>();
+            sample.raw.transform.SetParent(screen.transform, false);
+        }
+
+        /// <summary>The managers that the map reaches by type: the queue of its model downloads, the spreader of work
+        /// over frames and the pool of its prefabs.</summary>
+        static void AddMapManagers(GameObject root)
+        {
+            Add<MapDelayMa>(root);
+            Add<AverageInstance>(root);
+            // The map's pooled prefabs: the shop logo (on layer BuildLogo, where the map's taps look) and the area point.
+            var logo = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/MapBuildLogo.prefab"));
+            logo.layer = LayerMask.NameToLayer("BuildLogo");
+            Add<PoolMonoMa>(root).prepare = new List<PoolMonoMa.PoolDic>
+            {
+                new PoolMonoMa.PoolDic { name = Data.WuConstant.MapBuildLogo, go = logo },
+                new PoolMonoMa.PoolDic { name = Data.WuConstant.UICAreaPoint, go = Views.Load(Views.AssetFile("Assets/SollalorAsset/Prefab/Map/UICAreaPoint.prefab")) },
+            };
         }
 
         static T Add<T>(GameObject parent) where T : Component

@@ -123,6 +123,7 @@ namespace ServerStub
                     shop["lnglat"] = r.Get("lnglat");
                     return Ok(new JsonObject());
                 },
+                ["geo /ws/geocoder/v1/"] = Geocoder,
                 ["map /api/userMapList"] = r => Ok(new JsonArray(Where("shops", "mobile", r.Get("shop_phone")).Select(s => (JsonNode)Pick(
                     ShopShape + " dc_image longitude latitude ios_ab_file android_ab_file area mo_type:i",
                     new JsonObject { ["longitude"] = S(s["lnglat"]).Split(',')[0], ["latitude"] = S(s["lnglat"]).Split(',').Last() },
@@ -520,6 +521,33 @@ namespace ServerStub
             double dx = (p[0] - p[1]) * 111.32 * Math.Cos(p[2] * Math.PI / 180);
             double dy = (p[2] - p[3]) * 110.57;
             return Math.Sqrt(dx * dx + dy * dy).ToString("0.0", CultureInfo.InvariantCulture) + "km";
+        }
+
+        /// <summary>The map web service's reverse geocoding: the places of the data within 1 km of "lat,lng", nearest first,
+        /// as POIs when get_poi=1, the nearest one's address as the address; a location off the globe is refused.</summary>
+        JsonNode Geocoder(Request r)
+        {
+            var at = r.Get("location").Split(',');
+            double lat = 0, lng = 0;
+            if (at.Length != 2 || !double.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                || !double.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lng) || Math.Abs(lat) > 90 || Math.Abs(lng) > 180)
+            {
+                return new JsonObject { ["status"] = 310, ["message"] = "请求参数信息有误" };
+            }
+            var here = new JsonObject { ["latitude"] = at[0], ["longitude"] = at[1] };
+            var near = List("places").Select(p => (p, km: double.Parse(Distance(here, p).Replace("km", ""), CultureInfo.InvariantCulture)))
+                .Where(x => x.km <= 1).OrderBy(x => x.km).ToList();
+            return new JsonObject
+            {
+                ["status"] = 0, ["message"] = "query ok", ["result"] = new JsonObject
+                {
+                    ["address"] = near.Count > 0 ? S(near[0].p["address"]) : "",
+                    ["pois"] = new JsonArray(near.Where(x => r.Get("get_poi") == "1").Select(x => (JsonNode)new JsonObject
+                    {
+                        ["title"] = S(x.p["title"]), ["address"] = S(x.p["address"]), ["_distance"] = x.km * 1000,
+                    }).ToArray()),
+                },
+            };
         }
 
         JsonNode UpdFriendInfo(Request r)

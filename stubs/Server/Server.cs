@@ -1,4 +1,5 @@
-// Stand-in for the app's servers: HTTP on 127.0.0.1 for the social API, map API, game-room hosts and file hosts.
+// Stand-in for the app's servers: HTTP on 127.0.0.1 for the social API, map API, game-room hosts and file hosts,
+// and for the map SDK's web service (reverse geocoding).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -239,6 +240,9 @@ namespace ServerStub
                     break;
                 case "shopmap.example":
                     kind = "map";
+                    break;
+                case "apis.map.qq.com":
+                    kind = "geo";
                     break;
                 case "uquestion.gamehost.example":
                 case "ufive.gamehost.example":

@@ -166,7 +166,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame: Start, FixedUpdate, main-thread work, Update, coroutines, Invoke,
-        /// LateUpdate, end of frame, then the queued Destroy calls.</summary>
+        /// LateUpdate, OnGUI, end of frame, then the queued Destroy calls.</summary>
         public static void Frame()
         {
             Time.Advance();
@@ -190,6 +190,8 @@ namespace UnityEngine
                     CallMessage(inv.target, inv.method);
             }
             foreach (var mb in Running().ToArray()) if (!mb.destroyed && mb.enabledFlag) CallMessage(mb, "LateUpdate");
+            GUI.buttons.Clear();
+            foreach (var mb in Running().ToArray()) if (!mb.destroyed && mb.enabledFlag) CallMessage(mb, "OnGUI");
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             FlushDestroy();
         }

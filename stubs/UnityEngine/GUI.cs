@@ -1,5 +1,8 @@
-// Stand-in for Unity's immediate-mode GUI and Gizmos: nothing is drawn and no button is ever pressed;
-// styles keep what they are given.
+// Stand-in for Unity's immediate-mode GUI and Gizmos: nothing is drawn; GUI.Button keeps the buttons of the frame
+// and is pressed by the mouse (or finger) let go over it; the layout buttons are never pressed; styles keep what
+// they are given.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyleState
@@ -15,7 +18,15 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
+        /// <summary>The buttons drawn by this frame's OnGUI calls (positions from the top left of the screen).</summary>
+        public static readonly List<(Rect position, string text)> buttons = new List<(Rect, string)>();
+
+        public static bool Button(Rect position, string text, GUIStyle style)
+        {
+            buttons.Add((position, text));
+            var p = Input.mousePosition;
+            return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(p.x, Screen.height - p.y));
+        }
     }
 
     public static class GUILayout

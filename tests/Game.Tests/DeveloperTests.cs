@@ -14,7 +14,7 @@ using static Game.Tests.TestWorld;
 
 namespace Game.Tests
 {
-    /// <summary>Developer and test entries, samples, device calls, unused helpers (JOBS.md X1, X4, X6, X9, X10,
+    /// <summary>Developer and test entries, samples, device calls, unused helpers (JOBS.md X1, X2, X4, X6–X11,
     /// X17–X21, D1, D5).</summary>
     [Collection("engine")]
     public class DeveloperTests : ServerTest
@@ -37,6 +37,25 @@ namespace Game.Tests
             Engine.Run(1);
             Click("UITestRuntime/mBtn1");
             Assert.True(Shows("UITestRuntime"));
+        }
+
+        [Fact]
+        public void X2_TheMapSceneStartedFirstBootsItselfWithTheTestLoginAndLeavesAnotherStartAlone()
+        {
+            SceneManager.LoadScene("BaseMap");
+            Assert.True(Engine.RunUntil(() => Shows("UIMap") && Text("UIMap/mAddress") == "北京市朝阳区(城市门牌3个)", 10), ConsoleView.Show());
+            lock (server.State) Assert.Contains(server.Requests, r => r.Path == "/index/Testlogin" && r.Get("openid") == "123");
+
+            TestWorld.Reset();
+            var log = Log();
+            // A start in another scene where a manager wakes (as TestMap3DInit in 3DMapPerson), then the map.
+            SceneManager.LoadScene("TestMinQuick");
+            new GameObject("HTTPMa").AddComponent<HTTPMa>();
+            SceneManager.LoadScene("BaseMap");
+            Engine.Run(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<TestMapInit>());
+            Assert.Contains("我只能在BaseMap初始化,程序初始化第一个场景: TestMinQuick", log.ToString());
+            Assert.DoesNotContain("MissingReferenceException", log.ToString());
         }
 
         [Fact]
@@ -91,6 +110,53 @@ namespace Game.Tests
         static string[] Lines(StringWriter log) => log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
 
         [Fact]
+        public void X7_TheMapSampleLogsTheNearestPlaceAndMovesByKeysAndButtonsButLogsNoPlaceWhereNoneIsNear()
+        {
+            var log = Log();
+            SceneManager.LoadScene("CameraMovement");
+            Assert.True(Engine.RunUntil(() => log.ToString().Contains("poiInfo"), 5));
+            Assert.Contains("0, message: query ok, address: 66 North Fourth Ring West Road, Haidian, Beijing, poiInfo: 66 North Fourth Ring West Road, Haidian, Beijing", log.ToString());
+            Assert.Contains("[map] 39.98415,116.30750 zoom 16 rotation 30 overlook 30", ConsoleView.Show());
+            ConsoleView.Execute("key Slash");
+            ConsoleView.Execute("key D 0.5");
+            Assert.Contains("[map] 39.98415,116.30885 zoom 17", ConsoleView.Show());
+            ConsoleView.Execute("tap 130 610");
+            Assert.Contains("[map] 39.99133,116.20480 zoom 17 rotation 0 overlook 37", ConsoleView.Show());
+            Assert.Contains("[touch 540 960] House", ConsoleView.Show());
+
+            TestWorld.Reset();
+            lock (server.State) server.State["places"] = new System.Text.Json.Nodes.JsonArray();
+            log = Log();
+            SceneManager.LoadScene("CameraMovement");
+            bool Asked() { lock (server.State) return server.Requests.Count(r => r.Path == "/ws/geocoder/v1/") == 2; }
+            Assert.True(Engine.RunUntil(Asked, 5));
+            Engine.Run(5);
+            Assert.DoesNotContain("poiInfo", log.ToString());
+        }
+
+        [Fact]
+        public void X8_TheVideoSamplePlaysTheVideoOfTheSettingButNotAFileThatIsNoVideo()
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("PLAYER_VIDEO", MomentsTests.File("clip.mp4", MomentsTests.Mp4(3)));
+                var log = Log();
+                SceneManager.LoadScene("TestVideo");
+                Assert.True(Engine.RunUntil(() => ConsoleView.Show().Contains("TestVideo/video [video 90 frames, playing]"), 5), ConsoleView.Show());
+                Assert.Contains("等待结束", log.ToString());
+
+                Environment.SetEnvironmentVariable("PLAYER_VIDEO", MomentsTests.File("notes.mp4", System.Text.Encoding.UTF8.GetBytes("no video")));
+                SceneManager.LoadScene("TestVideo");
+                Engine.RunSeconds(1);
+                Assert.DoesNotContain("[video", ConsoleView.Show());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PLAYER_VIDEO", null);
+            }
+        }
+
+        [Fact]
         public void X9_TheDragSampleLogsTheClickAndEachPhaseOfADrag()
         {
             SceneManager.LoadScene("TestDragUI");
@@ -118,6 +184,16 @@ namespace Game.Tests
             log = Log();
             Engine.Run(3);
             Assert.Empty(log.ToString());
+        }
+
+        [Fact]
+        public void X11_TheMapMovesWhileTheMouseIsHeldOnly()
+        {
+            SceneManager.LoadScene("TestMapDir");
+            Engine.Run(5);
+            Assert.Contains("[map] 39.98415,116.30750 zoom 16", ConsoleView.Show());
+            ConsoleView.Execute("press 540 960 1");
+            Assert.Contains("[map] 39.98436,116.30777 zoom 16", ConsoleView.Show());
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         /// <summary>A file on this machine for the phone's pickers.</summary>
-        static string File(string name, byte[] data)
+        internal static string File(string name, byte[] data)
         {
             var dir = Directory.CreateDirectory(Application.persistentDataPath + "-media").FullName;
             System.IO.File.WriteAllBytes(Path.Combine(dir, name), data);
@@ -68,7 +68,7 @@ namespace Game.Tests
         static byte[] Png(int width, int height) => new Texture2D(width, height).EncodeToPNG();
 
         /// <summary>An MP4 header only: the movie header box with a timescale of 1000.</summary>
-        static byte[] Mp4(int seconds) => Box("ftyp", Encoding.ASCII.GetBytes("isom"), new byte[4])
+        internal static byte[] Mp4(int seconds) => Box("ftyp", Encoding.ASCII.GetBytes("isom"), new byte[4])
             .Concat(Box("moov", Box("mvhd", new byte[12], Be(1000), Be(seconds * 1000), new byte[80]))).ToArray();
 
         static byte[] Box(string type, params byte[][] body) =>

@@ -1,9 +1,15 @@
-// Stand-in for the Tencent Map SDK's web service, POI creator and easing; reverse geocoding echoes the coordinate.
+// Stand-in for the Tencent Map SDK's web service, POI creator and easing; reverse geocoding asks the map web
+// service's geocoder (answered by the server stand-in through the web redirect).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using TencentMap.CoordinateSystem;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace TencentMap.WebService
 {
@@ -41,12 +47,26 @@ namespace TencentMap.WebService
 
         public static WebServiceManager GetInstance() => instance;
 
-        /// <summary>Answers in the next frame; the address is the coordinate as "latitude,longitude" and no POI is known.</summary>
+        /// <summary>The address at the coordinate and, with SetGetPoi(1), the places around it, from the web service's
+        /// geocoder; answered on the main thread, null when the service can't be reached or gives no result.</summary>
         public void ReverseGeoCoder(RGCOption option, Action<RGCResult> callback)
         {
-            var c = option.coordinate;
-            var address = string.Format(CultureInfo.InvariantCulture, "{0:F6},{1:F6}", c.latitude, c.lontitude);
-            Engine.RunOnMainThread(() => callback(new RGCResult { status = 0, message = "query ok", result = new RGCResultDetail { address = address } }));
+            var url = string.Format(CultureInfo.InvariantCulture, "https://apis.map.qq.com/ws/geocoder/v1/?location={0},{1}&get_poi={2}",
+                option.coordinate.latitude, option.coordinate.lontitude, option.getPoi);
+            Task.Run(() => Ask(url)).ContinueWith(t => Engine.RunOnMainThread(() => callback(t.IsFaulted ? null : t.Result)));
+        }
+
+        static RGCResult Ask(string url)
+        {
+            using var reply = WebRedirect.client.Send(WebRedirect.Request(HttpMethod.Get, url));
+            var json = JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
+            var result = json["result"];
+            if (result == null) return null;
+            return new RGCResult
+            {
+                status = (int)json["status"], message = (string)json["message"],
+                result = new RGCResultDetail { address = (string)result["address"], pois = result["pois"].AsArray().Select(p => new RGCPoi { address = (string)p["address"] }).ToList() },
+            };
         }
     }
 }
