@@ -56,7 +56,10 @@ namespace Game.Tests
         [Fact]
         public void H3_EachTabShowsItsScreenAndHidesTheOthers()
         {
+            Click("UIMainBottom/mBottom/mBtnMessage");
+            Assert.True(Shows("UIMainMessage") && !Shows("UIMain"));
             Click("UIMainBottom/mBottom/mBtnDiscover");
+            Assert.True(Shows("UIMommentsPage") && !Shows("UIMainMessage"));
             Click("UIMainBottom/mBottom/mBtnMe");
             Assert.True(Shows("UIMainMe"));
             Assert.False(Shows("UIMain"));
