@@ -328,6 +328,7 @@ public class MapInteraction : SingletonMono<MapInteraction>
             {
                 UIPopTool.ShowPop("当前地区没有门牌");
                 Debug.Log("县城中没有门牌");
+                UIMa.DisplayUI(EUI.UIWaitCircle, false);
                 return;
             }
         }

@@ -318,6 +318,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 		if (ma.mapCounty.result == null || ma.mapCounty.result.Count == 0)
 		{
 			ReleaseAllAreaLogo();
+			UIMa.DisplayUI(EUI.UIWaitCircle, false);
 			return;
 		}
 		// While a rebuild is running the refresh is queued and run once after it finishes.

@@ -27,9 +27,9 @@ public class UICMessagePL : MonoBehaviour
         if (!scrollView.activeSelf)
         {
             scrollView.SetActive(true);
-            // Nearby users are requested only when FriendNearby is 0; any other value shows the
+            // Nearby users are requested only while FriendNearby is on (1); off shows the
             // location-off popup.
-            if (PlayerData.I.FriendNearby==0)
+            if (PlayerData.I.FriendNearby>0)
             {
                 TorroNia.UIMa.ShowUI(EUI.UIWaitCircle);
                 TorroNia.Singleton<FriendMa>.I.PostNearbyUser(FriendMa.ESex.All, OnGetNearbyInfo);

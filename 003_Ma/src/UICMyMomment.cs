@@ -132,8 +132,8 @@ public class UICMyMomment : BaseILUI
         }
         moment.isMe = true;
         moment.index = index;
-        moment.SetData(scr, images);
         moment.dynamicId = dataScroll.data.dynamic_id + "";
+        moment.SetData(scr, images);
     }
 
     public void InitUI(){

@@ -29,7 +29,7 @@ public class UICRecommendPL : MonoBehaviour
     public void RefreshRecommend()
     {
         InActiveList();
-        if (PlayerData.I.FriendNearby == 0)
+        if (PlayerData.I.FriendNearby > 0)
         {
             TorroNia.Singleton<FriendMa>.I.PostNearbyUser(FriendMa.ESex.All, OnGetNearbyInfo);
         }

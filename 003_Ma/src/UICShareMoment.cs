@@ -442,7 +442,10 @@ public class UICShareMoment : MonoBehaviour
                     images[index] = t;
                     shareImge[index].texture = t;
                     shareImge[index].GetComponent<RectTransform>().sizeDelta = new Vector2(190, 190);
-                    shareImge[index].gameObject.AddComponent<UICImgBtn>().Init(index, images[index]);
+                    UICImgBtn imgBtn = shareImge[index].gameObject.AddComponent<UICImgBtn>();
+                    imgBtn.mTextures = images;
+                    imgBtn.curIndex = index;
+                    imgBtn.Init(index, images[index]);
                 }
             };
         }
@@ -475,7 +478,9 @@ public class UICShareMoment : MonoBehaviour
                 var sizeDelta = new Vector2(oneImgH / t.height * t.width, oneImgH);
                 shareImge[0].GetComponent<RectTransform>().sizeDelta = sizeDelta;
                 //图片按钮挂载脚本
-                shareImge[0].gameObject.AddComponent<UICImgBtn>().Init(0, t);
+                UICImgBtn imgBtn = shareImge[0].gameObject.AddComponent<UICImgBtn>();
+                imgBtn.mTextures = images;
+                imgBtn.Init(0, t);
             }
         }
     }

@@ -108,6 +108,7 @@ public class UICheckVersion : BaseILUI
 	public override void NormalInit()
 	{
 		InitUI();
+		isBackAutoRefresh = false;
 	}
 
 	public override void NormalRefresh()

@@ -135,6 +135,14 @@ namespace Game.Tests
             Assert.Equal((30.64, 104.05), (View.GetCoordinate().latitude, View.GetCoordinate().lontitude));
             Click("UIMapFrontier/mBtnBackLevel");
             Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Chengdu\"")));
+            // A county with no shops says so and leaves no wait circle.
+            Click("UIMapFrontier/mBtnBackLevel");
+            foreach (var place in new[] { "1 [button] \"Beijing\"", "0 [button] \"Beijing City\"", "0 [button] \"Chaoyang\"" })
+            {
+                Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/" + place)));
+                Click("UIMapFrontier/mContent/" + place.Split(' ')[0]);
+            }
+            Assert.True(Until(() => ShowsText("== POP \"当前地区没有门牌\"") && !Shows("UIWaitCircle")));
         }
 
         [Fact]

@@ -279,6 +279,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M7_M9_TheFirstLegacyDetailOpenedDeletesItsOwnMoment()
+        {
+            Discover();
+            MyMoments();
+            Click(Card + "/mBtnDetail");
+            Click("UIMomentDetail/perMoment/mBtnOther");
+            Click("UIMomentDetail/deletePan/btnDelete");
+            Assert.True(Until(() => Moment("First day here") == null));
+        }
+
+        [Fact]
         public void M9_M10_TheCardsDetailOpensTheImageViewerAtTheTappedPicture()
         {
             Discover();
@@ -325,7 +336,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M8_TheLegacyFeedBehindTheDetailLoadsItsTabsAndPages()
+        public void M8_M10_TheLegacyFeedBehindTheDetailLoadsItsTabsAndPagesAndOpensAPhoto()
         {
             Discover();
             MyMoments();
@@ -336,6 +347,13 @@ namespace Game.Tests
             Click("UIMainDiscover/mBtnFriend");
             Assert.True(Until(() => ConsoleView.Find(Row(Legacy, 2)) != null));
             Assert.Equal(("View from the hill", "First day here"), (Text(Legacy + "/mTextInput"), Text(Row(Legacy, 2) + "/mTextInput")));
+            // A legacy card's photo opens the viewer on that photo.
+            var photo = ConsoleView.Find(Legacy + "/mTextInput/mImgPic(Clone)").GetComponent<RawImage>();
+            Assert.True(Until(() => photo.texture != null));
+            Click(Legacy + "/mTextInput/mImgPic(Clone)");
+            Assert.Same(photo.texture, ConsoleView.Find("UIImgPanel/scrollR/content/imgObj(Clone)/img").GetComponent<RawImage>().texture);
+            Click("UIImgPanel/backBtn");
+            Assert.False(Shows("UIImgPanel"));
 
             AddMoments(22);
             Click("UIMainDiscover/mBtnSquare");

@@ -293,14 +293,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void R8_TheNearbyStripShowsOnceNearbyIsAllowedInPrivacy()
+        public void R8_R9_NearbyPeopleAreListedWhileNearbyIsOnInPrivacy()
         {
             Start();
-            WeChat("seed-1", "Ming");
+            WeChat("wx-a", "Ann");
             Click("UIMainBottom/mBottom/mBtnMessage");
             Click("UIMainMessage/plMessage/btnNearbySort");
-            Assert.True(Pops("未开启定位"));
-            Click("UIMainMessage/plMessage/btnNearbySort");
+            const string Person = "UIMainMessage/plMessage/scrollView/nearbyContent/personItem(Clone)#2/texts";
+            Assert.True(Until(() => ConsoleView.Find(Person + "/name1") != null));
+            Assert.Equal("Hong", Text(Person + "/name1"));
+            Click(Person + "/btnImage");
+            Assert.True(Until(() => Shows("UIPersonCard") && Text("UIPersonCard/mID") == "ID: 2"));
+            Click("UIPersonCard/mBtnBack");
+
+            // A friend added from a recommendation's card leaves the recommendations listed.
+            Click("UIMainMessage/mBtnRecommend");
+            const string Item = "UIMainMessage/plRecommend/content/nearbyItem(Clone)#2";
+            Assert.True(Until(() => ConsoleView.Show().Contains(Item + " [button] \"Hong")));
+            Click(Item);
+            Assert.True(Until(() => Shows("UIPersonCard")));
+            Click("UIPersonCard/addBtn/mBtnAddFriend");
+            Assert.True(Pops("添加好友成功"));
+            Assert.True(Until(() => ConsoleView.Show().Contains(Item + " [button] \"Hong")));
+            Assert.DoesNotContain("未开启定位", ConsoleView.Show());
+            Click("UIPersonCard/mBtnBack");
 
             Settings();
             Click("UISet/mBtnRows/privacy");
@@ -308,12 +324,9 @@ namespace Game.Tests
             Click("UISetPrivacy/mBtnBack");
             Click("UISet/mBtnBack");
             Click("UIMainBottom/mBottom/mBtnMessage");
+            Click("UIMainMessage/mBtnMessage");
             Click("UIMainMessage/plMessage/btnNearbySort");
-            const string Person = "UIMainMessage/plMessage/scrollView/nearbyContent/personItem(Clone)/texts";
-            Assert.True(Until(() => ConsoleView.Find(Person + "/name1") != null));
-            Assert.Equal("Hong", Text(Person + "/name1"));
-            Click(Person + "/btnImage");
-            Assert.True(Until(() => Shows("UIPersonCard") && Text("UIPersonCard/mID") == "ID: 2"));
+            Assert.True(Pops("未开启定位"));
         }
 
         [Fact]

@@ -126,6 +126,11 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Shows("UIMessage")));
             Assert.Equal("请打开未知源安装权限", Text("UIMessage/mTitle"));
             Assert.DoesNotContain("[phone]", phone.ToString());
+            // Back on the optional update, the package is not downloaded again.
+            var download = TorroNia.Singleton<APKMa>.I.request;
+            Click("UIMessage/mBtnConfirm");
+            Assert.True(Shows("UICheckVersion"));
+            Assert.Same(download, TorroNia.Singleton<APKMa>.I.request);
         }
 
         [Fact]
