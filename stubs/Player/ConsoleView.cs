@@ -96,7 +96,8 @@ namespace Player
             touchable = touchable.Concat(UnityEngine.Object.FindObjectsOfType<Graphic>()
                 .Where(g => g.raycastTarget && g.canvas != null && (root == null || !g.transform.IsChildOf(root.transform)))
                 .Select(g => Handler(g.gameObject)).Where(h => h != null).Distinct()
-                .Select(h => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", h.transform.position.x, h.transform.position.y, h.name))).ToArray();
+                .Select(h => (h.name, p: ScreenPoint(h.transform)))
+                .Select(h => string.Format(CultureInfo.InvariantCulture, "  [touch {0:F0} {1:F0}] {2}", h.p.x, h.p.y, h.name))).ToArray();
             // The map's view: its centre, zoom level, rotation and tilt (overlooking).
             if (UnityEngine.Object.FindObjectOfType<TencentMap.API.MapController>() is TencentMap.API.MapController map)
                 touchable = touchable.Prepend(string.Format(CultureInfo.InvariantCulture, "  [map] {0:F5},{1:F5} zoom {2} rotation {3:0.#} overlook {4:0.#}",
@@ -115,6 +116,14 @@ namespace Player
             if (GameObject.Find("Reporter") != null) sb.AppendLine("== Reporter (log viewer: log)");
             foreach (var web in WebViews()) sb.AppendLine($"== UniWebView \"{web.Url}\"");
             return sb.ToString();
+        }
+
+        /// <summary>Where a control on a canvas is on the screen, which its root canvas covers.</summary>
+        static Vector2 ScreenPoint(Transform t)
+        {
+            var root = (RectTransform)t.GetComponentInParent<Canvas>().rootCanvas.transform;
+            var local = root.InverseTransformPoint(t.position);
+            return new Vector2((local.x - root.rect.xMin) / root.rect.width * Screen.width, (local.y - root.rect.yMin) / root.rect.height * Screen.height);
         }
 
         /// <summary>The web views shown over the app.</summary>
@@ -187,10 +196,15 @@ namespace Player
         public static void Touch(float seconds, params (Vector2 from, Vector2 to)[] fingers)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / Time.fixedStep));
-            // As the event system: the first finger presses the UI under it, drags it while moving, releases it and
-            // clicks it when lifted over it.
+            // As the event system: the first finger presses the UI under it and, once it has moved past the drag
+            // threshold, begins dragging the nearest drag handler there (which takes the press from any other object:
+            // no click follows a drag); it drags it while moving and ends the drag when lifted, when the object still
+            // pressed is released and clicked if the finger is over it.
             var data = new PointerEventData(EventSystem.current) { position = fingers[0].from };
-            var pressed = Pressable(fingers[0].from);
+            var hit = Hit(fingers[0].from);
+            var pressed = Handler(hit);
+            var dragged = ExecuteEvents.GetEventHandler<IDragHandler>(hit);
+            bool dragging = false;
             if (pressed != null) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerDownHandler);
             for (int f = 0; f <= frames; f++)
             {
@@ -202,27 +216,36 @@ namespace Player
                 Input.SetTouches(touches);
                 Input.SetMouse(touches[0].position, f < frames);
                 data.position = touches[0].position;
-                if (pressed != null && f > 0 && touches[0].phase == TouchPhase.Moved) ExecuteEvents.Execute(pressed, data, ExecuteEvents.dragHandler);
+                if (dragged != null && !dragging && Vector2.Distance(fingers[0].from, data.position) >= DragThreshold)
+                {
+                    dragging = true;
+                    ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+                    if (pressed != null && pressed != dragged) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+                    if (pressed != dragged) pressed = null;
+                }
+                if (dragging && f > 0 && touches[0].phase == TouchPhase.Moved) ExecuteEvents.Execute(dragged, data, ExecuteEvents.dragHandler);
                 Engine.Run(1, Program.paced);
             }
-            if (pressed == null) return;
-            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
-            if (Pressable(fingers[0].to) == pressed) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            if (pressed != null) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+            if (pressed != null && !dragging && Handler(Hit(fingers[0].to)) == pressed) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            if (dragging) ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
         }
 
-        /// <summary>What a finger presses at a screen point: the nearest object with a pointer handler above the
-        /// topmost UI graphic there.</summary>
-        static GameObject Pressable(Vector2 point)
+        /// <summary>How far (pixels) a finger moves before the event system begins a drag.</summary>
+        const float DragThreshold = 10;
+
+        /// <summary>What a finger touches at a screen point: the topmost UI graphic there.</summary>
+        static GameObject Hit(Vector2 point)
         {
             var hits = new List<RaycastResult>();
             foreach (var raycaster in UnityEngine.Object.FindObjectsOfType<GraphicRaycaster>().OrderByDescending(r => r.GetComponent<Canvas>().sortingOrder))
                 if (hits.Count == 0) raycaster.Raycast(new PointerEventData(EventSystem.current) { position = point }, hits);
-            return hits.Count > 0 ? Handler(hits[0].gameObject) : null;
+            return hits.Count > 0 ? hits[0].gameObject : null;
         }
 
         static GameObject Handler(GameObject go)
         {
-            for (var t = go.transform; t != null; t = t.parent)
+            for (var t = go == null ? null : go.transform; t != null; t = t.parent)
                 if (t.GetComponent<IPointerDownHandler>() != null || t.GetComponent<IPointerClickHandler>() != null) return t.gameObject;
             return null;
         }

@@ -150,10 +150,17 @@ namespace Player
         /// <summary>The 3D walk "3DMapPerson" (JOBS.md S9): Map3DInit with the map (its content as the SDK draws it:
         /// tile, grid, region, vector, line, text, label), the person (Invector's controller, tagged Player) with its
         /// camera behind it, and the operations UI (joysticks, jump, sprint, camera swipe area), all off until
-        /// Map3DInit turns them on; Map3DLoad; and what else the scene holds: a pickup ahead of the person, the ground
+        /// Map3DInit turns them on; Map3DLoad; its boot TestMap3DInit; and what else the scene holds: a pickup ahead of the person, the ground
         /// that follows the person, a ball and a walker on the variable joystick.</summary>
         public static Map3DInit Build3DMapPerson()
         {
+            // The scene's own boot for a start in it (JOBS.md X3), with its UI canvas; woken after a start in another
+            // scene, it removes itself.
+            var boot = new GameObject("TestMap3DInit");
+            boot.SetActive(false);
+            boot.AddComponent<TestMap3DInit>().uiCanvas = Engine.BuildAsset(UICanvas);
+            new GameObject("EventSystem", typeof(EventSystem));
+            boot.SetActive(true);
             var root = new GameObject("Map3DInit");
             root.SetActive(false);
             var init = root.AddComponent<Map3DInit>();

@@ -13,8 +13,8 @@ namespace UnityEngine
     /// <summary>
     /// Builds prefab assets from view files. A view file stands in for a prefab: line 1 names the components on the
     /// root (the root is named after the file); each further line, indented two spaces a level, is a child:
-    /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; fields set on the last
-    /// component, a reference field to the object of that name in the file; the text goes to its Text; off =
+    /// <c>name[*N][: Comp, Comp][ [field=value, ...]][ "text"][ off]</c> (N copies; each field set on the last
+    /// component that has it, a reference field to the object of that name in the file; the text goes to its Text; off =
     /// inactive). Every public or [SerializeField] field of a game
     /// component whose type is a component or GameObject is then filled with the child named after the field
     /// (else the deeper object of that name; made when the file does not name it), and that child's components are
@@ -115,17 +115,17 @@ namespace UnityEngine
             int b = spec.IndexOf('[');
             if (b >= 0) { sets = spec.Substring(b + 1).TrimEnd(']'); spec = spec.Substring(0, b).Trim(); }
             if (!isRoot) spec = spec.TrimStart(':').Trim();
-            Component last = null;
+            var listed = new List<Component>();
             foreach (var name in spec.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
             {
                 var t = FindType(name) ?? throw new ArgumentException("view: no component named " + name);
-                last = node.GetComponent(t) ?? node.AddComponent(t);
+                listed.Insert(0, node.GetComponent(t) ?? node.AddComponent(t));
             }
-            if (sets != null && last != null)
+            if (sets != null && listed.Count > 0)
                 foreach (var pair in sets.Split(','))
                 {
                     var kv = pair.Split('=');
-                    SetMember(last, kv[0].Trim(), kv[1].Trim());
+                    SetMember(listed.FirstOrDefault(c => HasMember(c, kv[0].Trim())) ?? listed[0], kv[0].Trim(), kv[1].Trim());
                 }
             if (text != null)
             {
@@ -133,6 +133,10 @@ namespace UnityEngine
                 textComp?.GetType().GetProperty("text")?.SetValue(textComp, text);
             }
         }
+
+        static bool HasMember(object target, string name) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) != null
+            || target.GetType().GetProperty(name) != null;
 
         static void SetMember(object target, string name, string value)
         {

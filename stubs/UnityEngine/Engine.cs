@@ -165,7 +165,7 @@ namespace UnityEngine
             catch (Exception ex) { Debug.LogException(ex); }
         }
 
-        /// <summary>Runs one frame: Start, FixedUpdate, main-thread work, Update, coroutines, Invoke,
+        /// <summary>Runs one frame: Start, FixedUpdate, the bodies' moves by their velocity, main-thread work, Update, coroutines, Invoke,
         /// LateUpdate, OnGUI, end of frame, then the queued Destroy calls.</summary>
         public static void Frame()
         {
@@ -174,6 +174,7 @@ namespace UnityEngine
             RunStarts();
             foreach (var mb in Running().ToArray()) if (!mb.destroyed) CallMessage(mb, "FixedUpdate");
             ResumeCoroutines(Coroutine.Wait.FixedUpdate);
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>()) body.transform.position += body.velocity * Time.fixedDeltaTime;
             while (mainThread.TryDequeue(out var work)) Guard(work);
             RunStarts();
             foreach (var mb in Running().ToArray()) if (!mb.destroyed && mb.enabledFlag) CallMessage(mb, "Update");

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's 3D physics: bodies and colliders keep what they are given; ray, sphere and box
+// Stand-in for the Unity engine's 3D physics: colliders keep what they are given, bodies move by their velocity
+// every fixed step (no gravity, no collisions); ray, sphere and box
 // casts and sphere overlaps test the scene's box and sphere colliders as axis-aligned boxes and spheres.
 using System;
 using System.Linq;

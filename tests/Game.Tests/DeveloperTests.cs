@@ -157,19 +157,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void X9_TheDragSampleLogsTheClickAndEachPhaseOfADrag()
+        public void X9_TheDragSampleLogsTheClickAndEachPhaseOfADragButNoClickAfterIt()
         {
             SceneManager.LoadScene("TestDragUI");
             Engine.Run(1);
             var log = Log();
-            ConsoleView.Execute("click UICanvas/TestDragUI");
-            var panel = ConsoleView.Find("UICanvas/TestDragUI");
-            var data = new PointerEventData(EventSystem.current);
-            ExecuteEvents.Execute(panel, data, ExecuteEvents.beginDragHandler);
-            ExecuteEvents.Execute(panel, data, ExecuteEvents.dragHandler);
-            ExecuteEvents.Execute(panel, data, ExecuteEvents.dragHandler);
-            ExecuteEvents.Execute(panel, data, ExecuteEvents.endDragHandler);
-            Assert.Equal(new[] { "点击成功", "开始点击", "TestDragUI s", "TestDragUI s", "结束点击" }, Lines(log));
+            ConsoleView.Execute("tap 540 960");
+            // The finger moves 5 pixels a frame: the drag begins on its second move, past the threshold.
+            ConsoleView.Execute("drag 540 960 540 1000 0.27");
+            Assert.Equal(new[] { "点击成功", "开始点击", "TestDragUI s", "TestDragUI s", "TestDragUI s", "TestDragUI s", "TestDragUI s", "TestDragUI s", "结束点击" }, Lines(log));
         }
 
         [Fact]

@@ -40,6 +40,8 @@ namespace Game.Tests
             Assert.True(Shows("UIMain") && ConsoleView.Find("UIMain/mPermissionsPL").activeInHierarchy);
             Click("UIMain/mPermissionsPL/mBtnApplyForPermission");
             Assert.True(Until(() => Shows("UIMap") && Text("UIMap/mAddress").EndsWith("(城市门牌3个)") && !Shows("UIWaitCircle")), ConsoleView.Show());
+            // The map moves on to the phone's place once the phone tells it.
+            if (location != null) Assert.True(Until(() => View.GetCoordinate().latitude == double.Parse(location.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         /// <summary>Search by name, head for the first shop found (zoom 17 on it) and close the search.</summary>
@@ -62,9 +64,8 @@ namespace Game.Tests
         {
             EnterMap();
             Assert.True(Until(() => ShowsText("UIMap/mMapContent/UICAreaPoint [button] \"区域数量")), ConsoleView.Show());
-            Assert.Equal("Wuhou Road 5(城市门牌3个)", Text("UIMap/mAddress"));
+            Assert.True(Until(() => Text("UIMap/mAddress") == "Wuhou Road 5(城市门牌3个)" && (View.GetCoordinate().latitude, View.GetCoordinate().lontitude) == (30.64, 104.055)));
             Assert.Equal(("Ming", 10f), (Text("UIMap/mRoleName"), ConsoleView.Find("UIMap/mZoomSlider").GetComponent<Slider>().value));
-            Assert.Equal((30.64, 104.055), (View.GetCoordinate().latitude, View.GetCoordinate().lontitude));
             Assert.False(Shows("UIMain") || Shows("UIMainBottom"));
             lock (server.State) Assert.Contains(server.Requests, r => r.Host == "shopmap.example" && r.Path == "/api/shop" && r.Get("county_id") == "3" && r.Get("type") == "2");
         }
@@ -88,6 +89,17 @@ namespace Game.Tests
             Assert.True(Until(() => ShowsText("[touch ")), ConsoleView.Show());
             Assert.DoesNotContain("UICAreaPoint", ConsoleView.Show());
             lock (server.State) Assert.Contains(server.Requests, r => r.Host == "models.example" && r.Path.StartsWith("/model/shop"));
+        }
+
+        [Fact]
+        public void MAP3_TheZoomSliderFollowsTheFingerAndHoldsTheMapStill()
+        {
+            EnterMap();
+            var centre = View.GetCoordinate();
+            ConsoleView.Execute("drag 300 260 800 260 1");
+            Assert.True(Until(() => View.GetZoomLevel() > 10 && !Shows("UIWaitCircle")));
+            Assert.Equal((View.GetZoomLevel(), (centre.latitude, centre.lontitude)),
+                ((double)ConsoleView.Find("UIMap/mZoomSlider").GetComponent<Slider>().value, (View.GetCoordinate().latitude, View.GetCoordinate().lontitude)));
         }
 
         [Fact]
@@ -124,7 +136,7 @@ namespace Game.Tests
         public void MAP6_ProvinceCityCountyCentresTheMapOnTheCountysShops()
         {
             EnterMap(null);
-            Assert.Equal(39.948574, View.GetCoordinate().latitude);
+            Assert.True(Until(() => View.GetCoordinate().latitude == 39.948574));
             Click("UIMap/mBtnCrossBorder");
             foreach (var place in new[] { "Sichuan", "Chengdu", "Wuhou" })
             {
@@ -295,8 +307,9 @@ namespace Game.Tests
 
             ConsoleView.Execute("drag 540 300 690 300 0.5");
             Assert.NotEqual(view, camera.position - Person.position);
-            Assert.True(GameObject.Find("Ball").GetComponent<Rigidbody>().velocity.x > 0);
+            Assert.True(GameObject.Find("Ball").transform.position.x > 3);
             Assert.NotEqual(0f, GameObject.Find("Walker").transform.eulerAngles.y);
+            Assert.NotEqual(new Vector3(-3, 0, 6), GameObject.Find("Walker").transform.position);
         }
 
         [Fact]

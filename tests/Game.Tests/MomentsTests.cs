@@ -195,12 +195,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M1_TheNextPageOfTheSquareFollowsTheFirst()
+        public void M1_ADragUpAtTheBottomOfTheSquareLoadsTheNextPage()
         {
             AddMoments(25);
             Discover();
             Assert.Equal(20, ConsoleView.Find("UIMommentsPage/panelSquare/tfContent").transform.childCount);
-            ConsoleView.Find("UIMommentsPage/panelSquare").GetComponent<UICSquare>().verticalBar.value = -0.1f;
+            ConsoleView.Execute("drag 540 400 540 1500");
             Assert.True(Until(() => ConsoleView.Find("UIMommentsPage/panelSquare/tfContent").transform.childCount == 25));
             Assert.Equal(("Moment 25", "Moment 5", "First day here"), (Text(Square + "/mTextInput"), Text(Row(Square, 21) + "/mTextInput"), Text(Row(Square, 25) + "/mTextInput")));
         }

@@ -53,13 +53,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G3_TheWebGameOfTheNewRoomOpens()
+        public void G3_TheWebGameOfTheNewRoomOpensAndTheBackKeyClosesIt()
         {
             Create("2", "Chess");
             Click("UICreateGameRoomSuccess/mBtnCenter");
             Assert.Equal("1002", Text("UICreateGameRoomSuccess/mRoomID"));
             Assert.Equal($"http://ufive.gamehost.example:8305/room/play?userid=1&token={Singleton<PlayerMa>.I.token}&roomId=1002&type=android",
                 Assert.Single(ConsoleView.WebViews()).Url);
+            ConsoleView.Execute("key Escape");
+            Assert.Empty(ConsoleView.WebViews());
         }
 
         [Fact]

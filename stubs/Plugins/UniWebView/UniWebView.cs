@@ -1,6 +1,6 @@
 // Stand-in for UniWebView, the phone's native web view: it renders no page. While shown (and its object active) the
 // console's screen print names the address it loaded, and the console's `web <path>` command stands in for the page
-// sending "uniwebview://<path>".
+// sending "uniwebview://<path>"; the back key (Escape) closes it.
 using UnityEngine;
 
 public class UniWebView : MonoBehaviour
@@ -22,6 +22,12 @@ public class UniWebView : MonoBehaviour
     public void Load(string url, bool skipEncoding = false) => Url = url;
 
     public void Show() => shown = true;
+
+    // As the plug-in on Android: the phone's back key (Unity's Escape) closes a shown web view.
+    void Update()
+    {
+        if (Visible && Input.GetKeyDown(KeyCode.Escape)) Destroy(this);
+    }
 
     /// <summary>The page sends a message, e.g. "uniwebview://move".</summary>
     public void Send(string rawMessage) => OnMessageReceived?.Invoke(this, new UniWebViewMessage(rawMessage));

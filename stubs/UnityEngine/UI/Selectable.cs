@@ -1,5 +1,6 @@
 // Stand-in for Unity's uGUI controls: they keep their state and fire their events as Unity does
-// (Button, Toggle and ToggleGroup, InputField, Slider, Scrollbar, Dropdown, ScrollRect).
+// (Button, Toggle and ToggleGroup, InputField, Slider, Scrollbar, Dropdown, ScrollRect); a slider follows the
+// finger that presses or drags it, and a scroll view moves its content under a drag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,7 +158,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -181,6 +182,19 @@ namespace UnityEngine.UI
         }
 
         public void SetValueWithoutNotify(float input) => Set(input, false);
+
+        public void OnPointerDown(PointerEventData eventData) => Follow(eventData);
+
+        public void OnDrag(PointerEventData eventData) => Follow(eventData);
+
+        // As uGUI's: a press or a drag puts the value where the finger is along the slider's rectangle, left to right.
+        void Follow(PointerEventData e)
+        {
+            if (!Clickable(e)) return;
+            var rect = (RectTransform)transform;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, e.position, null, out var local);
+            normalizedValue = Mathf.InverseLerp(rect.rect.xMin, rect.rect.xMax, local.x);
+        }
 
         void Set(float input, bool notify)
         {
@@ -253,7 +267,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
 
@@ -261,6 +275,7 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         Vector2 mPosition = new Vector2(0, 1);
+        Vector2 mPointerStart, mContentStart;
 
         public RectTransform content { get; set; }
         public bool horizontal { get; set; } = true;
@@ -290,6 +305,75 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get => mPosition.y; set => normalizedPosition = new Vector2(mPosition.x, value); }
 
         public void StopMovement() => velocity = Vector2.zero;
+
+        RectTransform View => (RectTransform)transform;
+
+        Vector2 Local(PointerEventData e)
+        {
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(View, e.position, null, out var local);
+            return local;
+        }
+
+        /// <summary>The content's rectangle in the view (its parent), moved by delta and grown about its pivot to at
+        /// least the view's size, as uGUI's bounds.</summary>
+        Rect Bounds(Vector2 delta)
+        {
+            var r = content.rect;
+            var size = Vector2.Max(r.size, View.rect.size);
+            return new Rect((Vector2)content.localPosition + delta + r.min - Vector2.Scale(size - r.size, content.pivot), size);
+        }
+
+        /// <summary>How far the content, moved by delta, must move back to cover the view again.</summary>
+        Vector2 Offset(Vector2 delta)
+        {
+            if (movementType == MovementType.Unrestricted) return Vector2.zero;
+            Rect b = Bounds(delta), v = View.rect;
+            float Axis(bool on, float min, float max, float viewMin, float viewMax) =>
+                !on ? 0 : min > viewMin ? viewMin - min : max < viewMax ? viewMax - max : 0;
+            return new Vector2(Axis(horizontal, b.xMin, b.xMax, v.xMin, v.xMax), Axis(vertical, b.yMin, b.yMax, v.yMin, v.yMax));
+        }
+
+        static float Rubber(float over, float viewSize) => over == 0 ? 0 : (1 - 1 / (Math.Abs(over) * 0.55f / viewSize + 1)) * viewSize * Math.Sign(over);
+
+        /// <summary>The position (and the scrollbars) read off where the content stands: below 0 or above 1 while it
+        /// is pulled past an end.</summary>
+        void UpdatePosition()
+        {
+            Rect b = Bounds(Vector2.zero), v = View.rect;
+            float Axis(float viewMin, float viewSize, float min, float size) => size <= viewSize ? (viewMin > min ? 1 : 0) : (viewMin - min) / (size - viewSize);
+            normalizedPosition = new Vector2(horizontal ? Axis(v.xMin, v.width, b.xMin, b.width) : mPosition.x,
+                vertical ? Axis(v.yMin, v.height, b.yMin, b.height) : mPosition.y);
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            LayoutRebuilder.ForceRebuildLayoutImmediate(content);
+            mPointerStart = Local(eventData);
+            mContentStart = content.anchoredPosition;
+        }
+
+        // As uGUI's: the content follows the finger; past an end it follows less and less (elastic) or stops (clamped).
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            var delta = Local(eventData) - mPointerStart;
+            var position = mContentStart + new Vector2(horizontal ? delta.x : 0, vertical ? delta.y : 0);
+            var offset = Offset(position - content.anchoredPosition);
+            position += offset;
+            if (movementType == MovementType.Elastic)
+                position -= new Vector2(Rubber(offset.x, View.rect.width), Rubber(offset.y, View.rect.height));
+            content.anchoredPosition = position;
+            UpdatePosition();
+        }
+
+        /// <summary>Let go, the content springs back inside the ends at once (uGUI eases it back).</summary>
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            content.anchoredPosition += Offset(Vector2.zero);
+            UpdatePosition();
+        }
 
         void SetHorizontal(float v) => horizontalNormalizedPosition = v;
         void SetVertical(float v) => verticalNormalizedPosition = v;
