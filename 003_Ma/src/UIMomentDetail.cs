@@ -91,7 +91,7 @@ public class UIMomentDetail : BaseILUI
         UICShareMoment details = perMoment.GetComponent<UICShareMoment>();
         details.isMe = isMe;
         details.index = index;
-        details.dynamicId = dynamicId;
+        details.dynamicId = da.data.dynamic_id.ToString();
         details.isNeedScroll = false;
         details.RefreshMoment(da);
         float heigth = perMoment.GetComponent<RectTransform>().sizeDelta.y;

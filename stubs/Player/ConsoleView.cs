@@ -133,10 +133,11 @@ namespace Player
         {
             foreach (Transform c in t)
             {
-                if (!c.gameObject.activeInHierarchy || OffScreen(c)) continue;
+                if (!c.gameObject.activeInHierarchy) continue;
                 var p = path + "/" + PathName(c);
                 var line = Line(c.gameObject);
-                if (line != null) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
+                // Each on its own: a list's content moves far off the screen while its rows are on it.
+                if (line != null && !OffScreen(c)) sb.Append("  ").Append(p).Append(' ').AppendLine(line);
                 if (c.GetComponent<InputField>() == null) Describe(c, p, sb);
             }
         }
@@ -234,11 +235,13 @@ namespace Player
         /// <summary>How far (pixels) a finger moves before the event system begins a drag.</summary>
         const float DragThreshold = 10;
 
-        /// <summary>What a finger touches at a screen point: the topmost UI graphic there.</summary>
+        /// <summary>What a finger touches at a screen point: the topmost UI graphic there (of canvases of one order, the
+        /// one later in the hierarchy is drawn on top).</summary>
         static GameObject Hit(Vector2 point)
         {
             var hits = new List<RaycastResult>();
-            foreach (var raycaster in UnityEngine.Object.FindObjectsOfType<GraphicRaycaster>().OrderByDescending(r => r.GetComponent<Canvas>().sortingOrder))
+            foreach (var raycaster in UnityEngine.Object.FindObjectsOfType<GraphicRaycaster>().OrderByDescending(r => r.GetComponent<Canvas>().sortingOrder)
+                .ThenByDescending(r => string.Concat(r.GetComponentsInParent<Transform>().Reverse().Select(t => t.GetSiblingIndex().ToString("D4"))), StringComparer.Ordinal))
                 if (hits.Count == 0) raycaster.Raycast(new PointerEventData(EventSystem.current) { position = point }, hits);
             return hits.Count > 0 ? hits[0].gameObject : null;
         }

@@ -158,8 +158,13 @@ namespace Player
             // scene, it removes itself.
             var boot = new GameObject("TestMap3DInit");
             boot.SetActive(false);
-            boot.AddComponent<TestMap3DInit>().uiCanvas = Engine.BuildAsset(UICanvas);
+            var test = boot.AddComponent<TestMap3DInit>();
+            test.uiCanvas = Engine.BuildAsset(UICanvas);
+            // The scene's "PC测试加载类型" loads the screens as the editor does, as BaseMap's boot; its managers sit under it.
+            test.loadType = TorroNia.PD.ELoadType.Editor;
             new GameObject("EventSystem", typeof(EventSystem));
+            Add<Ma.HTTPMa>(boot);
+            Add<Ma.ILRuntimeMa>(boot);
             boot.SetActive(true);
             var root = new GameObject("Map3DInit");
             root.SetActive(false);

@@ -14,7 +14,7 @@ using static Game.Tests.TestWorld;
 
 namespace Game.Tests
 {
-    /// <summary>Developer and test entries, samples, device calls, unused helpers (JOBS.md X1, X2, X4, X6–X11,
+    /// <summary>Developer and test entries, samples, device calls, unused helpers (JOBS.md X1–X4, X6–X11,
     /// X17–X21, D1, D5).</summary>
     [Collection("engine")]
     public class DeveloperTests : ServerTest
@@ -56,6 +56,17 @@ namespace Game.Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<TestMapInit>());
             Assert.Contains("我只能在BaseMap初始化,程序初始化第一个场景: TestMinQuick", log.ToString());
             Assert.DoesNotContain("MissingReferenceException", log.ToString());
+        }
+
+        [Fact]
+        public void X3_TheWalkStartedFirstShowsItsScreenAndTheJoystickMovesThePerson()
+        {
+            SceneManager.LoadScene("3DMapPerson");
+            Assert.True(Engine.RunUntil(() => Shows("UIMap3D") && GameObject.FindGameObjectWithTag("Player") != null, 10), ConsoleView.Show());
+            var person = GameObject.FindGameObjectWithTag("Player").transform;
+            var before = person.position;
+            ConsoleView.Execute("drag 200 300 200 450 1");
+            Assert.NotEqual(before, person.position);
         }
 
         [Fact]

@@ -136,7 +136,9 @@ namespace Game.Tests
         public void MAP6_ProvinceCityCountyCentresTheMapOnTheCountysShops()
         {
             EnterMap(null);
-            Assert.True(Until(() => View.GetCoordinate().latitude == 39.948574));
+            // With no place from the phone, the default one is reported (the map, asked for at the same time, may start at
+            // the one stored before).
+            Assert.True(Until(() => { lock (server.State) return S(server.User("1")["address"]) == "北京市朝阳区"; }));
             Click("UIMap/mBtnCrossBorder");
             foreach (var place in new[] { "Sichuan", "Chengdu", "Wuhou" })
             {

@@ -279,14 +279,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M7_M9_TheFirstLegacyDetailOpenedDeletesItsOwnMoment()
+        public void M7_M9_TheLegacyDetailDeletesItsOwnMomentWhicheverCardOpenedIt()
         {
+            AddMoments(3, "");
             Discover();
             MyMoments();
-            Click(Card + "/mBtnDetail");
+            // The detail of "First day here" from the own card, then that of "My clip" from the legacy square.
+            Click(Row(Card, 2) + "/mBtnDetail");
+            Click("UIMomentDetail/returnBtn");
+            Click("UIMainDiscover/mBtnSquare");
+            const string Legacy = "UIMainDiscover/mPanels/mSquarePanel/squareScro/mSquareContent/scrollItemGo(Clone)";
+            Assert.True(Until(() => ConsoleView.Find(Legacy + "/mTextInput")?.GetComponent<Text>().text == "My clip"));
+            Click(Legacy + "/mBtnDetail");
             Click("UIMomentDetail/perMoment/mBtnOther");
+            var sheet = ConsoleView.Find("UIMomentDetail/deletePan");
             Click("UIMomentDetail/deletePan/btnDelete");
-            Assert.True(Until(() => Moment("First day here") == null));
+            // The sheet closes on the server's answer.
+            Assert.True(Until(() => !sheet.activeSelf));
+            Assert.Null(Moment("My clip"));
+            Assert.NotNull(Moment("First day here"));
+            Click("UIPersonCard/mBtnDynamic");
+            Assert.True(Until(() => Rows(CardList).SequenceEqual(new[] { "First day here" })));
         }
 
         [Fact]
@@ -359,7 +372,8 @@ namespace Game.Tests
             Click("UIMainDiscover/mBtnSquare");
             const string Squares = "UIMainDiscover/mPanels/mSquarePanel/squareScro/mSquareContent";
             Assert.True(Until(() => ConsoleView.Find(Squares).transform.childCount == 20));
-            ConsoleView.Find("UIMainDiscover/mPanels/mSquarePanel/squareScro").GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
+            // Three drags up reach the end of its 20 rows and pull the list past it.
+            for (int i = 0; i < 3; i++) ConsoleView.Execute("drag 540 400 540 1500");
             Assert.True(Until(() => ConsoleView.Find(Squares).transform.childCount == 22));
             Assert.Equal("First day here", Text(Squares + "/scrollItemGo(Clone)#22/mTextInput"));
             // Another feed starts again from its first page.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Player;
 using TorroNia;
 using UnityEngine;
@@ -257,6 +258,22 @@ namespace Game.Tests
             Click(Moment + "/mBtnLike");
             Assert.True(Until(() => Text(Moment + "/mBtnLike/mLikeNum") == "0"));
             lock (server.State) Assert.Empty(server.State["likes"].AsArray());
+
+            // 20 more moments: the list pulled past the end of its first page by drags up loads the second.
+            lock (server.State)
+                for (int i = 3; i <= 22; i++)
+                    server.State["moments"].AsArray().Add(new JsonObject
+                    {
+                        ["dynamic_id"] = i, ["user_id"] = "2", ["content"] = "Moment " + i, ["create_time"] = "2026-12-03 10:00:00",
+                        ["picture_text"] = new JsonArray(), ["video_text"] = ""
+                    });
+            Click("UIPersonCard/mBtnBasicInfo");
+            Click("UIPersonCard/mBtnDynamic");
+            var list = ConsoleView.Find("UIPersonCard/mDynamicNode/scroll/contentTf").transform;
+            string[] Shown() => list.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("mTextInput").GetComponent<Text>().text).ToArray();
+            Assert.True(Until(() => Shown().Length == 20));
+            for (int i = 0; i < 3; i++) ConsoleView.Execute("drag 540 400 540 1500");
+            Assert.True(Until(() => Shown().Length == 21 && Shown()[20] == "View from the hill"));
         }
 
         [Fact]
