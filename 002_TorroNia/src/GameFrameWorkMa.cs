@@ -95,11 +95,12 @@ namespace TorroNia
             OnTorroNiaStartInit();
 
 
-            // Runs after OnTorroNiaStartInit and includes this object itself. Inactive children are
-            // skipped by GetComponentsInChildren's default.
+            // Runs after OnTorroNiaStartInit and includes this object itself; managers that AddMB
+            // already added there are not added again. Inactive children are skipped by
+            // GetComponentsInChildren's default.
             foreach (var item in this.transform.GetComponentsInChildren<MonoBehaviour>())
             {
-                if (item is IMa)
+                if (item is IMa && !maAll.Contains(item as IMa))
                 {
                     maAll.Add(item as IMa);
                 }
@@ -349,6 +350,8 @@ namespace TorroNia
         IEnumerator CheckInit(List<InitPack> packList, Action onComplete = null)
         {
             // onComplete runs in both modes, even after a timeout with managers still not ready.
+            // Each check keeps its own timeout, so later or concurrent checks get the full time.
+            float initTime = 0;
             if (isQueueInitMa)
             {
                 yield return QueueInit(packList);
@@ -356,10 +359,10 @@ namespace TorroNia
             else {
                 while (true)
                 {//Ma直接init 不会卡顿 启动时init解决这些
-                    // ParallelInit goes first so Init calls happen. CheckInit only advances the
-                    // shared timeout while some manager is unready. With 0.5s steps and a 6s
+                    // ParallelInit goes first so Init calls happen. CheckInit only advances this
+                    // check's timeout while some manager is unready. With 0.5s steps and a 6s
                     // limit, the 12th poll at about 5.5s ends the wait.
-                    if (ParallelInit(packList) || CheckInit(packList))
+                    if (ParallelInit(packList) || CheckInit(packList, ref initTime))
                     {
                         break;
                     }
@@ -385,12 +388,11 @@ namespace TorroNia
                     pack.isInitRun = true;
                     pack.ma.Init();
                 }
-                // Stopping at the first unready manager means later managers' Init is not called
-                // until earlier ones report IsInit.
+                // Every manager gets its Init at once, even after an earlier one that is not
+                // ready yet.
                 if (!pack.ma.IsInit)
                 {
                     isSuss = false;
-                    break;
                 }
             }
             return isSuss;
@@ -406,8 +408,9 @@ namespace TorroNia
             {
                 IMa ma = list[i].ma;
                 // Each manager gets its own 6s budget, polled every 0.5s. Even an instant IsInit
-                // costs one 0.5s wait, so four managers take at least 2s.
-                initTime = 0;
+                // costs one 0.5s wait, so four managers take at least 2s; a concurrent check does
+                // not touch this budget.
+                float initTime = 0;
                 list[i].isInitRun = true;
                 ma.Init();
                 do
@@ -433,10 +436,9 @@ namespace TorroNia
         /// </summary>
         /// <param name="list"></param>
         /// <returns></returns>
-        private bool CheckInit(List<InitPack> list)
+        private bool CheckInit(List<InitPack> list, ref float initTime)
         {
-            // initTime is a field shared with QueueInit and every running check, and is reset to 0
-            // when the limit is hit.
+            // initTime belongs to the running check, and is reset to 0 when the limit is hit.
             initTime += initTimeDelta;
             //最长检测时间结束
             if (initTime >= initTimer)

@@ -24,15 +24,19 @@ namespace Game.Tests
         public class CountingMa : MonoBehaviour, IMa
         {
             public static List<string> calls = new List<string>();
-            public bool IsInit { get; private set; }
-            public void Init() { calls.Add(name); IsInit = true; }
+            public static string late;
+            bool init;
+            public bool IsInit => init && name != late;
+            public void Init() { calls.Add(name); init = true; }
             public void Release() { }
         }
 
         public class TestFrameWork : GameFrameWorkMa
         {
             public static int initCalls;
+            public static string startMB;
             protected override void OnTorroNiaInit() => initCalls++;
+            protected override void OnTorroNiaStartInit() { if (startMB != null) AddMB<CountingMa>(startMB); }
         }
 
         /// <summary>The boot scene up to the first screen after the launch screen.</summary>
@@ -66,6 +70,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "A", "B" }, CountingMa.calls);
             Assert.Equal(1, TestFrameWork.initCalls);
             Assert.Same(fw, SingletonMono<GameFrameWorkMa>.I);
+
+            // a manager added while the framework starts is inited once
+            UnityEngine.Object.DestroyImmediate(root);
+            CountingMa.calls.Clear();
+            TestFrameWork.startMB = "S";
+            new GameObject("Root2", typeof(TestFrameWork));
+            Assert.True(Engine.RunUntil(() => TestFrameWork.initCalls > 1, 3));
+            Assert.Equal(new[] { "S" }, CountingMa.calls);
         }
 
         [Fact]
@@ -91,6 +103,18 @@ namespace Game.Tests
             fw.CheckSystemInit(() => checkedAll = true);
             Assert.True(Engine.RunUntil(() => checkedAll, 3));
             Assert.Equal(new[] { "B", "A" }, CountingMa.calls);
+
+            // a manager not ready yet holds up neither the next one's Init nor a second check's full wait
+            Engine.Frame();
+            CountingMa.late = "Late";
+            bool packDone = false, checkDone = false;
+            fw.AddPack<CountingMa>("Late").AddMB<CountingMa>("C").StartInit(() => packDone = true);
+            Assert.True(Engine.RunUntil(() => CountingMa.calls.Contains("C"), 1));
+            fw.CheckSystemInit(() => checkDone = true);
+            Engine.RunSeconds(4);
+            Assert.False(packDone || checkDone);
+            CountingMa.late = null;
+            Assert.True(Engine.RunUntil(() => packDone && checkDone, 2));
         }
 
         [Fact]
