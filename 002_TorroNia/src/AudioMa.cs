@@ -377,7 +377,7 @@ namespace TorroNia
     public static void PlayAudio(string path, bool isLoop = false, float delay = 0)
     {
       var source = GetAudioComponent();
-      source.loop = isLoop;
+      source.AS.loop = isLoop;
       AudioClip ac = null;
       string fileName = Path.GetFileNameWithoutExtension(path);
       // The cache is keyed by file name without extension, so any path to that file hits it.
@@ -453,9 +453,11 @@ namespace TorroNia
         data.AS.minDistance = tempConfig.minDistance;
         data.AS.transform.position = tempConfig.pos;
       }
-      else if (is3DAudio)
+      else
       {
-        data.AS.spatialBlend = 1f;
+        // Without options a reused source drops the last play's 3D settings.
+        data.AS.spatialBlend = is3DAudio ? 1f : 0f;
+        data.AS.transform.localPosition = Vector3.zero;
       }
       // Cleared whether used or not, so options set before a play apply to that play only.
       tempConfig = null;
@@ -569,8 +571,12 @@ namespace TorroNia
     {
       for (int i = 0; i < mAudioDataList.Count; i++)
       {
-        // Restarts every pooled source from the start, including idle ones that still hold a clip.
-        mAudioDataList[i].AS.Play();
+        // Restarts the looping sources from the start, while audio is on; finished one-shots stay
+        // quiet.
+        if (isAudio && mAudioDataList[i].AS.loop)
+        {
+          mAudioDataList[i].AS.Play();
+        }
       }
     }
 

@@ -420,6 +420,28 @@ namespace Game.Tests
             AudioMa.Play(AudioClip.Create("SFX_b", 44100, 1, 44100, false));
             Engine.RunSeconds(0.3f);
             Assert.Equal(new[] { "BGM_a", "SFX_b" }, Sources().Where(a => a.isPlaying).Select(a => a.clip.name).OrderBy(n => n));
+
+            // a looped request that finds no clip frees its source; a 2D play after a 3D one is 2D
+            AudioMa.mCacheCount = 1;
+            AudioMa.Init(null);
+            AudioMa.PlayAudio("TorroNia/None", true);
+            AudioMa.is3DAudio = true;
+            var click = AudioClip.Create("SFX_click", 44100, 1, 44100, false);
+            AudioMa.Play(click);
+            AudioMa.is3DAudio = false;
+            Engine.RunSeconds(1.1f);
+            AudioMa.Play(click);
+            Assert.Equal(0f, Sources().Single().spatialBlend);
+            // RecoverAudio brings back the stopped loop, not the finished one-shot, and nothing while audio is off
+            Engine.RunSeconds(1.1f);
+            AudioMa.Play(AudioClip.Create("BGM_loop", 44100, 1, 44100, false), true);
+            AudioMa.StopAudio();
+            AudioMa.RecoverAudio();
+            Assert.Equal(new[] { "BGM_loop" }, Sources().Where(a => a.isPlaying).Select(a => a.clip.name));
+            AudioMa.StopAudio();
+            AudioMa.IsAudio = false;
+            AudioMa.RecoverAudio();
+            Assert.DoesNotContain(Sources(), a => a.isPlaying);
         }
 
         [Fact]
