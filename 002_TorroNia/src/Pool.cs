@@ -126,13 +126,18 @@ namespace TorroNia
         {
             foreach (var item in data)
             {
-                // Objects that implement IPoolObjectBase are only uninitialised here, not
-                // destroyed; other entries are destroyed.
+                // The template of the clones stays, so the pool can still spawn after a clear.
+                if (item == duplicate)
+                {
+                    continue;
+                }
+                // Objects that implement IPoolObjectBase are uninitialised first; every entry is
+                // then destroyed.
                 if (item is IPoolObjectBase)
                 {
                     ((IPoolObjectBase)item).PoolUnInitObject();
                 }
-                else if (item is UnityEngine.Transform)
+                if (item is UnityEngine.Transform)
                 {
                     GameObject.Destroy(item.gameObject);
                 }

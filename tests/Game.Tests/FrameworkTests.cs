@@ -373,7 +373,12 @@ namespace Game.Tests
             Assert.NotSame(item, made);
             Assert.Equal("Item", made.name);
             Assert.Equal((1, 1), (item.taken, item.putBack));
+            PoolMa.RecycleObj("Items", made);
+            PoolMa.RecycleObj("Items", item);
             PoolMa.Clear();
+            Engine.Frame();
+            Assert.True(made == null && item != null);
+            Assert.NotNull(PoolMa.SpawnObj<PoolItem>("Items"));
             Assert.Equal(0, PoolMa.HasCount("UIPop"));
             Assert.Null(PoolMa.SpawnObj<Transform>("NoPool"));
         }
