@@ -76,7 +76,8 @@ namespace TorroNia
             {
                 if (null != loadComplete)
                 {
-                    loadComplete(p.GetSprite(name) as T);
+                    // An atlas that is not found gives null, as Load does.
+                    loadComplete(p == null ? null : p.GetSprite(name) as T);
                 }
             });
         }
@@ -162,11 +163,11 @@ namespace TorroNia
         /// </summary>
         public static void AddObject(string abName, string path, UObject o)
         {
-            // Dictionary.Add throws if the path is already stored, and the indexer throws if
+            // A path already stored, or listed by LoadAB, is set again; the indexer throws if
             // abName was never loaded with LoadAB.
-            allObjectDic.Add(path, o);
+            allObjectDic[path] = o;
             memoryABNameDic[abName].pathList.Add(path);
-            globalPathABDic.Add(path, abName);
+            globalPathABDic[path] = abName;
         }
 
         /// <summary>
@@ -255,9 +256,13 @@ namespace TorroNia
         /// </summary>
         public static UObject LoadAB(string abName, string resName)
         {
-            // The bundle is reloaded and registered on every call, so a second call for the same
-            // abName throws in LoadAB.
-            UObject o = LoadAB(abName).LoadAsset(resName);
+            // A bundle already loaded is used again, not loaded a second time.
+            AssetBundle ab;
+            if (!abDic.TryGetValue(abName, out ab))
+            {
+                ab = LoadAB(abName);
+            }
+            UObject o = ab.LoadAsset(resName);
             AddObject(abName, resName, o);
             return o;
         }

@@ -463,6 +463,9 @@ namespace Game.Tests
             Assert.Same(ResourcesMa.Load<GameObject>(pop), ResourcesMa.Load<GameObject>(pop));
             ResourcesMa.DeleteMemoryAB("ui");
             Assert.Null(ResourcesMa.Load<GameObject>(pop));
+            Assert.NotNull(ResourcesMa.LoadAB("ui", "Assets/" + pop + ".prefab"));
+            Assert.NotNull(ResourcesMa.LoadAB("ui", "Assets/SollalorAsset/Prefab/UI/UILogin.prefab"));
+            ResourcesMa.DeleteMemoryAB("ui");
 
             ResourcesMa.loadType = ELoadType.TestAB;
             Assert.NotNull(ResourcesMa.LoadAB("ui"));
@@ -471,6 +474,9 @@ namespace Game.Tests
 
             ResourcesMa.loadType = ELoadType.Editor;
             Assert.NotNull(ResourcesMa.Load<GameObject>(pop));
+            bool noAtlas = false;
+            ResourcesMa.LoadSpriteAsync<Sprite>("NoAtlas", "a", s => noAtlas = s == null);
+            Assert.True(noAtlas);
             ResourcesMa.loadType = ELoadType.Resource;
             Assert.NotNull(ResourcesMa.Load<GameObject>("Game/UI/UILaunch"));
             Assert.NotNull(RLoadMa.LoadInstance<GameObject>("Game/UI/UILaunch"));
