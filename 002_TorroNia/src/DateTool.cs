@@ -242,6 +242,7 @@ namespace TorroNia
             public ushort vHour;
             public ushort vMinute;
             public ushort vSecond;
+            public ushort vMilliseconds;
 
             public override string ToString()
             {

@@ -141,7 +141,8 @@ namespace TorroNia
         /// </summary>
         public static void OnLogError(string condition, string stackTrace, LogType type)
         {
-            if (type == LogType.Error)
+            // An exception counts as an error.
+            if (type == LogType.Error || type == LogType.Exception)
             {
                 SendError(condition, stackTrace);
             }
@@ -149,7 +150,7 @@ namespace TorroNia
             {
                 mLogList.Add(condition + stackTrace);
             }
-            if (recordError && type == LogType.Error)
+            if (recordError && (type == LogType.Error || type == LogType.Exception))
             {
                 mLogList.Add(condition + stackTrace);
             }

@@ -34,14 +34,13 @@ namespace TorroNia
         void Update()
         {
             if (!isLerp || null == data) { return; }
+            // v is time-scaled and is added once per frame, whatever the number of points, so
+            // the blend stops after about 1 s.
+            float v = data.time * Time.deltaTime;
+            counter += v;
             for (int i = 0; i < data.data.Count; i++)
             {
                 SkyDataPoint skyDataPoint = data.data[i];
-                // v is time-scaled and is added once per point, so the counter speeds up with more
-                // points. With 3 points and time 3 the counter gains 9·dt per frame and stops
-                // after about 1/3 s.
-                float v = data.time * Time.deltaTime;
-                counter += v;
                 if (skyDataPoint.id == 0)
                 {
                     // Lerp with a small v each frame moves only part of the way, so targets are
@@ -57,7 +56,6 @@ namespace TorroNia
                     RenderSettings.ambientIntensity = Mathf.Lerp(RenderSettings.ambientIntensity, skyDataPoint.strength, v);
                 }
             }
-            // With an empty point list the counter never grows, so the blend never stops.
             if(counter >= data.time)
             {
                 isLerp = false;

@@ -699,12 +699,14 @@ namespace Game.Tests
                 PLDebug.LogWarning("careful");
                 PLDebug.LogError("boom");
                 PLDebug.LogError("boom");
-                Assert.Equal(3, PLDebug.mLogList.Count);
+                Debug.LogException(new InvalidOperationException("crash"));
+                Assert.Equal(4, PLDebug.mLogList.Count);
                 Assert.Equal("careful", PLDebug.mLogList[0]);
                 Assert.StartsWith("boom", PLDebug.mLogList[2]);
-                Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Path == "/errors"), 5));
+                Assert.Contains("crash", PLDebug.mLogList[3]);
+                Assert.True(Engine.RunUntil(() => server.Requests.Count(r => r.Path == "/errors") == 2, 5));
                 Engine.RunSeconds(0.5f);
-                Assert.Single(server.Requests, r => r.Path == "/errors");
+                Assert.Equal(2, server.Requests.Count(r => r.Path == "/errors"));
             }
             finally
             {
@@ -970,6 +972,10 @@ namespace Game.Tests
             var light = RenderSettings.ambientSkyColor;
             Assert.True(light.r < 0.3f && light.b == 1f);
             Assert.InRange(RenderSettings.ambientIntensity, 0.2f, 0.4f);
+            Engine.RunSeconds(0.3f);
+            Assert.True(RenderSettings.ambientSkyColor.r < light.r);
+            Engine.RunSeconds(0.2f);
+            light = RenderSettings.ambientSkyColor;
             Engine.RunSeconds(0.5f);
             Assert.Equal(light, RenderSettings.ambientSkyColor);
         }
