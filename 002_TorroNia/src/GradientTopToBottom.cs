@@ -17,6 +17,9 @@ namespace TorroNia
         /// </summary>
         public override void ModifyMesh(VertexHelper vh)
         {
+            if (!IsActive())
+                return;
+
             List<UIVertex> vertexList = new List<UIVertex>();
             vh.GetUIVertexStream(vertexList);
             int nCount = vertexList.Count;

@@ -171,7 +171,8 @@ namespace TorroNia
             {
                 case GUIType.TextField:
                     {
-                        data.parameter = GUILayout.TextField(data.title + ": " + (string)data.parameter, curStyle);
+                        // Only the value is edited, so the text read back is the value alone.
+                        data.parameter = GUILayout.TextField((string)data.parameter, curStyle);
                         break;
                     }
                 case GUIType.Label:
@@ -186,7 +187,9 @@ namespace TorroNia
                     }
                 case GUIType.Button:
                     {
-                        data.parameter = GUILayout.Button((string)data.parameter, curStyle);
+                        // The caption moves to title, since parameter then holds whether it was pressed.
+                        if (data.parameter is string) data.title = (string)data.parameter;
+                        data.parameter = GUILayout.Button(data.title, curStyle);
                         break;
                     }
                 default: break;

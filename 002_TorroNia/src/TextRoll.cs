@@ -108,6 +108,10 @@ namespace TorroNia
                         rect.anchoredPosition = vec;
                     }
                 }
+                else
+                {
+                    rect.anchoredPosition = vec;
+                }
             }
         }
     }

@@ -67,7 +67,8 @@ namespace TorroNia
                 }
                 else
                 {
-                    if (go.activeInHierarchy)
+                    // activeSelf, so rows under an inactive panel are hidden too.
+                    if (go.activeSelf)
                     {
                         go.gameObject.SetActive(false);
                     }

@@ -622,6 +622,15 @@ namespace Game.Tests
             Assert.Equal(new[] { "row0", "row1", "row2" }, list.GetComponentsInChildren<Text>().Select(t => t.text));
             UGUITool.RefreshChild(1, list.transform, (go, i) => { });
             Assert.Equal(new[] { "row0" }, list.GetComponentsInChildren<Text>().Select(t => t.text));
+            list.SetActive(false);
+            UGUITool.RefreshChild(0, list.transform, null);
+            Assert.False(list.transform.GetChild(0).gameObject.activeSelf);
+
+            var roll = new GameObject("Roll", typeof(RectTransform));
+            new GameObject("Line", typeof(RectTransform)).transform.SetParent(roll.transform);
+            roll.AddComponent<TextRoll>().dir = TextRoll.Direction.Up;
+            Engine.Frame();
+            Assert.True(((RectTransform)roll.transform.GetChild(0)).anchoredPosition.y > 0);
 
             var score = new GameObject("Score").AddComponent<Text>();
             UGUITool.DoAnimationNum(score, 0, 100);
@@ -681,6 +690,13 @@ namespace Game.Tests
             var shaded = new List<UIVertex>();
             mesh.GetUIVertexStream(shaded);
             Assert.Equal(new byte[] { 0, 127, 255 }, shaded.Select(v => v.color.r));
+            var off = row.AddComponent<GradientTopToBottom>();
+            off.enabled = false;
+            mesh = new VertexHelper();
+            mesh.AddUIVertexTriangleStream(new[] { 100f, 50f, 0f }.Select(y => new UIVertex { position = new Vector3(0, y), color = Color.white }).ToList());
+            off.ModifyMesh(mesh);
+            mesh.GetUIVertexStream(shaded);
+            Assert.All(shaded, v => Assert.Equal(255, v.color.g));
         }
 
         [Fact]
@@ -737,6 +753,13 @@ namespace Game.Tests
             Assert.Equal("hp", PLGUITools.GetParameter(id));
             Assert.Equal(7, PLGUITools.GetParameter(next, true));
             Assert.Null(PLGUITools.GetParameter(next));
+            new GameObject("GUI").AddComponent<PLGUITools>();
+            var press = PLGUITools.AddUI(GUIType.Button, "go");
+            var field = PLGUITools.AddUI(GUIType.TextField, "abc");
+            Engine.Run(2);
+            Assert.Equal(false, PLGUITools.GetParameter(press));
+            Assert.Equal("abc", PLGUITools.GetParameter(field));
+            Assert.DoesNotContain("InvalidCast", log.ToString());
 
             var lines = new Lines();
             RefPrint.PrintTool = lines;
