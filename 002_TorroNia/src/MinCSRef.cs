@@ -90,9 +90,11 @@ public class MinCSRef
             foreach (var item in monoList)
             {
                 // Component.name is the GameObject's name, so a first segment equal to it selects
-                // this component as the root.
-                if (item.name == ary[0])
+                // this component as the root when it has the next segment, and the walk goes on from
+                // there.
+                if (item.name == ary[0] && (info = SearchInfo(item, ary[1])) != null)
                 {
+                    ary = code.Substring(ary[0].Length + 1).Split('.');
                     startInfo = item;
                     break;
                 }
@@ -118,8 +120,8 @@ public class MinCSRef
         }
 
         bool isSetSuc = false;
-        // Tried per component in order. The first component that resolves the first segment wins,
-        // and the loop stops.
+        // Tried per component in order. The first component that resolves the path wins, and the
+        // loop stops.
         foreach (var item in monoList)
         {
             if (isExpression)
@@ -127,20 +129,17 @@ public class MinCSRef
                 MemberInfo searchField = null;
                 object startField=null;
                 ary = setterStr.Split('.');
-                if (item.name == ary[0])
+                // A path that starts with the object's name goes on from its next segment.
+                if (item.name == ary[0] && ary.Length > 1)
                 {
-                    startField = item;
+                    ary = setterStr.Substring(ary[0].Length + 1).Split('.');
                 }
-                else
+                searchField = SearchInfo(item, ary[0]);
+                if (searchField == null)
                 {
-                    searchField = SearchInfo(item, ary[0]);
-                    if (searchField == null)
-                    {
-                        continue;
-                    }
-
-                    startField = item;
+                    continue;
                 }
+                startField = item;
                 
                 var directTree = new List<object>();
                 directTree.Add(startField);
@@ -157,8 +156,14 @@ public class MinCSRef
                     fieldName = ((FieldInfo)searchField).FieldType.Name;
                 }
                 
-                SetMemberInfo(searchField,directTree[directTree.Count-1],
-                    ConvertValue(fieldName, expression));
+                // A path that does not resolve here, or a type ConvertValue does not know, gives null:
+                // nothing is assigned and the next component is tried.
+                var value = ConvertValue(fieldName, expression);
+                if (value == null)
+                {
+                    continue;
+                }
+                SetMemberInfo(searchField,directTree[directTree.Count-1], value);
                 Debug.Log("设置成功: "+expression);
                 isSetSuc = true;
                 break;

@@ -99,14 +99,14 @@ namespace TorroNia
             Gizmos.color = Color.red;
             Debug.DrawLine(origin, endPos);
 
-            if (!isSphereCast)
+            if (isSphereCast)
             {
                 Gizmos.DrawWireSphere(endPos, sphereRadius);
             }
 
-            if (!isSphereCast)
+            if (isBoxCast)
             {
-                Gizmos.DrawWireSphere(endPos, sphereRadius);
+                Gizmos.DrawWireCube(endPos, halfExtens * 2);
             }
         }
     }

@@ -208,7 +208,7 @@ namespace TorroNia
             foreach (var item in t.GetFields(flags))
             {
 
-                if (!item.FieldType.IsClass || item.FieldType.Name == "String")//不是类\字典 \数组
+                if (!item.FieldType.IsClass || item.FieldType.Name == "String" || item.GetValue(value) == null)//不是类\字典 \数组, 或为空
                 {
                     sb.AppendLine(item.FieldType.Name + "\t" + item.Name + "\t" + item.GetValue(value)?.ToString());
                 }

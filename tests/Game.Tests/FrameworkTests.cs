@@ -671,6 +671,12 @@ namespace Game.Tests
             var log = Log();
             MinCSRef.RunCode(speed.gameObject, "speed");
             Assert.Contains("字段:2", log.ToString());
+            MinCSRef.RunCode(speed.gameObject, "speed.x = 1");
+            MinCSRef.RunCode(speed.gameObject, "position = 1");
+            Assert.DoesNotContain("设置成功", log.ToString());
+            MinCSRef.RunCode(speed.gameObject, "Speed.speed = 3");
+            MinCSRef.RunCode(speed.gameObject, "Speed.speed");
+            Assert.Contains("字段:3", log.ToString());
 
             var id = PLGUITools.AddUI(GUIType.Label, "hp");
             var next = PLGUITools.GetId();
@@ -686,6 +692,8 @@ namespace Game.Tests
             Assert.Contains("String\tcontext\tboom", lines.all[0]);
             RefPrint.PrintClassInfo(new Data.UserLevelPack { result = new Data.UserLevelJson { user_id = "u7" } }, "UserLevelJson.String");
             Assert.Equal("u7", lines.all[1].Trim());
+            RefPrint.PrintClassInfo(new Data.UserInfo());
+            Assert.Contains("String[]\timgs\t\n", lines.all[2].Replace("\r", ""));
         }
 
         [Fact]
