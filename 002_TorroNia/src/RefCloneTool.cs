@@ -39,12 +39,17 @@ namespace TorroNia
                 }
 
 
-                // Strings are classes but are left out of the recursion. A missing nested target
-                // object is created with Activator, so its type needs a parameterless constructor.
+                // Strings are classes but are left out of the recursion. An array is copied whole (its
+                // elements are not cloned). A missing nested target object is created with
+                // Activator, so its type needs a parameterless constructor.
                 if (targetFiled.FieldType.IsClass && targetFiled.FieldType.Name != "String" && targetFiled.FieldType.FullName != "System.String" && fieldInfoArray[i].GetValue(sourceObj) != null)
                 {
+                    if (targetFiled.FieldType.IsArray)
+                    {
+                        targetFiled.SetValue(targetObj, ((Array)fieldInfoArray[i].GetValue(sourceObj)).Clone());
+                    }
                     //这个类没有而属性有的话需要Activator.CreateInstance
-                    if (targetFiled.GetValue(targetObj) == null)
+                    else if (targetFiled.GetValue(targetObj) == null)
                     {
                         targetFiled.SetValue(targetObj, Activator.CreateInstance(targetFiled.FieldType));
                     }

@@ -55,8 +55,8 @@ namespace TorroNia
             return setting;
         }
         /// <summary>
-        /// Writes one "name:value" line per public field through ToString. A null field throws
-        /// NullReferenceException.
+        /// Writes one "name:value" line per public field through ToString; a null field writes an
+        /// empty value.
         /// </summary>
         public static void WriteAnalyzeTxt<T>(string path, T t, char fuhao = ':') where T : new()
         {
@@ -64,7 +64,7 @@ namespace TorroNia
             var stringBuilder = new System.Text.StringBuilder();
             foreach (FieldInfo fileInfo in fields)
             {
-                string name = fileInfo.GetValue(t).ToString();
+                string name = fileInfo.GetValue(t)?.ToString();
                 string value = fileInfo.Name;
                 stringBuilder.AppendLine(value + fuhao + name);//把键值写入文件
             }
@@ -81,9 +81,9 @@ namespace TorroNia
             }
             else
             {
-                //防止目录路径不存在 要先建文件夹
+                //防止目录路径不存在 要先建文件夹; 只有文件名时目录为空, 即当前目录
                 string dir = Path.GetDirectoryName(path);
-                if (!Directory.Exists(dir))
+                if (dir != string.Empty && !Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
                 }

@@ -720,12 +720,18 @@ namespace Game.Tests
             var copy = RefCloneTool.CloneClass<Data.UserLevelPack>(pack);
             pack.result.now_level = 9;
             Assert.Equal((1, 3), (copy.status, copy.result.now_level));
+            var user = new Data.UserInfo { imgs = new[] { "a" } };
+            Assert.Equal(user.imgs, RefCloneTool.CloneClass<Data.UserInfo>(user).imgs);
 
             var setting = RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>("user_id:u1\nNow_Level:4\nother:x");
             Assert.Equal(("u1", 4), (setting.user_id, setting.now_level));
             var file = Path.Combine(Application.persistentDataPath, "v", "level.txt");
             RefLineToObjectTool.WriteAnalyzeTxt(file, setting);
             Assert.Equal(4, RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>(File.ReadAllText(file)).now_level);
+            var bare = Guid.NewGuid() + ".txt";
+            RefLineToObjectTool.WriteAnalyzeTxt(bare, new Data.UserLevelJson { now_level = 6 });
+            Assert.Equal(6, RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>(File.ReadAllText(bare)).now_level);
+            File.Delete(bare);
             Assert.Same(typeof(UIWaitCircle), AssemblyTool.SearchType("UIWaitCircle"));
             Assert.Null(AssemblyTool.SearchType("NoSuchType"));
         }
