@@ -185,6 +185,10 @@ namespace TorroNia
             return randomNum;
         }
 
+        // One generator for repeated draws: fresh ones made in the same tick share a seed and
+        // repeat.
+        static System.Random sharedRandom = new System.Random();
+
         /// <summary>
         /// 一定范围内的随机数
         /// </summary>
@@ -195,8 +199,7 @@ namespace TorroNia
         {
             // Each collision adds one recursion level, so the stack grows with the number of
             // repeats.
-            System.Random ran = new System.Random();
-            int r = ran.Next(1, id);
+            int r = sharedRandom.Next(1, id);
             for (int i = 0; i < index.Length; i++)
             {
                 if (r == index[i])
@@ -231,7 +234,7 @@ namespace TorroNia
         /// <returns></returns>
         public static bool RangeHit(int ratio)
         {
-            System.Random rand = new System.Random();
+            System.Random rand = sharedRandom;
             if (ratio == 0)
             {
                 return false;

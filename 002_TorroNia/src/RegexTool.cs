@@ -26,17 +26,15 @@ namespace TorroNia
         static RegexTool()
         {
             dic = new Dictionary<ERegexVerify, string>();
-            // IsMatch succeeds on any substring of an unanchored pattern; e.g. "abc12345x" passes
-            // QQ.
-            dic.Add(ERegexVerify.IP, @"\d+\.\d+\.\d+\.\d+");
-            dic.Add(ERegexVerify.QQ, @"[1-9][0-9]{4,}");
-            dic.Add(ERegexVerify.ChinaPostalCode, @"[1-9]\d{5}(?!\d)");
+            // Each pattern is anchored, so the whole value must match: "abc12345x" is no QQ.
+            dic.Add(ERegexVerify.IP, @"^\d+\.\d+\.\d+\.\d+$");
+            dic.Add(ERegexVerify.QQ, @"^[1-9][0-9]{4,}$");
+            dic.Add(ERegexVerify.ChinaPostalCode, @"^[1-9]\d{5}$");
             dic.Add(ERegexVerify.Iphone, @"^(13[0-9]|14[57]|15[0-35-9]|18[0-35-9])\d{8}$");
-            dic.Add(ERegexVerify.InternetURL, @"[a-zA-z]+://[^\s]*");
+            dic.Add(ERegexVerify.InternetURL, @"^[a-zA-z]+://[^\s]*$");
             dic.Add(ERegexVerify.Email, @"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
             dic.Add(ERegexVerify.ChinaIdentity, @"^(\d{15}|\d{18})$");
-            // * also allows zero digits, so the empty string passes.
-            dic.Add(ERegexVerify.Number, @"^[0-9]*$");
+            dic.Add(ERegexVerify.Number, @"^[0-9]+$");
             dic.Add(ERegexVerify.Letter24, @"^[A-Za-z]+$");
         }
 
@@ -62,8 +60,8 @@ namespace TorroNia
         /// <returns></returns>
         public static bool IsNumeric(string value)
         {
-            // Every part is optional, so "", "+" and "." also match.
-            return Regex.IsMatch(value, @"^[+-]?\d*[.]?\d*$");
+            // At least one digit: "", "+" and "." do not match.
+            return Regex.IsMatch(value, @"^[+-]?(\d+[.]?\d*|[.]\d+)$");
         }
 
         /// <summary>

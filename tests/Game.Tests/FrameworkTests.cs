@@ -798,6 +798,12 @@ namespace Game.Tests
             Assert.False(RegexTool.IsVerify(RegexTool.ERegexVerify.Iphone, "14|12345678"));
             Assert.True(RegexTool.IsVerify(RegexTool.ERegexVerify.Iphone, "14712345678"));
             Assert.True(RegexTool.IsChar("'a'"));
+            var numbers = new[] { "", ".", "-", "+", "-1.5", ".5" };
+            Assert.Equal(new[] { false, false, false, false, true, true }, numbers.Select(StringTool.IsNumeric));
+            Assert.Equal(numbers.Select(StringTool.IsNumeric), numbers.Select(RegexTool.IsNumeric));
+            Assert.Equal(new[] { false, false, false, false, true, true, true },
+                new[] { (RegexTool.ERegexVerify.QQ, "abc12345x"), (RegexTool.ERegexVerify.IP, "ip 1.2.3.4!"), (RegexTool.ERegexVerify.ChinaPostalCode, "a100000"), (RegexTool.ERegexVerify.Number, ""),
+                    (RegexTool.ERegexVerify.QQ, "12345"), (RegexTool.ERegexVerify.IP, "1.2.3.4"), (RegexTool.ERegexVerify.ChinaPostalCode, "100000") }.Select(x => RegexTool.IsVerify(x.Item1, x.Item2)));
             Assert.Equal("2021/3/14 9:26:53", new DateTool.SystemTime { vYear = 2021, vMonth = 3, vDay = 14, vHour = 9, vMinute = 26, vSecond = 53 }.ToString());
         }
 
