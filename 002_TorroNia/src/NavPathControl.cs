@@ -151,6 +151,8 @@ namespace TorroNia
                     // leg.
                     int desStartIndex = 0;
                     Vector3 point;
+                    // corners gives a copy on every read, so the edge offsets go into this one.
+                    Vector3[] corners = path.corners;
 					if (path.corners.Length > 1)
 					{
                         for (int i = 1; i < path.corners.Length; i++)
@@ -173,14 +175,14 @@ namespace TorroNia
 								{
 									// Moves a corner closer than radius to an edge out along the
 									// edge normal to exactly radius away.
-									path.corners[i] = nearestEdge.position + nearestEdge.normal * radius;
+									corners[i] = nearestEdge.position + nearestEdge.normal * radius;
 								}
 							}
 						}
 					}
 					for (int i = desStartIndex + 1; i < path.corners.Length; i++)
 					{
-						findPathToEnd.Add(path.corners[i]);
+						findPathToEnd.Add(corners[i]);
 					}
 				}
 
@@ -191,6 +193,7 @@ namespace TorroNia
                     // the mesh; only corners before it form the start leg.
                     int startDesIndex = path.corners.Length - 1;
                     Vector3 point;
+                    Vector3[] corners = path.corners;
 					if (path.corners.Length > 1)
                     {
                         for (int i = path.corners.Length - 1; i >= 1; i--)
@@ -211,14 +214,14 @@ namespace TorroNia
 							{
 								if (nearestEdge.distance < radius)
 								{
-									path.corners[i] = nearestEdge.position + nearestEdge.normal * radius;
+									corners[i] = nearestEdge.position + nearestEdge.normal * radius;
 								}
 							}
 						}
 					}
                     for (int i = 0; i < startDesIndex; i++)
                     {
-                        findPathFromStart.Add(path.corners[i]);
+                        findPathFromStart.Add(corners[i]);
                     }	
                 }
 
@@ -268,16 +271,18 @@ namespace TorroNia
 			else if (NavMesh.CalculatePath(startPos, endPos, -1, path) && path.corners.Length > 1)
 			{
                 //红岩核桃特别跳的时候，从边上跳下来，需要修正跳跃的起始点，否则可能会卡模型
-                for (int i = 1; i < path.corners.Length - 2; i++)
+                Vector3[] corners = path.corners;
+                for (int i = 1; i < corners.Length - 2; i++)
                 {
-                    if (NavMesh.FindClosestEdge(path.corners[i], out nearestEdge, -1))
+                    if (NavMesh.FindClosestEdge(corners[i], out nearestEdge, -1))
                     {
                         if (nearestEdge.distance < radius)
                         {
-                            path.corners[i] = nearestEdge.position + nearestEdge.normal * radius;
+                            corners[i] = nearestEdge.position + nearestEdge.normal * radius;
                         }
                     }
                 }
+                return corners;
             }
 			// When every attempt fails this returns whatever corners the last calculation left,
 			// which may be empty.

@@ -24,9 +24,9 @@ namespace TorroNia
         public static Transform[] GetChildTransforms(this Transform parent)
         {
             // The parent itself comes first and is skipped. All active descendants are included,
-            // not just direct children.
+            // not just direct children; an inactive parent finds none and gives an empty array.
             Transform[] allT = parent.GetComponentsInChildren<Transform>();
-            Transform[] allChildT = new Transform[allT.Length - 1];
+            Transform[] allChildT = new Transform[Mathf.Max(allT.Length - 1, 0)];
             for (int i = 1; i < allT.Length; ++i)
             {
                 allChildT[i - 1] = allT[i];

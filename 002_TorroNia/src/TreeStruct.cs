@@ -168,11 +168,15 @@ namespace TorroNia
 
         /// <summary>
         /// Rewrites the depth of node and all its descendants, one deeper per level, so a moved
-        /// subtree stays consistent.
+        /// subtree stays consistent, and raises the shared maxIndex to the deepest of them.
         /// </summary>
         private void UpdateChildIndex(TreeStruct<T> node, int index)
         {
             node.index = index;
+            if (index > maxIndex)
+            {
+                maxIndex = index;
+            }
             index++;
 
             for (int i = 0; i < node.Children.Count; i++)

@@ -820,6 +820,7 @@ namespace Game.Tests
             hand.SetActive(false);
             Assert.Same(hand.transform, root.transform.FindEnd("Hand"));
             Assert.Same(hand.transform, root.transform.RecursionSearch("Hand"));
+            Assert.Empty(hand.transform.GetChildTransforms());
             root.SetAllLayer(9);
             Assert.Equal((9, 0), (arm.layer, hand.layer));
             root.transform.RemoveAllChildren();
@@ -834,6 +835,10 @@ namespace Game.Tests
             top.AddChild(mid);
             mid.AddChild(new TreeStruct<FrameworkTests> { Value = this });
             Assert.Equal((2, 2), (TreeStruct<FrameworkTests>.maxIndex, top.CalMaxIndex()));
+            var branch = new TreeStruct<string> { Value = "b" };
+            branch.AddChild(new TreeStruct<string> { Value = "c" });
+            new TreeStruct<string> { Value = "a" }.AddChild(branch);
+            Assert.Equal(2, TreeStruct<string>.maxIndex);
             var outside = GeometryRandomTool.OutSideCircle2D(1, new Vector2(100, 100));
             Assert.InRange(Vector2.Distance(outside, new Vector2(100, 100)), 1f, 2.5f);
 
