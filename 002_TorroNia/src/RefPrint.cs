@@ -74,7 +74,7 @@ namespace TorroNia
                 {
                     if (fieldInfo != null)
                     {
-                        sb.AppendLine(fieldInfo.GetValue(obj).ToString());
+                        sb.AppendLine(fieldInfo.GetValue(obj)?.ToString());
                     }
 
                     break;

@@ -694,6 +694,8 @@ namespace Game.Tests
             Assert.Equal("u7", lines.all[1].Trim());
             RefPrint.PrintClassInfo(new Data.UserInfo());
             Assert.Contains("String[]\timgs\t\n", lines.all[2].Replace("\r", ""));
+            RefPrint.PrintClassInfo(new Data.UserLevelPack { result = new Data.UserLevelJson() }, "UserLevelJson.String");
+            Assert.Equal("", lines.all[3].Trim());
         }
 
         [Fact]
