@@ -746,6 +746,12 @@ namespace Game.Tests
             var log = Log();
             MinCSRef.RunCode(speed.gameObject, "speed");
             Assert.Contains("字段:2", log.ToString());
+            MinCSRef.RunCode(speed.gameObject, "speed.x = 1");
+            MinCSRef.RunCode(speed.gameObject, "position = 1");
+            Assert.DoesNotContain("设置成功", log.ToString());
+            MinCSRef.RunCode(speed.gameObject, "Speed.speed = 3");
+            MinCSRef.RunCode(speed.gameObject, "Speed.speed");
+            Assert.Contains("字段:3", log.ToString());
 
             var id = PLGUITools.AddUI(GUIType.Label, "hp");
             var next = PLGUITools.GetId();
@@ -768,6 +774,10 @@ namespace Game.Tests
             Assert.Contains("String\tcontext\tboom", lines.all[0]);
             RefPrint.PrintClassInfo(new Data.UserLevelPack { result = new Data.UserLevelJson { user_id = "u7" } }, "UserLevelJson.String");
             Assert.Equal("u7", lines.all[1].Trim());
+            RefPrint.PrintClassInfo(new Data.UserInfo());
+            Assert.Contains("String[]\timgs\t\n", lines.all[2].Replace("\r", ""));
+            RefPrint.PrintClassInfo(new Data.UserLevelPack { result = new Data.UserLevelJson() }, "UserLevelJson.String");
+            Assert.Equal("", lines.all[3].Trim());
         }
 
         [Fact]
@@ -794,12 +804,18 @@ namespace Game.Tests
             var copy = RefCloneTool.CloneClass<Data.UserLevelPack>(pack);
             pack.result.now_level = 9;
             Assert.Equal((1, 3), (copy.status, copy.result.now_level));
+            var user = new Data.UserInfo { imgs = new[] { "a" } };
+            Assert.Equal(user.imgs, RefCloneTool.CloneClass<Data.UserInfo>(user).imgs);
 
             var setting = RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>("user_id:u1\nNow_Level:4\nother:x");
             Assert.Equal(("u1", 4), (setting.user_id, setting.now_level));
             var file = Path.Combine(Application.persistentDataPath, "v", "level.txt");
             RefLineToObjectTool.WriteAnalyzeTxt(file, setting);
             Assert.Equal(4, RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>(File.ReadAllText(file)).now_level);
+            var bare = Guid.NewGuid() + ".txt";
+            RefLineToObjectTool.WriteAnalyzeTxt(bare, new Data.UserLevelJson { now_level = 6 });
+            Assert.Equal(6, RefLineToObjectTool.AnalyzeTxt<Data.UserLevelJson>(File.ReadAllText(bare)).now_level);
+            File.Delete(bare);
             Assert.Same(typeof(UIWaitCircle), AssemblyTool.SearchType("UIWaitCircle"));
             Assert.Null(AssemblyTool.SearchType("NoSuchType"));
         }
@@ -866,6 +882,12 @@ namespace Game.Tests
             Assert.False(RegexTool.IsVerify(RegexTool.ERegexVerify.Iphone, "14|12345678"));
             Assert.True(RegexTool.IsVerify(RegexTool.ERegexVerify.Iphone, "14712345678"));
             Assert.True(RegexTool.IsChar("'a'"));
+            var numbers = new[] { "", ".", "-", "+", "-1.5", ".5" };
+            Assert.Equal(new[] { false, false, false, false, true, true }, numbers.Select(StringTool.IsNumeric));
+            Assert.Equal(numbers.Select(StringTool.IsNumeric), numbers.Select(RegexTool.IsNumeric));
+            Assert.Equal(new[] { false, false, false, false, true, true, true },
+                new[] { (RegexTool.ERegexVerify.QQ, "abc12345x"), (RegexTool.ERegexVerify.IP, "ip 1.2.3.4!"), (RegexTool.ERegexVerify.ChinaPostalCode, "a100000"), (RegexTool.ERegexVerify.Number, ""),
+                    (RegexTool.ERegexVerify.QQ, "12345"), (RegexTool.ERegexVerify.IP, "1.2.3.4"), (RegexTool.ERegexVerify.ChinaPostalCode, "100000") }.Select(x => RegexTool.IsVerify(x.Item1, x.Item2)));
             Assert.Equal("2021/3/14 9:26:53", new DateTool.SystemTime { vYear = 2021, vMonth = 3, vDay = 14, vHour = 9, vMinute = 26, vSecond = 53 }.ToString());
         }
 
@@ -882,6 +904,7 @@ namespace Game.Tests
             hand.SetActive(false);
             Assert.Same(hand.transform, root.transform.FindEnd("Hand"));
             Assert.Same(hand.transform, root.transform.RecursionSearch("Hand"));
+            Assert.Empty(hand.transform.GetChildTransforms());
             root.SetAllLayer(9);
             Assert.Equal((9, 0), (arm.layer, hand.layer));
             root.transform.RemoveAllChildren();
@@ -896,6 +919,10 @@ namespace Game.Tests
             top.AddChild(mid);
             mid.AddChild(new TreeStruct<FrameworkTests> { Value = this });
             Assert.Equal((2, 2), (TreeStruct<FrameworkTests>.maxIndex, top.CalMaxIndex()));
+            var branch = new TreeStruct<string> { Value = "b" };
+            branch.AddChild(new TreeStruct<string> { Value = "c" });
+            new TreeStruct<string> { Value = "a" }.AddChild(branch);
+            Assert.Equal(2, TreeStruct<string>.maxIndex);
             var outside = GeometryRandomTool.OutSideCircle2D(1, new Vector2(100, 100));
             Assert.InRange(Vector2.Distance(outside, new Vector2(100, 100)), 1f, 2.5f);
 
