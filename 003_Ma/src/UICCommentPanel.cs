@@ -37,11 +37,11 @@ public class UICCommentPanel : MonoBehaviour
         {
             Dictionary<string, string> data = new Dictionary<string, string>();
             data.Clear();
-            data.Add("user_id", selectUserID);
+            data.Add("user_id", Singleton<PlayerMa>.I.userId);
             data.Add("dynamic_id", dynamicID);
-            data.Add("content", mText.text);
+            data.Add("content", mInputField.text);
             // Text is cleared before the request so the panel is empty if it is reopened.
-            mText.text = "";
+            mInputField.text = "";
             SingletonMono<Ma.HTTPMa>.I.SendHTTP("/api/dynamicComment", data, OnSend);
         }
         else

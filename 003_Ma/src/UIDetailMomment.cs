@@ -157,9 +157,9 @@ public class UIDetailMomment : BaseILUI
         {
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Clear();
-            param.Add("user_id", selectUserID);
+            param.Add("user_id", TorroNia.Singleton<PlayerMa>.I.userId);
             param.Add("dynamic_id", dynamicID);
-            param.Add("content", commentText.text);
+            param.Add("content", inputF.text);
             TorroNia.SingletonMono<Ma.HTTPMa>.I.SendHTTP("/api/dynamicComment", param,
                 OnSend, BestHTTP.HTTPMethods.Post
             );

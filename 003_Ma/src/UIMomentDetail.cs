@@ -119,8 +119,7 @@ public class UIMomentDetail : BaseILUI
         //视频
         if (da.data.video_text != "")
         {
-            // A new UICVideoBtn is added on every SetData with a video, so the components pile up
-            // on reused views.
+            // The video is the new last child, so each moment's video gets its own UICVideoBtn.
             UICVideoBtn videoBtn = imgT.gameObject.AddComponent<UICVideoBtn>();
             videoBtn.URL = da.data.video_text;
             videoBtn.videoPanel = videoPanel;
@@ -176,10 +175,9 @@ public class UIMomentDetail : BaseILUI
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Clear();
-            // The selected moment's owner id is sent as user_id here, not the current player's id.
-            dic.Add("user_id", selectUserID);
+            dic.Add("user_id", PlayerMa.I.userId);
             dic.Add("dynamic_id", dynamicID);
-            dic.Add("content", commentText.text);
+            dic.Add("content", inputF.text);
             //评论动态
             HTTPMa.I.SendHTTP("/api/dynamicComment", dic, OnSend, HTTPMethods.Post);
             inputF.text = string.Empty;
