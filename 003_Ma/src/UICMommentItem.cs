@@ -118,14 +118,17 @@ public class UICMommentItem : MonoBehaviour
         if (num == 1)
         {
             mImgPic.SetActive(true);
-            TorroNia.SingletonMono<Ma.HTTPMa>.I.DownloadTexture(data.picture_text[0], onImgSetArray[0]);
+            TorroNia.SingletonMono<Ma.HTTPMa>.I.DownloadTexture(data.picture_text[0], (t) => { if (this.data == data) onImgSetArray[0](t); });
         }
         else if (num > 1)  // 大于一张图片
         {
             mImgContent.SetActive(true);
+            for (int i = 0; i < mImgContent.transform.childCount; i++)
+                mImgContent.transform.GetChild(i).gameObject.SetActive(false);
             for (int i = 0; i < num && i < 9; i++)
             {
-                TorroNia.SingletonMono<Ma.HTTPMa>.I.DownloadTexture(data.picture_text[i], onImgSetArray[i + 1]);
+                var onImgSet = onImgSetArray[i + 1];
+                TorroNia.SingletonMono<Ma.HTTPMa>.I.DownloadTexture(data.picture_text[i], (t) => { if (this.data == data) onImgSet(t); });
             }
         }
     }

@@ -130,7 +130,7 @@ public class UICMyMomment : BaseILUI
         {
             scr.perHeight -= (oneImgH - imagH);
         }
-        moment.isMe = true;
+        moment.isMe = isMe;
         moment.index = index;
         moment.dynamicId = dataScroll.data.dynamic_id + "";
         moment.SetData(scr, images);
@@ -262,7 +262,8 @@ public class UICMyMomment : BaseILUI
                     mVideo.Play();
                 }
             };
-            this.GetComponent<RectTransform>().sizeDelta += new Vector2(0, sd.perHeight);
+            RectTransform videoRect = this.GetComponent<RectTransform>();
+            videoRect.sizeDelta = new Vector2(videoRect.sizeDelta.x, defaultH + sd.perHeight);
             return;
         }
 
@@ -292,7 +293,8 @@ public class UICMyMomment : BaseILUI
             GameObject img3 = GameObject.Instantiate(mImgPic, mTextInput.transform);
             shareImge = new RawImage[1];
             shareImge[0] = img3.GetComponent<RawImage>();
-            HTTPMa.I.DownloadTexture(data.picture_text[0], OnImgSet);
+            PerUserData shown = data;
+            HTTPMa.I.DownloadTexture(data.picture_text[0], (t) => { if (data == shown) OnImgSet(t); });
             img3.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -totalH * fontSize);
         }
         else if (!isNeedScroll || imageCount > 1)
@@ -319,6 +321,7 @@ public class UICMyMomment : BaseILUI
     {
         onImgSetArray = new Action<Texture>[count];
         images = new Texture[count];
+        PerUserData shown = data;
         for (int i = 0; i < count; i++)
         {
             // The loop index is copied so each callback keeps its own slot.
@@ -327,9 +330,9 @@ public class UICMyMomment : BaseILUI
                 (t) =>
                 {
                     int index = newIndex;
-                    // A later Refresh may replace shareImge with a shorter array while downloads
-                    // are pending, so the index is range-checked.
-                    if (index >= shareImge.Length)
+                    // A later Refresh may show another post while downloads are pending, so its
+                    // late pictures are dropped.
+                    if (index >= shareImge.Length || data != shown)
                         return;
                     if (shareImge[index])
                     {

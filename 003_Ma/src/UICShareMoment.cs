@@ -390,7 +390,8 @@ public class UICShareMoment : MonoBehaviour
                 clone = Instantiate(mImgPic, mTextInput.transform);
                 shareImge = new RawImage[1];
                 shareImge[0] = clone.GetComponent<RawImage>();
-                HTTPMa.I.DownloadTexture(data.picture_text[0], OnImgSet);
+                Data.PerUserData shown = data;
+                HTTPMa.I.DownloadTexture(data.picture_text[0], delegate (Texture t) { if (data == shown) OnImgSet(t); });
                 //图片左下
                 clone.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -letterNum * fontSize);
             }
@@ -426,14 +427,15 @@ public class UICShareMoment : MonoBehaviour
     {
         onImgSetArray = new Action<Texture>[count];
          images = new Texture[count];
+        Data.PerUserData shown = data;
         for (int i = 0; i < count; i++)
         {
             int newIndex = i;
             onImgSetArray[i] = delegate (Texture t)
             {
                 int index = newIndex;
-                // Drops late downloads when a reused row has since set up a shorter shareImge.
-                if (index >= shareImge.Length)
+                // Drops late downloads when a reused row has since shown another post.
+                if (index >= shareImge.Length || data != shown)
                 {
                     return;
                 }
