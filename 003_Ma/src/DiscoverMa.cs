@@ -114,7 +114,7 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
         dic.Add("user_id", PlayerMa.I.userId);
         dic.Add("toID", "10");
 
-        dic.Add("dynamic_type", ((int)dynamicType).ToString());
+        dic.Add("dynamic_type", ((int)addType).ToString());
         HTTPMa.I.SendHTTP("/api/getDynamicList", dic, OnAddDiscoverData);
     }
 
@@ -122,12 +122,13 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
     {
         DiscoverInfos discoverInfos = JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
 
-        switch (dynamicType)
+        switch (addType)
         {
             case DynamicType.Square:
                 GetPerUserData(squareData, discoverInfos);
                 break;
             case DynamicType.Friend:
+                discoverInfos.data.ForEach(d => d.friend_type = 3);
                 GetPerUserData(friendData, discoverInfos);
                 break;
             case DynamicType.Nearly:

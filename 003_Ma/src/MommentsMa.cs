@@ -119,9 +119,8 @@ public class MommentsMa : Singleton<MommentsMa> {
         DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
         squarePage.pageCount = ttd.last_page;
         squarePage.total = ttd.total;
-        // Stored under curPage as it is when the reply arrives, so two requests in flight can file
-        // a reply under the wrong page.
-        squareData[squarePage.curPage] = ttd.data;
+        // Stored under the page the reply carries, so two requests in flight each keep their own page.
+        squareData[ttd.current_page] = ttd.data;
         EventMa.Notify(SquareDateOKArgs.EventId);
     }
     private void OnGetFriendData(JsonData obj)
@@ -129,7 +128,7 @@ public class MommentsMa : Singleton<MommentsMa> {
         DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
         friendPage.pageCount = ttd.last_page;
         friendPage.total = ttd.total;
-        friendData[friendPage.curPage] = ttd.data;
+        friendData[ttd.current_page] = ttd.data;
         EventMa.Notify(FriendDateOKArgs.EventId);
     }
     private void OnGetNearbyData(JsonData obj)
@@ -137,7 +136,7 @@ public class MommentsMa : Singleton<MommentsMa> {
         DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
         nearbyPage.pageCount = ttd.last_page;
         nearbyPage.total = ttd.total;
-        nearbyData[nearbyPage.curPage] = ttd.data;
+        nearbyData[ttd.current_page] = ttd.data;
         EventMa.Notify(NearbyDateOKArgs.EventId);
     }
     /// <summary>
