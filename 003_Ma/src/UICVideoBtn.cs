@@ -18,12 +18,15 @@ public class UICVideoBtn : MonoBehaviour
         try
         {
             videoBtn = gameObject.AddComponent<Button>();
-
+            // AddComponent returns null, without throwing, when a Button is already present, so
+            // that existing Button is used instead.
+            if (videoBtn == null)
+            {
+                videoBtn = GetComponent<Button>();
+            }
         }
         catch
         {
-            // AddComponent fails when a Button is already present, so that existing Button is used
-            // instead.
             videoBtn = GetComponent<Button>();
         }
         videoBtn.onClick.AddListener(OnVideoBtn);

@@ -65,6 +65,7 @@ public class UICVideoPlay : MonoBehaviour
             videoPlay.Play();
             Debug.Log("开始播放");
         };
+        videoPlay.Prepare();
     }
 
     private void OnPlayBtn()

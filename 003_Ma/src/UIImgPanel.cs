@@ -215,7 +215,7 @@ public class UIImgPanel : BaseILUI
                 change = max - this.current;
             }
             change *= 0.1f;
-            gameObject.GetComponent<RectTransform>().sizeDelta *= change;
+            gameObject.GetComponent<RectTransform>().sizeDelta *= 1 + change;
             this.current += change;
             last = current;
         }

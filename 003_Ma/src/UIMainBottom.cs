@@ -133,6 +133,7 @@ public class UIMainBottom : BaseILUI
         uiCol.Clear();
         uiCol.Add(EUI.UIMain);
         uiCol.Add(EUI.UIMainMessage);
+        uiCol.Add(EUI.UIMainDiscover);
         uiCol.Add(EUI.UIMommentsPage);
         uiCol.Add(EUI.UIMainMe);
     }
