@@ -6,6 +6,7 @@ using System.Text.Json.Nodes;
 using Player;
 using TorroNia;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
@@ -206,6 +207,53 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M1_TwoNextPagesAskedBeforeEitherReplyAreKeptUnderTheirOwnPages()
+        {
+            AddMoments(45);
+            Discover();
+            lock (server.State)
+            {
+                ConsoleView.Execute("drag 540 400 540 1500");
+                Engine.RunSeconds(3.5f);
+                ConsoleView.Execute("drag 540 400 540 1500");
+            }
+            var pages = Singleton<MommentsMa>.I.squareData;
+            Assert.True(Until(() => pages.ContainsKey(2) && pages.ContainsKey(3)));
+            Assert.Equal(("Moment 25", "Moment 5"), (pages[2][0].content, pages[3][0].content));
+        }
+
+        [Fact]
+        public void M1_TheFollowButtonOfAStrangersMomentOpensTheirCard()
+        {
+            lock (server.State) server.State["friends"].AsArray().Clear();
+            Discover();
+            Click(Square + "/mBtnConcern");
+            Assert.True(Until(() => Shows("UIPersonCard")));
+            Assert.Equal("Hong", Text("UIPersonCard/mName"));
+        }
+
+        [Fact]
+        public void M1_AReusedRowShowsOnlyThePicturesOfItsNewMoment()
+        {
+            Discover();
+            for (int n = 3; n >= 2; n--)
+            {
+                lock (server.State)
+                    server.State["moments"].AsArray().Add(new JsonObject
+                    {
+                        ["dynamic_id"] = 6 - n, ["user_id"] = "2", ["content"] = n + " photos", ["create_time"] = "2026-12-03 10:00:00", ["video_text"] = "",
+                        ["picture_text"] = new JsonArray(Enumerable.Range(1, n).Select(i => (JsonNode)("http://img.social.example/" + i + ".png")).ToArray())
+                    });
+                Click("UIMainBottom/mBottom/mBtnMe");
+                Click("UIMainBottom/mBottom/mBtnDiscover");
+                Assert.True(Until(() => Text(Square + "/mTextInput") == n + " photos"));
+                Settle();
+            }
+            Assert.True(ConsoleView.Find(Square + "/mImgContent/img#2").activeSelf);
+            Assert.False(ConsoleView.Find(Square + "/mImgContent/img#3").activeSelf);
+        }
+
+        [Fact]
         public void M2_M3_ACommentFromTheCardAndOneFromTheDetailReachTheServerAndTheList()
         {
             Discover();
@@ -213,7 +261,12 @@ namespace Game.Tests
             Click("UIMainBottom/goComment/mSendBtn");
             Assert.Contains("\"评论内容不能为空！\"", ConsoleView.Show());
             ConsoleView.Type(ConsoleView.Find("UIMainBottom/goComment/mInputField"), "Great view");
-            Click("UIMainBottom/goComment/mSendBtn");
+            // The field is emptied at once, so a second tap before the reply sends nothing.
+            lock (server.State)
+            {
+                Click("UIMainBottom/goComment/mSendBtn");
+                Click("UIMainBottom/goComment/mSendBtn");
+            }
             Assert.True(Until(() => Text(Square + "/mBtnComment/mCommentNum") == "2"));
             Assert.False(Shows("UIMainBottom/goComment"));
 
@@ -225,8 +278,11 @@ namespace Game.Tests
             Assert.Equal("Where is it?", Text("UIDetailMomment/commentScroll/content/scrollItemGo(Clone)/contentTxt"));
             Assert.Equal("View from the hill", Text("UIDetailMomment/perMoment/mTextInput"));
             lock (server.State)
+            {
                 Assert.Equal(new[] { "Nice view", "Great view", "Where is it?" }, server.State["comments"].AsArray()
                     .Where(c => S(c["dynamic_id"]) == "2").Select(c => S(c["content"])));
+                Assert.All(server.Requests.Where(r => r.Path == "/api/dynamicComment"), r => Assert.Equal("1", r.First("user_id")));
+            }
         }
 
         [Fact]
@@ -326,9 +382,14 @@ namespace Game.Tests
         public void M11_AVideoMomentPlaysInThePlayerForItsLength()
         {
             lock (server.State) server.Files["/upload/v.mp4"] = Mp4(2);
-            AddMoments(3, "http://assets.social.example/upload/v.mp4");
             Discover();
             MyMoments();
+            // The row that showed the text-only moment shows the new video one at 175 + 300 + a line of 25.
+            AddMoments(3, "http://assets.social.example/upload/v.mp4");
+            Click("UIPersonCard/mBtnBasicInfo");
+            Click("UIPersonCard/mBtnDynamic");
+            Assert.True(Until(() => Text(Card + "/mTextInput") == "My clip"));
+            Assert.Equal(500, ConsoleView.Find(Card).GetComponent<RectTransform>().sizeDelta.y);
             // A detail seen before leaves its children to be destroyed at the end of the frame.
             Click(Row(Card, 2) + "/mBtnDetail");
             Click("UIMomentDetail/returnBtn");
@@ -380,6 +441,61 @@ namespace Game.Tests
             Click("UIMainDiscover/mBtnFriend");
             Assert.True(Until(() => Rows("UIMainDiscover/mPanels/mFriendPanel/friendScro/mFriendContent").Length == 20));
             Assert.Equal("Moment 22", Text(Legacy + "/mTextInput"));
+            // A next page still on its way when another feed is chosen goes to its own feed.
+            lock (server.State)
+            {
+                for (int i = 0; i < 3; i++) ConsoleView.Execute("drag 540 400 540 1500");
+                Click("UIMainDiscover/mBtnSquare");
+            }
+            Assert.True(Until(() => DiscoverMa.I.friendData.allDatas.Count == 22 && Rows(Squares).Length == 20));
+
+            // A comment in the legacy detail goes out under the player's own id.
+            Click(Squares + "/scrollItemGo(Clone)/mBtnDetail");
+            ConsoleView.Type(ConsoleView.Find("UIMomentDetail/inputF"), "Where?");
+            Click("UIMomentDetail/sendBtn");
+            Assert.True(Until(() => Sent("/api/dynamicComment")));
+            lock (server.State) Assert.Equal("1", server.Requests.Single(r => r.Path == "/api/dynamicComment").First("user_id"));
+
+            // A bottom tab closes the legacy feed too.
+            Click("UIMomentDetail/returnBtn");
+            Click("UIMainBottom/mBottom/mBtnMain");
+            Assert.False(Shows("UIMainDiscover"));
+        }
+
+        [Fact]
+        public void M8_ALegacyRowShowingAnotherPhotoIsNotOverwrittenByThePreviousPhotosLateDownload()
+        {
+            Discover();
+            MyMoments();
+            Click(Card + "/mBtnDetail");
+            Click("UIMomentDetail/returnBtn");
+            const string Legacy = "UIMainDiscover/mPanels/mFriendPanel/friendScro/mFriendContent/scrollItemGo(Clone)";
+            lock (server.State) server.Files["/upload/x.png"] = Png(30, 20);
+            int rate = WebRedirect.rate;
+            try
+            {
+                WebRedirect.rate = 50;
+                for (int id = 3; id <= 4; id++)
+                {
+                    lock (server.State)
+                        server.State["moments"].AsArray().Add(new JsonObject
+                        {
+                            ["dynamic_id"] = id, ["user_id"] = "2", ["content"] = "Photo " + id, ["create_time"] = "2026-12-03 10:00:00", ["video_text"] = "",
+                            ["picture_text"] = new JsonArray(id == 3 ? "http://assets.social.example/upload/x.png" : "http://img.social.example/moment/2.png")
+                        });
+                    Click("UIMainDiscover/mBtnSquare");
+                    Click("UIMainDiscover/mBtnFriend");
+                    Assert.True(Until(() => ConsoleView.Find(Legacy + "/mTextInput")?.GetComponent<Text>().text == "Photo " + id));
+                }
+                // Photo 3's picture, asked for by the first row before, reaches the second row only.
+                Assert.True(Until(() => ConsoleView.Find(Legacy + "#2/mTextInput/mImgPic(Clone)").GetComponent<RawImage>().texture?.width == 30));
+                Engine.Run(10);
+                Assert.Equal(2, ConsoleView.Find(Legacy + "/mTextInput/mImgPic(Clone)").GetComponent<RawImage>().texture.width);
+            }
+            finally
+            {
+                WebRedirect.rate = rate;
+            }
         }
     }
 }
