@@ -195,13 +195,14 @@ public class MapFileMa : Singleton<MapFileMa> {
     }
 
     private void OnPack(HTTPRequest originalRequest, HTTPResponse response) {
-        // On failure the pooled request goes back to the pool, but the pack's counter is not
-        // advanced.
+        // On failure the pooled request goes back to the pool and its URL leaves urlCache, so the
+        // next pack for it requests it again; the pack's counter is not advanced.
         if(response == null) {
             if (originalRequest == null) {
                 return;
             }
             UnityEngine.Debug.LogError("没有 " + originalRequest.Uri + "  " + originalRequest.State.ToString() + "  " + originalRequest.Exception + "   ");
+            urlCache.Remove(originalRequest.Uri + "");
             if (MapDelayMa.I != null) {
                 MapDelayMa.I.circleRequest.Enqueue(originalRequest);
             }

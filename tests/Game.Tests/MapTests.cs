@@ -5,6 +5,7 @@ using Player;
 using TencentMap.API;
 using TorroNia;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 using static ServerStub.Server;
@@ -45,7 +46,7 @@ namespace Game.Tests
         }
 
         /// <summary>Search by name, head for the first shop found (zoom 17 on it) and close the search.</summary>
-        static void HeadFor(string name)
+        static void HeadFor(string name, bool shown = true)
         {
             Click("UIMap/mBtnSearch");
             ConsoleView.Type(ConsoleView.Find("UIMapSearch/mInputField"), name);
@@ -54,7 +55,7 @@ namespace Game.Tests
             Click("UIMapSearch/mContent/mRow/btnRow");
             Click("UIMapSearch/mBtnHeadFor");
             Click("UIMapSearch/btnCancel");
-            Assert.True(Until(() => ShowsText("] " + name) && !Shows("UIWaitCircle")), ConsoleView.Show());
+            if (shown) Assert.True(Until(() => ShowsText("] " + name) && !Shows("UIWaitCircle")), ConsoleView.Show());
         }
 
         static string Touch(string name) => ConsoleView.Show().Split('\n').First(l => l.Contains("] " + name)).Split(']')[0].Replace("[touch ", "").Trim();
@@ -89,6 +90,20 @@ namespace Game.Tests
             Assert.True(Until(() => ShowsText("[touch ")), ConsoleView.Show());
             Assert.DoesNotContain("UICAreaPoint", ConsoleView.Show());
             lock (server.State) Assert.Contains(server.Requests, r => r.Host == "models.example" && r.Path.StartsWith("/model/shop"));
+        }
+
+        [Fact]
+        public void MAP2_AModelAskedForWhileTheNetworkIsDownIsAskedForAgain()
+        {
+            EnterMap();
+            var down = new ServerStub.Server();
+            down.Start(0);
+            down.Stop();
+            WebRedirect.server = down.Url;
+            HeadFor("Tea House", false);
+            Assert.True(Until(() => Singleton<MapFileMa>.I.packHTTPs.Count > 0 && MapDelayMa.I.HTTPs.All(h => h == null) && MapDelayMa.I.circleRequest.Count == 5));
+            WebRedirect.server = server.Url;
+            Assert.True(Until(() => ShowsText("] Tea House")), ConsoleView.Show());
         }
 
         [Fact]
