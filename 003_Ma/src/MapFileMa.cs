@@ -340,12 +340,10 @@ public class MapFileMa : Singleton<MapFileMa> {
         string uri = UnityEngine.Application.streamingAssetsPath + "/Map/" + suffix;
         UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(uri);
         var temp = request.SendWebRequest();
-        float t = 0;
-        // Busy-waits on the main thread; deltaTime does not change inside one frame, so the
-        // 20-second limit is counted in multiples of that single frame's delta.
+        float t = UnityEngine.Time.realtimeSinceStartup;
+        // Busy-waits on the main thread for at most 20 seconds of real time.
         while (!temp.isDone) {
-            t+= UnityEngine.Time.deltaTime;
-            if(t >= 20) {
+            if(UnityEngine.Time.realtimeSinceStartup - t >= 20) {
                 return null;
             }
 

@@ -107,6 +107,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MAP2_AModelInTheStreamingAssetsIsNotDownloaded()
+        {
+            EnterMap();
+            var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "Map"));
+            File.Copy(Path.Combine(Root, "Assets/Server/model/shop1.ab"), Path.Combine(dir, "Map/shop1.ab"));
+            Application.streamingAssetsPath = dir;
+            try { HeadFor("Tea House"); }
+            finally { Application.streamingAssetsPath = null; }
+            lock (server.State) Assert.DoesNotContain(server.Requests, r => r.Path == "/model/shop1.ab");
+        }
+
+        [Fact]
         public void MAP3_TheZoomSliderFollowsTheFingerAndHoldsTheMapStill()
         {
             EnterMap();
