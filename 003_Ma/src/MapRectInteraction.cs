@@ -227,7 +227,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 		{
 			xRow = -1;
 		}
-		if (startPos.y > worldPos.y)
+		if (startPos.z > worldPos.z)
 		{
 			yRow = -1;
 		}
@@ -235,7 +235,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 		{
 			xRow = -1;
 		}
-		if (startPos.y + size < worldPos.y)
+		if (startPos.z + size < worldPos.z)
 		{
 			yRow = -1;
 		}
@@ -539,7 +539,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 				yRow = (i / screenRow) * this.cellRow;
 			}
 			int index = outIndex + xRow + yRow;//正方形
-			if (index < 0 || index >= cells.Count)
+			if (index < 0 || index >= cellRow * cellRow)
 			{
 				continue;
 			}
@@ -618,7 +618,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 			xRow = i % screenRow;
 			yRow = (i / screenRow) * this.cellRow;
 			int index = outIndex + xRow + yRow;//正方形
-			if (index < 0 || index >= cells.Count)
+			if (index < 0 || index >= cellRow * cellRow)
 			{
 				continue;
 			}

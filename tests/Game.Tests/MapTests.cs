@@ -93,6 +93,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MAP2_ShopsPastTheGridsLowerEdgeCountInNoCell()
+        {
+            // 520 km north of the county's shops: they lie just south of the 1000 km grid of zoom 10.
+            EnterMap("34.5736,104.055,Chengdu,3,Far Road 1");
+            Assert.True(Until(() => Singleton<MapMa>.I.state == EMapState.RunMap && !Shows("UIWaitCircle")));
+            Assert.Equal(0, MapRectInteraction.I.cells.Sum(c => c.count));
+        }
+
+        [Fact]
         public void MAP2_AModelAskedForWhileTheNetworkIsDownIsAskedForAgain()
         {
             EnterMap();
