@@ -45,14 +45,14 @@ public class MapPersonController : MonoBehaviour
 
         if (isRotLR)
         {
-            // With isRotLR only v moves the body, scaled by speed and frame time; h only turns.
-            move = v * transform.forward * moveSpeed * Time.deltaTime;
+            // With isRotLR only v moves the body, scaled by speed; h only turns.
+            move = v * transform.forward * moveSpeed;
 
         }
         else
         {
 
-            move = v * transform.forward + h * transform.right;
+            move = (v * transform.forward + h * transform.right) * moveSpeed;
 
         }
 

@@ -348,7 +348,13 @@ namespace Game.Tests
             Assert.NotEqual(view, camera.position - Person.position);
             Assert.True(GameObject.Find("Ball").transform.position.x > 3);
             Assert.NotEqual(0f, GameObject.Find("Walker").transform.eulerAngles.y);
-            Assert.NotEqual(new Vector3(-3, 0, 6), GameObject.Find("Walker").transform.position);
+            var walker = GameObject.Find("Walker").transform;
+            Assert.True(walker.position.x > 0, walker.position.ToString());
+            // Turning left and right, the walker goes forward at its speed too.
+            walker.GetComponent<MapPersonController>().isRotLR = true;
+            var at = walker.position;
+            ConsoleView.Execute("drag 540 300 540 450 1");
+            Assert.True(Vector3.Distance(at, walker.position) > 5, walker.position.ToString());
         }
 
         [Fact]
