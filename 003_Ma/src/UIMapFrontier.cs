@@ -33,6 +33,9 @@ public class UIMapFrontier : BaseILUI
         // Pop throws on an empty stack. The button is shown only while searchs has items.
         SearchInfo info = searchs.Pop();
         tier = info.tier;
+        // The region listed again becomes the parent that the next pick pushes, and its name is cut.
+        shop = new SearchCity() { code = info.lastCode };
+        cityName = info.lastName;
         Debug.Log("返回城市编码: " + info.lastMethod + "   " + info.lastCode);
         Singleton<MapMa>.I.PostSearch(info.lastMethod, info.lastCode);
     }
@@ -131,6 +134,7 @@ public class UIMapFrontier : BaseILUI
         {
             lastMethod = GetCityLevel(tier),
             lastCode = preShop.code,
+            lastName = cityName,
             tier = tier
         };
         tier++;

@@ -528,4 +528,5 @@ public class SearchInfo
     public int tier;            //当前层级，如：省==0 市==1 区==2
     public string lastCode = string.Empty;
     public string lastMethod = string.Empty;
+    public string lastName = string.Empty;
 }

@@ -186,6 +186,11 @@ namespace Game.Tests
             Assert.Equal((30.64, 104.05), (View.GetCoordinate().latitude, View.GetCoordinate().lontitude));
             Click("UIMapFrontier/mBtnBackLevel");
             Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Chengdu\"")));
+            // The city picked again after going back lists its counties, and back lists the province's cities again.
+            Click("UIMapFrontier/mContent/0");
+            Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Wuhou\"")));
+            Click("UIMapFrontier/mBtnBackLevel");
+            Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Chengdu\"")));
             // A county with no shops says so and leaves no wait circle.
             Click("UIMapFrontier/mBtnBackLevel");
             foreach (var place in new[] { "1 [button] \"Beijing\"", "0 [button] \"Beijing City\"", "0 [button] \"Chaoyang\"" })
@@ -194,6 +199,7 @@ namespace Game.Tests
                 Click("UIMapFrontier/mContent/" + place.Split(' ')[0]);
             }
             Assert.True(Until(() => ShowsText("== POP \"当前地区没有门牌\"") && !Shows("UIWaitCircle")));
+            Assert.Equal("BeijingBeijing City", Singleton<MapMa>.I.centerData.centerCity);
         }
 
         [Fact]
