@@ -1,6 +1,7 @@
 using Data;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using TorroNia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,9 +38,9 @@ public class ObjModelTool
 				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
 				vertexPositionList.Add(new Vector()
 				{
-					X = float.Parse(vertexIniIntArr[1]),
-					Y = float.Parse(vertexIniIntArr[2]),
-					Z = float.Parse(vertexIniIntArr[3])
+					X = float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture),
+					Y = float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture),
+					Z = float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture)
 				});
                 continue;
 			}
@@ -48,9 +49,9 @@ public class ObjModelTool
 				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
 				vertexTextureList.Add(new Vector()
 				{
-					X = vertexIniIntArr.Length > 1 ? float.Parse(vertexIniIntArr[1]) : default,
-					Y = vertexIniIntArr.Length > 2 ? float.Parse(vertexIniIntArr[2]) : default,
-					Z = vertexIniIntArr.Length > 3 ? float.Parse(vertexIniIntArr[3]) : default
+					X = vertexIniIntArr.Length > 1 ? float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture) : default,
+					Y = vertexIniIntArr.Length > 2 ? float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture) : default,
+					Z = vertexIniIntArr.Length > 3 ? float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture) : default
 				});
                 continue;
 			}
@@ -59,9 +60,9 @@ public class ObjModelTool
 				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
 				vertexNormalList.Add(new Vector()
 				{
-					X = float.Parse(vertexIniIntArr[1]),
-					Y = float.Parse(vertexIniIntArr[2]),
-					Z = float.Parse(vertexIniIntArr[3])
+					X = float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture),
+					Y = float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture),
+					Z = float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture)
 				});
                 continue;
 			}
@@ -136,17 +137,17 @@ public class ObjModelTool
 				var dataSplitArr = lineStr.Split(" ".ToCharArray(), options);
 				if (lineStr.Contains("Ka "))
 				{
-					var r = System.Convert.ToSingle(dataSplitArr[1]);
-					var g = System.Convert.ToSingle(dataSplitArr[2]);
-					var b = System.Convert.ToSingle(dataSplitArr[3]);
+					var r = System.Convert.ToSingle(dataSplitArr[1], CultureInfo.InvariantCulture);
+					var g = System.Convert.ToSingle(dataSplitArr[2], CultureInfo.InvariantCulture);
+					var b = System.Convert.ToSingle(dataSplitArr[3], CultureInfo.InvariantCulture);
 					Color newColor = new Color(r, g, b);
 					result.color = newColor;
 				}
 				if (lineStr.Contains("Kd "))
 				{
-					var r = System.Convert.ToSingle(dataSplitArr[1]);
-					var g = System.Convert.ToSingle(dataSplitArr[2]);
-					var b = System.Convert.ToSingle(dataSplitArr[3]);
+					var r = System.Convert.ToSingle(dataSplitArr[1], CultureInfo.InvariantCulture);
+					var g = System.Convert.ToSingle(dataSplitArr[2], CultureInfo.InvariantCulture);
+					var b = System.Convert.ToSingle(dataSplitArr[3], CultureInfo.InvariantCulture);
 					Color newColor = new Color(r, g, b);
 					result.color = newColor;
 				}

@@ -237,6 +237,15 @@ namespace Game.Tests
             Assert.Equal("Custom/map_building_surface_shader", mat.shader.name);
             Assert.Equal(new Color(0.8f, 0.2f, 0.4f), mat.color);
             Assert.Equal(new Color(0.5f, 0.5f, 0.5f), ObjModelTool.AnalyzeMat("Kd 0.5 0.5 0.5\nKa x 0 0\nKd 1 1 1").color);
+            // On a phone whose numbers use a decimal comma the files read the same.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0.5f, ObjModelTool.Analyze("v 0.5 1 2").vertexArr[0].X);
+                Assert.Equal(new Color(0.5f, 0.5f, 0.5f), ObjModelTool.AnalyzeMat("Kd 0.5 0.5 0.5").color);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
