@@ -40,7 +40,7 @@ namespace Ma{
             if (Application.platform == RuntimePlatform.Android)
             {
                  if (type == PathType.Streaming)
-                    return "file:///" + Application.streamingAssetsPath + "/" + path;
+                    return Application.streamingAssetsPath + "/" + path;
                 else
                     return "file:///" + Application.persistentDataPath + "/" + path;
             }
