@@ -195,13 +195,14 @@ public class MapFileMa : Singleton<MapFileMa> {
     }
 
     private void OnPack(HTTPRequest originalRequest, HTTPResponse response) {
-        // On failure the pooled request goes back to the pool, but the pack's counter is not
-        // advanced.
+        // On failure the pooled request goes back to the pool and its URL leaves urlCache, so the
+        // next pack for it requests it again; the pack's counter is not advanced.
         if(response == null) {
             if (originalRequest == null) {
                 return;
             }
             UnityEngine.Debug.LogError("没有 " + originalRequest.Uri + "  " + originalRequest.State.ToString() + "  " + originalRequest.Exception + "   ");
+            urlCache.Remove(originalRequest.Uri + "");
             if (MapDelayMa.I != null) {
                 MapDelayMa.I.circleRequest.Enqueue(originalRequest);
             }
@@ -339,12 +340,10 @@ public class MapFileMa : Singleton<MapFileMa> {
         string uri = UnityEngine.Application.streamingAssetsPath + "/Map/" + suffix;
         UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(uri);
         var temp = request.SendWebRequest();
-        float t = 0;
-        // Busy-waits on the main thread; deltaTime does not change inside one frame, so the
-        // 20-second limit is counted in multiples of that single frame's delta.
+        float t = UnityEngine.Time.realtimeSinceStartup;
+        // Busy-waits on the main thread for at most 20 seconds of real time.
         while (!temp.isDone) {
-            t+= UnityEngine.Time.deltaTime;
-            if(t >= 20) {
+            if(UnityEngine.Time.realtimeSinceStartup - t >= 20) {
                 return null;
             }
 

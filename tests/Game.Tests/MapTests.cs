@@ -5,6 +5,7 @@ using Player;
 using TencentMap.API;
 using TorroNia;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 using static ServerStub.Server;
@@ -45,7 +46,7 @@ namespace Game.Tests
         }
 
         /// <summary>Search by name, head for the first shop found (zoom 17 on it) and close the search.</summary>
-        static void HeadFor(string name)
+        static void HeadFor(string name, bool shown = true)
         {
             Click("UIMap/mBtnSearch");
             ConsoleView.Type(ConsoleView.Find("UIMapSearch/mInputField"), name);
@@ -54,7 +55,7 @@ namespace Game.Tests
             Click("UIMapSearch/mContent/mRow/btnRow");
             Click("UIMapSearch/mBtnHeadFor");
             Click("UIMapSearch/btnCancel");
-            Assert.True(Until(() => ShowsText("] " + name) && !Shows("UIWaitCircle")), ConsoleView.Show());
+            if (shown) Assert.True(Until(() => ShowsText("] " + name) && !Shows("UIWaitCircle")), ConsoleView.Show());
         }
 
         static string Touch(string name) => ConsoleView.Show().Split('\n').First(l => l.Contains("] " + name)).Split(']')[0].Replace("[touch ", "").Trim();
@@ -89,6 +90,42 @@ namespace Game.Tests
             Assert.True(Until(() => ShowsText("[touch ")), ConsoleView.Show());
             Assert.DoesNotContain("UICAreaPoint", ConsoleView.Show());
             lock (server.State) Assert.Contains(server.Requests, r => r.Host == "models.example" && r.Path.StartsWith("/model/shop"));
+        }
+
+        [Fact]
+        public void MAP2_ShopsPastTheGridsLowerEdgeCountInNoCell()
+        {
+            // 520 km north of the county's shops: they lie just south of the 1000 km grid of zoom 10.
+            EnterMap("34.5736,104.055,Chengdu,3,Far Road 1");
+            Assert.True(Until(() => Singleton<MapMa>.I.state == EMapState.RunMap && !Shows("UIWaitCircle")));
+            Assert.Equal(0, MapRectInteraction.I.cells.Sum(c => c.count));
+        }
+
+        [Fact]
+        public void MAP2_AModelAskedForWhileTheNetworkIsDownIsAskedForAgain()
+        {
+            EnterMap();
+            var down = new ServerStub.Server();
+            down.Start(0);
+            down.Stop();
+            WebRedirect.server = down.Url;
+            HeadFor("Tea House", false);
+            Assert.True(Until(() => Singleton<MapFileMa>.I.packHTTPs.Count > 0 && MapDelayMa.I.HTTPs.All(h => h == null) && MapDelayMa.I.circleRequest.Count == 5));
+            WebRedirect.server = server.Url;
+            Assert.True(Until(() => ShowsText("] Tea House")), ConsoleView.Show());
+        }
+
+        [Fact]
+        public void MAP2_AModelInTheStreamingAssetsIsNotDownloaded()
+        {
+            EnterMap();
+            var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "Map"));
+            File.Copy(Path.Combine(Root, "Assets/Server/model/shop1.ab"), Path.Combine(dir, "Map/shop1.ab"));
+            Application.streamingAssetsPath = dir;
+            try { HeadFor("Tea House"); }
+            finally { Application.streamingAssetsPath = null; }
+            lock (server.State) Assert.DoesNotContain(server.Requests, r => r.Path == "/model/shop1.ab");
         }
 
         [Fact]
@@ -149,6 +186,11 @@ namespace Game.Tests
             Assert.Equal((30.64, 104.05), (View.GetCoordinate().latitude, View.GetCoordinate().lontitude));
             Click("UIMapFrontier/mBtnBackLevel");
             Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Chengdu\"")));
+            // The city picked again after going back lists its counties, and back lists the province's cities again.
+            Click("UIMapFrontier/mContent/0");
+            Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Wuhou\"")));
+            Click("UIMapFrontier/mBtnBackLevel");
+            Assert.True(Until(() => ShowsText("UIMapFrontier/mContent/0 [button] \"Chengdu\"")));
             // A county with no shops says so and leaves no wait circle.
             Click("UIMapFrontier/mBtnBackLevel");
             foreach (var place in new[] { "1 [button] \"Beijing\"", "0 [button] \"Beijing City\"", "0 [button] \"Chaoyang\"" })
@@ -157,6 +199,7 @@ namespace Game.Tests
                 Click("UIMapFrontier/mContent/" + place.Split(' ')[0]);
             }
             Assert.True(Until(() => ShowsText("== POP \"当前地区没有门牌\"") && !Shows("UIWaitCircle")));
+            Assert.Equal("BeijingBeijing City", Singleton<MapMa>.I.centerData.centerCity);
         }
 
         [Fact]
@@ -311,7 +354,13 @@ namespace Game.Tests
             Assert.NotEqual(view, camera.position - Person.position);
             Assert.True(GameObject.Find("Ball").transform.position.x > 3);
             Assert.NotEqual(0f, GameObject.Find("Walker").transform.eulerAngles.y);
-            Assert.NotEqual(new Vector3(-3, 0, 6), GameObject.Find("Walker").transform.position);
+            var walker = GameObject.Find("Walker").transform;
+            Assert.True(walker.position.x > 0, walker.position.ToString());
+            // Turning left and right, the walker goes forward at its speed too.
+            walker.GetComponent<MapPersonController>().isRotLR = true;
+            var at = walker.position;
+            ConsoleView.Execute("drag 540 300 540 450 1");
+            Assert.True(Vector3.Distance(at, walker.position) > 5, walker.position.ToString());
         }
 
         [Fact]
