@@ -31,8 +31,13 @@ public class UISocialStatus : BaseILUI {
             UIPopTool.ShowPop("值不能为空");
             return;
         }
-        // int.Parse throws on non-numeric or out-of-range input; negatives pass the 9999 check.
-        int sp = int.Parse(sv);
+        // Negatives pass the 9999 check.
+        int sp;
+        if (!int.TryParse(sv, out sp))
+        {
+            UIPopTool.ShowPop("身价只能是不超过9999的整数");
+            return;
+        }
         if (sp > 9999)
         {
             UIPopTool.ShowPop("身价最大值不能超过9999");

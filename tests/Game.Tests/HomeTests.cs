@@ -135,6 +135,10 @@ namespace Game.Tests
             Click("UICharmValue/mBtnConfirm");
 
             Click("UIMainMe/mBtnSelf");
+            ConsoleView.Type(ConsoleView.Find("UISocialStatus/mInputStatus"), "5x");
+            Click("UISocialStatus/mBtnConfirm");
+            Assert.True(Pops("身价只能是不超过9999的整数"));
+            Click("UIMainMe/mBtnSelf");
             ConsoleView.Type(ConsoleView.Find("UISocialStatus/mInputStatus"), "520");
             Click("UISocialStatus/mBtnConfirm");
             Assert.True(Pops("修改成功"));
