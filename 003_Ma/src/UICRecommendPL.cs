@@ -50,10 +50,11 @@ public class UICRecommendPL : MonoBehaviour
     private void OnGetNearbyInfo(JsonData json)
     {
         NearbyListJson obj = JsonUtility.FromJson<NearbyListJson>(TorroNia.SingletonMono<HTTPMa>.I.returnJson);
-        // An empty result shows the popup and returns before the wait circle is hidden.
+        // An empty result shows the popup and hides the wait circle.
         if (obj.result.Count <= 0)
         {
             TorroNia.UIPopTool.ShowPop("附近5km是无人区哦");
+            TorroNia.UIMa.DisplayUI(EUI.UIWaitCircle, false);
             return;
         }
         int count = obj.result.Count;

@@ -310,6 +310,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void R9_WithNobodyNearbyTheRecommendationsPopAndTheWaitCircleCloses()
+        {
+            Start();
+            WeChat("seed-1", "Ming");
+            lock (server.State) server.State["users"].AsObject().Remove("2");
+            Click("UIMainBottom/mBottom/mBtnMessage");
+            Click("UIMainMessage/mBtnRecommend");
+            Assert.True(Pops("附近5km是无人区哦"));
+            Assert.False(Shows("UIWaitCircle"));
+        }
+
+        [Fact]
         public void R8_R9_NearbyPeopleAreListedWhileNearbyIsOnInPrivacy()
         {
             Start();
