@@ -339,6 +339,7 @@ namespace Game.Tests
             Click("UIMainMessage/mBtnRecommend");
             const string Item = "UIMainMessage/plRecommend/content/nearbyItem(Clone)#2";
             Assert.True(Until(() => ConsoleView.Show().Contains(Item + " [button] \"Hong")));
+            Engine.Run(1); // a new row takes clicks from its Start, the frame after it is drawn
             Click(Item);
             Assert.True(Until(() => Shows("UIPersonCard")));
             Click("UIPersonCard/addBtn/mBtnAddFriend");
