@@ -93,7 +93,7 @@ public static class CollectionHelper
         }
         if (dd.Count <= 0)
         {
-            return null;
+            return new T[0];
         }
         return dd.ToArray();
     }

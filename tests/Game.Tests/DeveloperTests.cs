@@ -214,7 +214,7 @@ namespace Game.Tests
             Assert.Equal("kiwi", CollectionHelper.Find(words, w => w.StartsWith("k")));
             Assert.Equal(new[] { "pear", "banana" }, CollectionHelper.FindAll(words, w => w.Contains('a')));
             Assert.Null(CollectionHelper.Find(words, w => w.Length > 9));
-            Assert.Null(CollectionHelper.FindAll(words, w => w.Length > 9));
+            Assert.Empty(CollectionHelper.FindAll(words, w => w.Length > 9));
             Assert.Throws<NullReferenceException>(() => CollectionHelper.OrderBy<string, int>(null, w => w.Length));
         }
 
