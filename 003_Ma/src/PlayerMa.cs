@@ -81,6 +81,14 @@ public class PlayerMa : Ma.BaseLogicMa<PlayerMa> {
     public void GetUserInfoUpd(string headImg, string nickname, string sex, string birthday, string signature, string social_value, string wall_image, string nearby_status) {
         dic.Clear();
         dic.Add("user_id", userId);
+        dic.Add("headImg", headImg);
+        dic.Add("nickname", nickname);
+        dic.Add("sex", sex);
+        dic.Add("birthday", birthday);
+        dic.Add("signature", signature);
+        dic.Add("social_value", social_value);
+        dic.Add("wall_image", wall_image);
+        dic.Add("nearby_status", nearby_status);
         TorroNia.SingletonMono<Ma.HTTPMa>.I.SendHTTP("/api/userInfoUpd", dic, OnGetUserInfoUpd, BestHTTP.HTTPMethods.Post);
     }
     public event System.Action onInitUser;
@@ -242,10 +250,10 @@ public class PlayerMa : Ma.BaseLogicMa<PlayerMa> {
         var json = obj["result"];
         Debug.Log("获得用户信息: " + json.ToJson());
 
-        // The result replaces user even when to_id pointed at someone else's profile.
+        // Only the player's own profile replaces user; another user's (to_id) leaves it as it is.
         UserInfo userInfo = JsonUtility.FromJson<UserInfo>(json.ToJson());
         // If parsing gives null, the old user stays, but onInitUser and the event still fire.
-        if (userInfo != null)
+        if (userInfo != null && userInfo.id == userId)
         {
             user = userInfo;
         }
