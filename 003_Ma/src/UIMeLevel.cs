@@ -66,9 +66,10 @@ public class UIMeLevel : BaseILUI
     {
         InitUI();
 
-        TorroNia.EventMa.Register(TaskMa.RefreshTaskArgs.EventId, OnRefreshTask);
-        TorroNia.EventMa.Register(PlayerMa.GetUserInfoArgs.EventId, OnRefreshPlayer);
-        TorroNia.EventMa.Register(PlayerMa.GetUserLevelArgs.EventId, OnRefreshPlayerLevel);
+        // Registered through eventc, so BaseUI removes them when the panel is destroyed.
+        eventc.RegisterEvent(TaskMa.RefreshTaskArgs.EventId, OnRefreshTask);
+        eventc.RegisterEvent(PlayerMa.GetUserInfoArgs.EventId, OnRefreshPlayer);
+        eventc.RegisterEvent(PlayerMa.GetUserLevelArgs.EventId, OnRefreshPlayerLevel);
     }
 
     public override void NormalRefresh()
@@ -109,7 +110,7 @@ public class UIMeLevel : BaseILUI
     {
         // Rows past the task count are hidden in OnRefreshRowIndex. If taskList is null, rows are
         // left as they are.
-        TorroNia.UGUITool.RefreshChild(Singleton<TaskMa>.I.taskList.TaskList.Count, mContent.transform, OnRefreshRowIndex);
+        TorroNia.UGUITool.RefreshChild(Singleton<TaskMa>.I.taskList?.TaskList.Count ?? 0, mContent.transform, OnRefreshRowIndex);
     }
 
     private void OnRefreshRowIndex(GameObject go, int index)
