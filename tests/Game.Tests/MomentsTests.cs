@@ -148,6 +148,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M5_D2_PhotosAroundAVideoAndEachThumbnailRemovesItsOwnPick()
+        {
+            Discover();
+            Publish(() =>
+            {
+                ConsoleView.Type(ConsoleView.Find("UIPublish/mContentInput"), "Mixed");
+                Pick("mBtnOpenAlbum", "a.png", 20, 10);
+                Click("UIPublish/mBottomContent/mBtnVideo");
+                ConsoleView.Execute("pick " + File("clip.mp4", Mp4(2)));
+                Engine.Run(3);
+                Pick("mBtnOpenAlbum", "b.png", 30, 10);
+                Click("UIPublish/mDropContent/mChooseContent/1");
+            });
+            Assert.Equal(("", 2), (S(Moment("Mixed")["video_text"]), Moment("Mixed")["picture_text"].AsArray().Count));
+        }
+
+        [Fact]
         public void P4_D2_TheAvatarIsUploadedAndShownAndAPickGoesOnlyToTheScreenThatShows()
         {
             Start();
