@@ -310,6 +310,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void R9_WithNobodyNearbyTheRecommendationsPopAndTheWaitCircleCloses()
+        {
+            Start();
+            WeChat("seed-1", "Ming");
+            lock (server.State) server.State["users"].AsObject().Remove("2");
+            Click("UIMainBottom/mBottom/mBtnMessage");
+            Click("UIMainMessage/mBtnRecommend");
+            Assert.True(Pops("附近5km是无人区哦"));
+            Assert.False(Shows("UIWaitCircle"));
+        }
+
+        [Fact]
         public void R8_R9_NearbyPeopleAreListedWhileNearbyIsOnInPrivacy()
         {
             Start();
@@ -327,6 +339,7 @@ namespace Game.Tests
             Click("UIMainMessage/mBtnRecommend");
             const string Item = "UIMainMessage/plRecommend/content/nearbyItem(Clone)#2";
             Assert.True(Until(() => ConsoleView.Show().Contains(Item + " [button] \"Hong")));
+            Engine.Run(1); // a new row takes clicks from its Start, the frame after it is drawn
             Click(Item);
             Assert.True(Until(() => Shows("UIPersonCard")));
             Click("UIPersonCard/addBtn/mBtnAddFriend");
