@@ -21,7 +21,7 @@ public class CuponsMa : BaseLogicMa<CuponsMa>
         dic.Clear();
         dic.Add("mch_id", mchId.ToString());
         
-        HTTPMa.I.SendHTTP("http://api.social.example/api/getmch",dic,OnGetShopCoupons,BestHTTP.HTTPMethods.Get,true);
+        HTTPMa.I.SendHTTP("https://api.social.example/api/getmch",dic,OnGetShopCoupons,BestHTTP.HTTPMethods.Get,true);
     }
 
     public void GetCouponsByUser(string szrId, int wqId)

@@ -17,13 +17,13 @@ public class GameInit: GameFrameWorkMa
     /// <summary>
     /// 访问服务器
     /// </summary>
-    public string url = "http://api.social.example";
+    public string url = "https://api.social.example";
 
 
     /// <summary>
     ///  发布服务器
     /// </summary>
-    public string releaseUrl = "http://api.social.example";
+    public string releaseUrl = "https://api.social.example";
 
     /// <summary>
     ///  测试服务器

@@ -29,7 +29,7 @@ namespace Game.Tests
             Assert.Contains("UILaunch", ConsoleView.Show());
             Assert.True(Engine.RunUntil(() => Shows("UIPrivacyPolicy"), 10));
 
-            Assert.Equal("http://api.social.example", SingletonMono<Ma.HTTPMa>.I.url);
+            Assert.Equal("https://api.social.example", SingletonMono<Ma.HTTPMa>.I.url);
             Assert.Equal(TorroNia.PD.ELoadType.AB, ResourcesMa.loadType);
             Assert.Contains("ui", ResourcesMa.abDic.Keys);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
