@@ -225,16 +225,21 @@ public class DownloadMa : MaMono<DownloadMa>
         request = UnityWebRequest.Get(versionFilePath);
         yield return request.SendWebRequest();
         CheckError(request);
+        if (request.result != UnityWebRequest.Result.Success)
+            yield break;
         AnalyzeMapTxt(request.downloadHandler.text, serverAssetMap);
 
         string abName = serverAssetPath + "/" + abNameFile;
         request = UnityWebRequest.Get(abName);
         yield return request.SendWebRequest();
         CheckError(request);
+        if (request.result != UnityWebRequest.Result.Success)
+            yield break;
         //保存Name
         SaveFile(request.downloadHandler.data, abNameFile);
         CheckAssetVersion();
         StringBuilder sb = new StringBuilder();
+        bool isDownError = false;
         foreach (var item in downFileList)
         {
             string filePath = serverAssetPath + "/" + item.Key;
@@ -244,6 +249,7 @@ public class DownloadMa : MaMono<DownloadMa>
             if (request.isNetworkError || request.error != null)
             {
                 UnityEngine.Debug.LogError("文件下载出错:" + filePath + request.error);//获取失败的话报错
+                isDownError = true;
             }
             else
             {
@@ -253,11 +259,14 @@ public class DownloadMa : MaMono<DownloadMa>
                 SaveMapFile(localAssetMap);
                 if (OnFileComplete != null)
                 {
-                    OnFileComplete(item.Key, DownloadHandlerAssetBundle.GetContent(request));
+                    OnFileComplete(item.Key, AssetBundle.LoadFromMemory(request.downloadHandler.data));
                 }
             }
             yield return new WaitForEndOfFrame();
         }
+        //有文件下载失败,不保存Server版本,下次启动重新下载
+        if (isDownError)
+            yield break;
 
         string perServer = Application.persistentDataPath + "/AB/" + serverFile;
         request = new UnityWebRequest(serverUnityUrl + serverFile);

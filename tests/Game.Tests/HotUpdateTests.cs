@@ -54,6 +54,27 @@ namespace Game.Tests
             Assert.Empty(Fetched("/AB/1.1/"));
         }
 
+        [Fact]
+        public void L12_AFailedDownloadKeepsTheOldBundlesAndIsFetchedAtTheNextStart()
+        {
+            Put("AB/Server.txt", "Version=1.1");
+            Put("AB/1.1/Version.txt", "ui:changed:4");
+            Environment.SetEnvironmentVariable("PLAYER_DOWNLOAD", "ab");
+            TestWorld.Start();
+            Put("AB/1.1/Name.txt", "ui");
+            TestWorld.Reset(keepPrefs: true);
+            TestWorld.Start();
+            Assert.Single(Fetched("/AB/1.1/ui"));
+
+            Put("AB/1.1/ui", File.ReadAllText(Path.Combine(TestWorld.Root, "Assets/StreamingAssets/AB/ui")).Replace("UILogin.prefab", "UILogin.prefab\n  UILogin\n    mNotice: Text \"v1.1\""));
+            TestWorld.Reset(keepPrefs: true);
+            var done = new System.Collections.Generic.List<string>();
+            DownloadMa.OnFileComplete += (name, bundle) => done.Add(name + (bundle != null));
+            TestWorld.Start();
+            Assert.Equal("v1.1", TestWorld.Text("UILogin/mNotice"));
+            Assert.Equal(new[] { "uiTrue" }, done);
+        }
+
         void PutCode(params string[] names)
         {
             Put("Code/CodeVersion.txt", "{\"version\":1}");
