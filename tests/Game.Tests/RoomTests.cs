@@ -53,6 +53,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void G1_G2_ANameWithSignsIsKeptAndMyRoomsAreAskedWithAQuery()
+        {
+            Create("1", "Tom & Jerry #1");
+            Click("UICreateGameRoomSuccess/mBtnBack");
+            Click("UICreateGameRoomOption/mBtnBack");
+            Assert.True(Engine.RunUntil(() => Rows().Contains("\"Tom & Jerry #1 | ID: 1002"), 10), Rows());
+            var http = SingletonMono<Ma.HTTPMa>.I;
+            Singleton<Ma.GameModuleMa>.I.GetRoomList();
+            var uri = http.responseAry[http.addIndex - 1].request.Uri;
+            Assert.Equal("/api/myGame", uri.AbsolutePath);
+            Assert.StartsWith("?user_id=1&", uri.Query);
+        }
+
+        [Fact]
         public void G3_TheWebGameOfTheNewRoomOpensAndTheBackKeyClosesIt()
         {
             Create("2", "Chess");

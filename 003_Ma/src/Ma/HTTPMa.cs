@@ -119,7 +119,7 @@ namespace Ma
                 {
                     if (pair.Key == "user_id")
                         continue;
-                    fullPath += pair.Key + "=" + pair.Value + "&";
+                    fullPath += pair.Key + "=" + Uri.EscapeDataString(pair.Value) + "&";
                 }
                 fullPath = fullPath.TrimEnd(new char[] { '&' });
                 //加密key
@@ -208,7 +208,7 @@ namespace Ma
                 {
                     if (pair.Key == "user_id")
                         continue;
-                    fullPath += pair.Key + "=" + pair.Value + "&";
+                    fullPath += pair.Key + "=" + Uri.EscapeDataString(pair.Value) + "&";
                 }
                 fullPath = fullPath.TrimEnd(new char[] { '&' });
                 //加密key
@@ -261,7 +261,7 @@ namespace Ma
             }
             else
             {
-                url += "&user_id=" + userId;
+                url += (url.Contains("?") ? "&" : "?") + "user_id=" + userId;
                 url += "&timeStamp=" + timeStamp;
                 url += "&token=" + token;
                 url += "&apiSign=" + shaStr;
