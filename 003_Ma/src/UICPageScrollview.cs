@@ -134,9 +134,10 @@ public class UICPageScrollview : MonoBehaviour, IEndDragHandler,IBeginDragHandle
         bottomBoards.Clear();
         if (row != null)
         {
-            bottomBoards.Add(row);
-            // Only adds indicators for the gap between pageCount and what is already under row's
-            // parent; defaultIndex must be below the number of indicators.
+            // The indicators already under row's parent are kept, and only the gap up to pageCount is
+            // added; defaultIndex must be below the number of indicators.
+            for (int i = 0; i < row.transform.parent.childCount; i++)
+                bottomBoards.Add(row.transform.parent.GetChild(i).gameObject);
             var num = pageCount - row.transform.parent.childCount;
             for (int i = 0; i < num; i++)
             {
@@ -281,6 +282,8 @@ public class UICPageScrollview : MonoBehaviour, IEndDragHandler,IBeginDragHandle
     
     public void OnBeginDrag(PointerEventData eventData)
     {
+        // A move still under way stops, so the finger is not fought by it; OnEndDrag snaps again.
+        isMoving = false;
         isDraging = true;
     }
 

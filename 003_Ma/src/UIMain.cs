@@ -102,7 +102,11 @@ public class UIMain:BaseILUI
         }
     private void OnClickBtnCircle3(Button go){
             mWebView.gameObject.SetActive(true);
-            // Each tap creates a new web view object from viewGo; UniWeb only deactivates it.
+            // Each tap creates a new web view object from viewGo; the one of the tap before is destroyed.
+            if (webViewSource != null)
+            {
+                Destroy(webViewSource);
+            }
             webViewSource =  Instantiate(viewGo);
             var webView = webViewSource.GetComponent<UniWebView>();
             var rectTransform = mWebView.transform as RectTransform;

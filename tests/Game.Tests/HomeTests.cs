@@ -152,6 +152,28 @@ namespace Game.Tests
             Engine.Run(2);
             Assert.Empty(ConsoleView.WebViews());
             Assert.False(ConsoleView.Find("UIMain/mWebView").activeSelf);
+            // The next tap's web view replaces the one hidden before.
+            Click("UIMain/mBtnCircle3");
+            var first = Assert.Single(ConsoleView.WebViews());
+            ConsoleView.Execute("web move");
+            Click("UIMain/mBtnCircle3");
+            Assert.True(first == null && ConsoleView.WebViews().Count() == 1);
+        }
+
+        [Fact]
+        public void H2_TheCarouselShowsItsPagesAgainAfterARefreshAndTheMarkerFollowsThePage()
+        {
+            var view = UIMa.GetUI<UIMain>(EUI.UIMain).scrollView;
+            Assert.True(Engine.RunUntil(() => view.content.childCount == 2, 10));
+            var urls = new[] { "http://img.social.example/carousel/2.png", "", "http://img.social.example/carousel/1.png" };
+            lock (server.State) server.State["carousel"] = System.Text.Json.Nodes.JsonNode.Parse("[" + string.Join(",", urls.Select(u => $"{{\"slideshow_url\":\"{u}\",\"second\":3}}")) + "]");
+            Click("UIMainBottom/mBottom/mBtnMe");
+            Click("UIMainBottom/mBottom/mBtnMain");
+            Assert.True(Engine.RunUntil(() => view.content.childCount == 3, 10));
+            var cache = SingletonMono<Ma.HTTPMa>.I.textureDic;
+            Assert.Equal(urls.Select(u => u == "" ? null : cache[u]), Enumerable.Range(0, 3).Select(i => view.content.GetChild(i).GetComponent<RawImage>().texture));
+            Assert.True(Engine.RunUntil(() => view.timer < 1, 10) && Engine.RunUntil(() => view.timer >= 1, 10));
+            Assert.Equal(view.row.transform.parent.GetChild(view.currentIndex), view.bottomFocus.transform.parent);
         }
 
         [Fact]

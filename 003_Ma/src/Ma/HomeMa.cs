@@ -67,10 +67,13 @@ namespace Ma
             var result = obj["result"];
             wallList = JsonUtility.FromJson<HomeWallImgListJson>(obj.ToJson());
             wallTextureCount = 0;
+            wallTextures.Clear();
             for (int i = 0; i < wallList.result.Count; i++)
             {
                 if (wallList.result[i].slideshow_url != "")
                     HTTPMa.I.DownloadTexture(wallList.result[i].slideshow_url, OnDownWallTexture);
+                else
+                    OnDownWallTexture(null);
             }
         }
 
