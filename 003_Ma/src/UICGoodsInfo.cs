@@ -12,6 +12,11 @@ public class UICGoodsInfo : MonoBehaviour
         TorroNia.EventMa.Register(CuponsMa.ShopCouponsMaArgs.EventId, OnRefreshShopCoupons);
     }
 
+    void OnDestroy()
+    {
+        TorroNia.EventMa.Unregister(CuponsMa.ShopCouponsMaArgs.EventId, OnRefreshShopCoupons);
+    }
+
     /// <summary>
     /// Grows the pool to the coupon count, fills the first list.Count rows and hides the rest.
     /// </summary>

@@ -48,9 +48,9 @@ public class UICPageScrollSimple : MonoBehaviour, IEndDragHandler,IBeginDragHand
     {
        for(int i = 0;i < pitchVal.Count;i++)
        {
-            // Takes the first page within one spacing of the current position, scanning from the
-            // left.
-            if(Mathf.Abs(pitchVal[i] - scrollRect.normalizedPosition.x) <= jiange)
+            // Takes the nearest page: the first one, scanning from the left, no more than half a
+            // spacing left of the current position, else the last.
+            if(scrollRect.normalizedPosition.x - pitchVal[i] <= jiange / 2 || i == pitchVal.Count - 1)
             {
                 mTargetValue = pitchVal[i];
                 Debug.Log("目标"+mTargetValue.ToString());
