@@ -172,7 +172,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => view.content.childCount == 3, 10));
             var cache = SingletonMono<Ma.HTTPMa>.I.textureDic;
             Assert.Equal(urls.Select(u => u == "" ? null : cache[u]), Enumerable.Range(0, 3).Select(i => view.content.GetChild(i).GetComponent<RawImage>().texture));
-            Assert.True(Engine.RunUntil(() => view.timer < 1, 10) && Engine.RunUntil(() => view.timer >= 1, 10));
+            Assert.True(Engine.RunUntil(() => view.timer < 1 && view.currentIndex > 0, 15) && Engine.RunUntil(() => view.timer >= 1, 10));
             Assert.Equal(view.row.transform.parent.GetChild(view.currentIndex), view.bottomFocus.transform.parent);
         }
 
