@@ -266,7 +266,10 @@ public class DownloadMa : MaMono<DownloadMa>
         }
         //有文件下载失败,不保存Server版本,下次启动重新下载
         if (isDownError)
+        {
+            selectPath = perDir;
             yield break;
+        }
 
         string perServer = Application.persistentDataPath + "/AB/" + serverFile;
         request = new UnityWebRequest(serverUnityUrl + serverFile);

@@ -55,24 +55,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L12_AFailedDownloadKeepsTheOldBundlesAndIsFetchedAtTheNextStart()
+        public void L12_AFailedDownloadIsFetchedAgainAtTheNextStart()
         {
             Put("AB/Server.txt", "Version=1.1");
-            Put("AB/1.1/Version.txt", "ui:changed:4");
+            Put("AB/1.1/Version.txt", "ui:changed:4\nextra:new:1");
+            Put("AB/1.1/ui", File.ReadAllText(Path.Combine(TestWorld.Root, "Assets/StreamingAssets/AB/ui")).Replace("UILogin.prefab", "UILogin.prefab\n  UILogin\n    mNotice: Text \"v1.1\""));
             Environment.SetEnvironmentVariable("PLAYER_DOWNLOAD", "ab");
             TestWorld.Start();
             Put("AB/1.1/Name.txt", "ui");
             TestWorld.Reset(keepPrefs: true);
             TestWorld.Start();
-            Assert.Single(Fetched("/AB/1.1/ui"));
+            Assert.Equal("v1.1", TestWorld.Text("UILogin/mNotice"));
 
-            Put("AB/1.1/ui", File.ReadAllText(Path.Combine(TestWorld.Root, "Assets/StreamingAssets/AB/ui")).Replace("UILogin.prefab", "UILogin.prefab\n  UILogin\n    mNotice: Text \"v1.1\""));
+            Put("AB/1.1/extra", "");
             TestWorld.Reset(keepPrefs: true);
             var done = new System.Collections.Generic.List<string>();
             DownloadMa.OnFileComplete += (name, bundle) => done.Add(name + (bundle != null));
             TestWorld.Start();
-            Assert.Equal("v1.1", TestWorld.Text("UILogin/mNotice"));
-            Assert.Equal(new[] { "uiTrue" }, done);
+            Assert.Equal(2, Fetched("/AB/1.1/extra").Length);
+            Assert.Equal(new[] { "uiTrue", "extraTrue" }, done);
         }
 
         void PutCode(params string[] names)
