@@ -110,7 +110,12 @@ public class UIMeLevel : BaseILUI
     {
         // Rows past the task count are hidden in OnRefreshRowIndex. If taskList is null, rows are
         // left as they are.
-        TorroNia.UGUITool.RefreshChild(Singleton<TaskMa>.I.taskList?.TaskList.Count ?? 0, mContent.transform, OnRefreshRowIndex);
+        if (Singleton<TaskMa>.I.taskList == null)
+        {
+            return;
+        }
+
+        TorroNia.UGUITool.RefreshChild(Singleton<TaskMa>.I.taskList.TaskList.Count, mContent.transform, OnRefreshRowIndex);
     }
 
     private void OnRefreshRowIndex(GameObject go, int index)

@@ -129,6 +129,10 @@ namespace Game.Tests
             Click("UIMainMe/mBtnLevel");
             Assert.True(Until("UIMeLevel/mScore", "差50积分升级"));
             Assert.Equal("Lv. 2", Text("UIMeLevel/mLevel"));
+            Assert.True(Engine.RunUntil(() => Singleton<TaskMa>.I.taskList != null, 10));
+            Singleton<TaskMa>.I.taskList = null;
+            EventMa.Notify(TaskMa.RefreshTaskArgs.EventId);
+            Assert.True(ConsoleView.Find("UIMeLevel/mContent/row").activeSelf);
             Click("UIMeLevel/mBtnBack");
             Click("UIMainMe/mBtnCharmValue");
             Assert.Equal("10", Text("UICharmValue/mCharmValue"));
