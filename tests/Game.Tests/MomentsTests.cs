@@ -501,6 +501,8 @@ namespace Game.Tests
                             ["picture_text"] = new JsonArray(id == 3 ? "http://assets.social.example/upload/x.png" : "http://img.social.example/moment/2.png")
                         });
                     Click("UIMainDiscover/mBtnSquare");
+                    // The square's reply is drawn in whichever feed is shown when it comes, so it is awaited first.
+                    Assert.True(Until(() => Rows("UIMainDiscover/mPanels/mSquarePanel/squareScro/mSquareContent").Contains("Photo " + id)));
                     Click("UIMainDiscover/mBtnFriend");
                     Assert.True(Until(() => ConsoleView.Find(Legacy + "/mTextInput")?.GetComponent<Text>().text == "Photo " + id));
                 }
