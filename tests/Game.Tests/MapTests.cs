@@ -370,12 +370,14 @@ namespace Game.Tests
             Singleton<MapMa>.I.PostGetSearch("tea", "3", "3");
             Singleton<MapMa>.I.PostGetmch("2");
             Singleton<MapMa>.I.PostUserLocation("104.1", "30.7", "Wuhou Road 9");
-            Assert.True(Until(() => { lock (server.State) return S(server.User("1")["address"]) == "Wuhou Road 9"; }));
-            lock (server.State)
+            // The three requests, and the map's own post of the phone's place, may come in any order.
+            Assert.True(Until(() =>
             {
-                Assert.Contains(server.Requests, r => r.Path == "/api/getsearch" && r.Get("content") == "tea" && r.Host == "shopmap.example");
-                Assert.Contains(server.Requests, r => r.Path == "/api/getmch" && r.Get("mch_id") == "2" && r.Host == "shopmap.example");
-            }
+                lock (server.State)
+                    return server.Requests.Any(r => r.Path == "/api/userLocation" && r.Get("address") == "Wuhou Road 9")
+                        && server.Requests.Any(r => r.Path == "/api/getsearch" && r.Get("content") == "tea" && r.Host == "shopmap.example")
+                        && server.Requests.Any(r => r.Path == "/api/getmch" && r.Get("mch_id") == "2" && r.Host == "shopmap.example");
+            }));
         }
     }
 }

@@ -334,6 +334,7 @@ namespace Game.Tests
             Click(Person + "/btnImage");
             Assert.True(Until(() => Shows("UIPersonCard") && Text("UIPersonCard/mID") == "ID: 2"));
             Click("UIPersonCard/mBtnBack");
+            Assert.True(Until(() => !Shows("UIPersonCard"))); // it closes 0.2 s later, and would close the next card then
 
             // A friend added from a recommendation's card leaves the recommendations listed.
             Click("UIMainMessage/mBtnRecommend");
