@@ -54,8 +54,7 @@ public class APKMa : BaseLogicMa<APKMa>
 
     void OnCheckVersion(JsonData data)
     {
-        JsonData json = data["data"];
-        this.nextUpdate = JsonUtility.FromJson<Data.NextUpdateJson>(json.ToJson());
+        this.nextUpdate = JsonUtility.FromJson<Data.NextUpdateJson>(data["data"].ToJson());
 
         if (nextUpdate.is_update)
         {

@@ -69,8 +69,7 @@ public class AndroidCommonSDK : TorroNia.SingletonMono<AndroidCommonSDK> {
         path = StringTool.SubstringEnd(path, "/external_files", 0);
         path = "/sdcard" + path;
         Debug.Log("获得视频路径 " + path);
-        string name = string.Empty;
-        name = Path.GetFileName(path);
+        string name = Path.GetFileName(path);
 
         // Overwrite is on, so picking a file with the same name again replaces the earlier copy.
         // File.Copy throws if the source path does not exist.

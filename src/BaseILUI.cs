@@ -15,20 +15,20 @@ public class BaseILUI : UIQueueUI
 {
 
 	public bool isNotCover = true, isNotCoverRefresh = true, isNotCoverClose = true, isNotCoverUpdate = true;
-	private string goName = string.Empty;
+	private string hotClassName = string.Empty;
 
 	public override bool OnInit(object arg)
 	{
         // A subclass named ShopUI looks up the hot script ShopUIHot.
-        goName = GetType().Name + "Hot";
+        hotClassName = GetType().Name + "Hot";
         // Init runs before isNotCover is read, so the hot script can set it false to replace
         // NormalInit. InitAfter always runs.
-        TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(goName, "Init", this);
+        TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(hotClassName, "Init", this);
         if (isNotCover)
         {
 		    NormalInit();
         }
-        TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(goName, "InitAfter", this);
+        TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(hotClassName, "InitAfter", this);
 		return true;
 	}
 
@@ -40,7 +40,7 @@ public class BaseILUI : UIQueueUI
 			NormalRefresh();
 			return;
 		}
-		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(goName, "OnRefreshUI", this);
+		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(hotClassName, "OnRefreshUI", this);
 	}
 	public override void OnUIClose()
 	{
@@ -49,7 +49,7 @@ public class BaseILUI : UIQueueUI
 			NormalClose();
 			return;
 		}
-		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(goName, "OnCloseUI", this);
+		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(hotClassName, "OnCloseUI", this);
 	}
 	public virtual void NormalInit() {
 
@@ -79,6 +79,6 @@ public class BaseILUI : UIQueueUI
 			NormalUpdate();
 			return;
 		}
-		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(goName, "OnUpdate", this);
+		TorroNia.SingletonMono<Ma.ILRuntimeMa>.I.CallStatic(hotClassName, "OnUpdate", this);
 	}
 }

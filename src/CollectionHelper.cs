@@ -83,30 +83,30 @@ public static class CollectionHelper
     /// <returns></returns>
     public static T[] FindAll<T>(T[] array, FindHandler<T> handler)
     {
-        List<T> dd = new List<T>();
+        List<T> found = new List<T>();
         foreach (var item in array)
         {
             if (handler(item))
             {
-                dd.Add(item);
+                found.Add(item);
             }
         }
-        if (dd.Count <= 0)
+        if (found.Count <= 0)
         {
             return new T[0];
         }
-        return dd.ToArray();
+        return found.ToArray();
     }
 
     // 从一个类型获取其中一个值，返回这个被需要获取的值的集合
 
     public static TKey[] Select<T, TKey>(T[] array, SelectHandler<T, TKey> handler)
     {
-        TKey[] tkes = new TKey[array.Length];
+        TKey[] keys = new TKey[array.Length];
         for (int i = 0; i < array.Length; i++)
         {
-            tkes[i] = handler(array[i]);
+            keys[i] = handler(array[i]);
         }
-        return tkes;
+        return keys;
     }
 }

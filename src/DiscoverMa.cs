@@ -171,28 +171,28 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
 
         if (dynamicType == DynamicType.Friend)
         {
-            FriendInfos friendIos = JsonUtility.FromJson<FriendInfos>(data.ToJson());
-            discoverInfos.current_page = friendIos.current_page;
-            discoverInfos.last_page = friendIos.last_page;
-            discoverInfos.per_page = friendIos.per_page;
-            discoverInfos.total = friendIos.total;
+            FriendInfos friendInfos = JsonUtility.FromJson<FriendInfos>(data.ToJson());
+            discoverInfos.current_page = friendInfos.current_page;
+            discoverInfos.last_page = friendInfos.last_page;
+            discoverInfos.per_page = friendInfos.per_page;
+            discoverInfos.total = friendInfos.total;
 
-            for (int i = 0; i < friendIos.data.Count; i++)
+            for (int i = 0; i < friendInfos.data.Count; i++)
             {
                 PerUserData peruser = new PerUserData();
 
-                peruser.dynamic_id = friendIos.data[i].dynamic_id;
-                peruser.user_id = friendIos.data[i].user_id;
-                peruser.content = friendIos.data[i].content;
-                peruser.create_time = friendIos.data[i].create_time;
-                peruser.picture_text = friendIos.data[i].picture_text;
-                peruser.video_text = friendIos.data[i].video_text;
-                peruser.favor_num = friendIos.data[i].favor_num;
-                peruser.comment_num = friendIos.data[i].comment_num;
-                peruser.favor_type = friendIos.data[i].favor_type;
+                peruser.dynamic_id = friendInfos.data[i].dynamic_id;
+                peruser.user_id = friendInfos.data[i].user_id;
+                peruser.content = friendInfos.data[i].content;
+                peruser.create_time = friendInfos.data[i].create_time;
+                peruser.picture_text = friendInfos.data[i].picture_text;
+                peruser.video_text = friendInfos.data[i].video_text;
+                peruser.favor_num = friendInfos.data[i].favor_num;
+                peruser.comment_num = friendInfos.data[i].comment_num;
+                peruser.favor_type = friendInfos.data[i].favor_type;
 
-                peruser.dynamic_user_headImg = friendIos.data[i].dynamic_user_headImg;
-                peruser.dynamic_user_name = friendIos.data[i].dynamic_user_name;
+                peruser.dynamic_user_headImg = friendInfos.data[i].dynamic_user_headImg;
+                peruser.dynamic_user_name = friendInfos.data[i].dynamic_user_name;
                 peruser.friend_type = 3;
                 discoverInfos.data.Add(peruser);
             }
@@ -266,8 +266,8 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
             int perContentlenght = infos.data[i].content.Length;
             if (perContentlenght != 0)
             {
-                int divV = perContentlenght / perWords;
-                da.perHeight += (divV + 1) * fontH;
+                int lineCount = perContentlenght / perWords;
+                da.perHeight += (lineCount + 1) * fontH;
             }
 
             datas.AddDataLast(da);
@@ -321,14 +321,14 @@ public class DiscoverMa : BaseLogicMa<DiscoverMa>
 
     public void OnPublish(BestHTTP.JSON.LitJson.JsonData data)
     {
-        BaseResponse status = JsonUtility.FromJson<BaseResponse>(data.ToJson());
+        BaseResponse response = JsonUtility.FromJson<BaseResponse>(data.ToJson());
 
-        TorroNia.UIPopTool.ShowPop(status.message);
+        TorroNia.UIPopTool.ShowPop(response.message);
 
         UIMa.DisplayUI(EUI.UIWaitCircle, false);
 
         //可以返回上一级
-        if (status.status > 0)
+        if (response.status > 0)
         {
             UIMa.DisplayUI(EUI.UIPublish, false);
         }

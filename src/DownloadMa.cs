@@ -374,8 +374,7 @@ public class DownloadMa : MaMono<DownloadMa>
             selectPath = localVersion.abDir;
             downSelect = localVersion.selectPath;
             yield return GetContent(localVersion.path);
-            string txt = tempContent;
-            AnalyzeMapTxt(txt, localAssetMap);
+            AnalyzeMapTxt(tempContent, localAssetMap);
         }
         yield return 0;
         if (OnCheckLocalVersion != null)
@@ -469,24 +468,24 @@ public class DownloadMa : MaMono<DownloadMa>
     /// </summary>
     private static void CheckAssetVersion()
     {
-        bool exit = false;
+        bool exists = false;
         foreach (var item in serverAssetMap)
         {
-            exit = false;
+            exists = false;
             foreach (var item1 in localAssetMap)
             {
                 if (item1.Key == item.Key && item1.Value.md5 != item.Value.md5) //文件名相同但是md5不同
                 {
-                    exit = true;
+                    exists = true;
                     downFileList.Add(item.Key, item.Value);
                     break;
                 }
                 else if (item1.Key == item.Key && item1.Value.md5 == item.Value.md5)    //已经存在
                 {
-                    exit = true;
+                    exists = true;
                 }
             }
-            if (!exit)
+            if (!exists)
             {
                 downFileList.Add(item.Key, item.Value);
             }

@@ -104,8 +104,7 @@ public class DynamicNode : TorroNia.SingletonMono<DynamicNode>
     /// </summary>
     private void OnGetData(JsonData obj)
     {
-        var json = obj["result"].ToJson();
-        var package = JsonUtility.FromJson<DiscoverInfos>(json);
+        var package = JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
         // last_page becomes the upper bound that Update and AddItem check before asking for the
         // next page.
         total = package.last_page;

@@ -15,10 +15,10 @@ public class Map3DLinePrefab : MonoBehaviour
 
     public void SwitchMaterial()
     {
-        MeshRenderer mst = GetComponent<MeshRenderer>();
-        if (mst != null)
+        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+        if (meshRenderer != null)
         {
-            mst.material = map3DMat;
+            meshRenderer.material = map3DMat;
         }
         // This assigns offsetPos rather than adding it, so repeated calls leave the line 0.01
         // above its parent.

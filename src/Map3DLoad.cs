@@ -39,11 +39,11 @@ public class Map3DLoad : MonoBehaviour
             // 设置人物的出生点
             Vector3 pos = map.transform.GetChild(0).position;
             player.position = new Vector3(pos.x, player.position.y, pos.z);
-            Map3DMoveMap dmov = player.GetComponent<Map3DMoveMap>();
+            Map3DMoveMap moveMap = player.GetComponent<Map3DMoveMap>();
             // oldPos is set before startMove so movement starts from the spawn point, not the
             // scene default.
-            dmov.oldPos = player.position;
-            dmov.startMove = true;
+            moveMap.oldPos = player.position;
+            moveMap.startMove = true;
         }
     }
 

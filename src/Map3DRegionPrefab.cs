@@ -18,10 +18,10 @@ public class Map3DRegionPrefab : MonoBehaviour
     /// </summary>
     public void SwitchMaterial()
     {
-        MeshRenderer mst = GetComponent<MeshRenderer>();
-        if (mst != null)
+        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+        if (meshRenderer != null)
         {
-            mst.material = map3DMat;
+            meshRenderer.material = map3DMat;
         }
         // Adds the offset on every call. Switching twice raises the region by 0.04, not 0.02.
         transform.localPosition  += offset;

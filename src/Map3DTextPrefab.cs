@@ -19,13 +19,13 @@ public class Map3DTextPrefab : MonoBehaviour
 
     public void SwitchMaterial()
     {
-        MeshRenderer mst = GetComponent<MeshRenderer>();
-        if (mst != null)
+        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+        if (meshRenderer != null)
         {
             // Copies the current glyph texture onto map3DMat before swapping. Every text sharing
             // map3DMat ends with the texture of the last one switched.
-            map3DMat.mainTexture = mst.material.mainTexture;
-            mst.material = map3DMat;
+            map3DMat.mainTexture = meshRenderer.material.mainTexture;
+            meshRenderer.material = map3DMat;
         }
         transform.localPosition  += offsetPos;
         ModifyRatio();

@@ -14,10 +14,10 @@ public class Map3DVectorPrefab : MonoBehaviour
 
     public void SwitchMaterial()
     {
-        MeshRenderer mst = GetComponent<MeshRenderer>();
-        if (mst != null)
+        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+        if (meshRenderer != null)
         {
-            mst.material = map3DMat;
+            meshRenderer.material = map3DMat;
         }
     }
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using TorroNia;
 using UnityEngine.Networking;
 
@@ -93,15 +92,15 @@ public class MapFileMa : Singleton<MapFileMa> {
         int idx = 0;
 
         for (int i = 0; i < packHTTPs.Count; i++) {
-            ModelHTTPPack hTTPPack = packHTTPs[i];
-            if(hTTPPack.id == modelInfo.id) {
+            ModelHTTPPack httpPack = packHTTPs[i];
+            if(httpPack.id == modelInfo.id) {
                 // For a shop already being tracked: a finished pack is re-announced, an unfinished
                 // one is replaced below, and in any other case the call ends here.
-                if(hTTPPack.objModel.downComplete && hTTPPack.objModel.buildLogo == null) {
+                if(httpPack.objModel.downComplete && httpPack.objModel.buildLogo == null) {
                     EventMa.Notify<ModelHTTPPack>(DownCompleteModelArgs.EventId, packHTTPs[i]);
                     return;
                 }
-                else if(!hTTPPack.objModel.downComplete) {
+                else if(!httpPack.objModel.downComplete) {
                     isPack = true;
                     idx = i;
                     break;
@@ -119,8 +118,7 @@ public class MapFileMa : Singleton<MapFileMa> {
         pack.guid = guid;
 
         List<string> urlArr = new List<string>();
-        string href = url + model.ab_file;
-        urlArr.Add(href);
+        urlArr.Add(url + model.ab_file);
         pack.count = 1;
         pack.objModel = model;
         pack.objModel.abName = Path.GetFileNameWithoutExtension(model.ab_file) ;
@@ -239,7 +237,6 @@ public class MapFileMa : Singleton<MapFileMa> {
 
         StringComparison cm = StringComparison.CurrentCultureIgnoreCase;
         byte[] datas = response.Data;
-        Encoding encoding = Encoding.UTF8;
 
         if ("ab".Equals(suff, cm)) {
             UnityEngine.AssetBundle ab = GetCache(_url, fn) as UnityEngine.AssetBundle;
@@ -314,10 +311,10 @@ public class MapFileMa : Singleton<MapFileMa> {
 
     public Dictionary<string, object> commonPrefab = new Dictionary<string, object>();
 
-    public object GetCache(string url,string suffix) {
+    public object GetCache(string url,string fileName) {
         // The common-prefab lookup uses the file name in lower case; the disk and streaming-asset
         // paths below use it as given.
-        string key = suffix.ToLower();
+        string key = fileName.ToLower();
         if (commonPrefab.ContainsKey(key)) {
             return commonPrefab[key];
         }
@@ -329,7 +326,7 @@ public class MapFileMa : Singleton<MapFileMa> {
         }
 
         //读取缓存
-        string path = UnityEngine.Application.persistentDataPath + "/Map/" + suffix;
+        string path = UnityEngine.Application.persistentDataPath + "/Map/" + fileName;
         if (File.Exists(path)) {
             UnityEngine.AssetBundle assetBundle = UnityEngine.AssetBundle.LoadFromFile(path);
             urlObjDic[url] = assetBundle;
@@ -337,7 +334,7 @@ public class MapFileMa : Singleton<MapFileMa> {
         }
 
         //读取StreamingAsset
-        string uri = UnityEngine.Application.streamingAssetsPath + "/Map/" + suffix;
+        string uri = UnityEngine.Application.streamingAssetsPath + "/Map/" + fileName;
         UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(uri);
         var temp = request.SendWebRequest();
         float t = UnityEngine.Time.realtimeSinceStartup;
@@ -351,7 +348,7 @@ public class MapFileMa : Singleton<MapFileMa> {
 
         DownloadHandlerAssetBundle handler = request.downloadHandler as DownloadHandlerAssetBundle;
 
-        UnityEngine.Debug.Log("读取Streaming目录的缓存AB " + suffix +  " 包: " + handler.assetBundle);
+        UnityEngine.Debug.Log("读取Streaming目录的缓存AB " + fileName +  " 包: " + handler.assetBundle);
 
         urlObjDic[url] = handler.assetBundle;
 

@@ -17,10 +17,10 @@ namespace Common
         /// <returns></returns>
         public static string GetUFT8(string unicodeString)
         {
-            Encoding utf8 = Encoding.GetEncoding("ISO-8859-1");
-            UTF8Encoding utf82 = new UTF8Encoding();
-            byte[] encodedBytes = utf8.GetBytes(unicodeString);
-            return utf82.GetString(encodedBytes);
+            Encoding latin1 = Encoding.GetEncoding("ISO-8859-1");
+            UTF8Encoding utf8 = new UTF8Encoding();
+            byte[] encodedBytes = latin1.GetBytes(unicodeString);
+            return utf8.GetString(encodedBytes);
         }
         /// <summary>
         /// 转码操作
@@ -31,10 +31,10 @@ namespace Common
         /// <returns></returns>
         public static string GetUFT82(string unicodeString, string encoding, string encoding2)
         {
-            Encoding utf8 = Encoding.GetEncoding(encoding);
-            Encoding utf82 = Encoding.GetEncoding(encoding2);
-            byte[] encodedBytes = utf8.GetBytes(unicodeString);
-            return utf82.GetString(encodedBytes);
+            Encoding source = Encoding.GetEncoding(encoding);
+            Encoding target = Encoding.GetEncoding(encoding2);
+            byte[] encodedBytes = source.GetBytes(unicodeString);
+            return target.GetString(encodedBytes);
         }
     }
 }

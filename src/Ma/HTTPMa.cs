@@ -316,10 +316,10 @@ namespace Ma
                 {
                     if (jsonData.ContainsKey("message"))
                     {
-                        var m_Message = Convert.ToString(jsonData["message"]);
-                        if (!string.IsNullOrEmpty(m_Message) && m_Message != "OK")
+                        var message = Convert.ToString(jsonData["message"]);
+                        if (!string.IsNullOrEmpty(message) && message != "OK")
                         {
-                            Debug.LogError("HTTP 消息反馈: " + m_Message + "   \n" + originalRequest.Uri);
+                            Debug.LogError("HTTP 消息反馈: " + message + "   \n" + originalRequest.Uri);
                         }
                     }
                 }
@@ -434,7 +434,7 @@ namespace Ma
             yield return request.SendWebRequest();
             if (request.result == UnityWebRequest.Result.Success)
             {
-                DownloadHandlerTexture texture = request.downloadHandler as DownloadHandlerTexture;
+                DownloadHandlerTexture handler = request.downloadHandler as DownloadHandlerTexture;
                 try
                 {
                     if (textureDic.ContainsKey(url))
@@ -443,8 +443,8 @@ namespace Ma
                     }
                     else
                     {
-                        textureDic.Add(url, texture.texture);
-                        onAction(texture.texture);
+                        textureDic.Add(url, handler.texture);
+                        onAction(handler.texture);
                     }
                 }
                 catch (System.Exception e)

@@ -31,8 +31,8 @@ namespace Ma{
         public string downUrl = "https://hotfix-files.example/";
         public RuntimeVersion version;
         public AppDomain appdomain;
-        private MemoryStream fs;
-        private MemoryStream p;
+        private MemoryStream dllStream;
+        private MemoryStream pdbStream;
         public event Action onComplete;
 
         public string GetPath(PathType type, string path)
@@ -62,8 +62,7 @@ namespace Ma{
             if (isLoadStreamingAssets)
             {
                 Debug.Log("直接加载streaming路径DLL,不判断热更");
-                RuntimeVersion localVersion = ReadVersionTXT(_streamingPath);
-                version = localVersion;
+                version = ReadVersionTXT(_streamingPath);
                 _streamingPath = GetPath(PathType.Streaming, "");
                 StartCoroutine(LoadDLL(_streamingPath));
                 return;
@@ -222,9 +221,9 @@ namespace Ma{
 
             try
             {
-                fs = new MemoryStream(dll);
-                p = new MemoryStream(pdb);
-                appdomain.LoadAssembly(fs, p, new PdbReaderProvider());
+                dllStream = new MemoryStream(dll);
+                pdbStream = new MemoryStream(pdb);
+                appdomain.LoadAssembly(dllStream, pdbStream, new PdbReaderProvider());
             }
             catch (Exception e)
             {

@@ -20,11 +20,11 @@ namespace Ma
         {
 
             string p = Application.streamingAssetsPath + "/Map/common.ab";
-            AssetBundle urab = AssetBundle.LoadFromFile(p);
-            yield return urab;
-            var rqu = urab.LoadAllAssetsAsync<GameObject>();
-            yield return rqu;
-            string[] names = urab.GetAllAssetNames();
+            AssetBundle bundle = AssetBundle.LoadFromFile(p);
+            yield return bundle;
+            var loadRequest = bundle.LoadAllAssetsAsync<GameObject>();
+            yield return loadRequest;
+            string[] names = bundle.GetAllAssetNames();
             List<string> prefabPathAry = new List<string>();
             foreach (var name in names)
             {
@@ -35,7 +35,7 @@ namespace Ma
             }
             foreach (var path in prefabPathAry)
             {
-                var go = urab.LoadAsset<GameObject>(path);
+                var go = bundle.LoadAsset<GameObject>(path);
                 string name = go.name + ".ab";
                 name = name.ToLower();
                 if (!Singleton<MapFileMa>.I.commonPrefab.ContainsKey(name))
@@ -141,9 +141,7 @@ namespace Ma
 
         void OnInitUser()
         {
-            var i = Singleton<PlayerMa>.I;
-
-            i.onInitUser -= OnInitUser;
+            Singleton<PlayerMa>.I.onInitUser -= OnInitUser;
             UIMa.DisplayUI(EUI.UIWaitCircle, false);
             UIMa.DisplayUI(EUI.UILogin, false);
             UIMa.ShowUI(EUI.UIMain);
