@@ -403,14 +403,14 @@ public class MapInteraction : SingletonMono<MapInteraction>
         pack.objModel.buildLogo = buildLogoGo;
 
         MapShopJson json = pack.shopInfo;
-        string mtlFileName = System.IO.Path.GetFileName(json.mapModelInfo.obj_file);
+        string objFileName = System.IO.Path.GetFileName(json.mapModelInfo.obj_file);
         double lat = 0;
         double lon = 0;
         json.GetWorldPos(out lon, out lat);
         Vector3 pos = map.ConvertCoordinateToWorld(new Coordinate(lon, lat));
         pos.y = 0;
 
-        buildLogoGo.name = json.store_name + "  " + json.shopowner + "_" + json.lnglat + "_" + mtlFileName;
+        buildLogoGo.name = json.store_name + "  " + json.shopowner + "_" + json.lnglat + "_" + objFileName;
         buildLogoGo.transform.position = pos;
 
         float localScale = WuConstant.WuLogoScale;
@@ -520,9 +520,9 @@ public class MapInteraction : SingletonMono<MapInteraction>
     /// Freezing leaves isUpdate as it is, so the render throttle keeps ticking; unfreezing also
     /// resets the drag state so the map does not jump.
     /// </summary>
-    public void Freeze(bool isFree)
+    public void Freeze(bool freeze)
     {
-        if (isFree == true)
+        if (freeze == true)
         {
             isFreeze = true;
             MapRectInteraction.I.isUpdate = false;

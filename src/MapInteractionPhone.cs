@@ -113,23 +113,23 @@ public class MapInteractionPhone : MonoBehaviour
         // offset.
         if (gesture.State == GestureRecognizerState.Executing)
         {
-            float originalDistance = (gesture as ScaleGestureRecognizer).ScaleMultiplier;
+            float scaleMultiplier = (gesture as ScaleGestureRecognizer).ScaleMultiplier;
 
             Vector3 cameraForward = main.camera.transform.forward;
             Vector3 cameraPos = main.camera.transform.position;
             Vector3 move = Vector3.zero;
-            if (originalDistance > 1)
+            if (scaleMultiplier > 1)
             {
-                main.zoomValue += originalDistance * main.scaleSpeed;
-                move = cameraForward * (originalDistance * main.scaleSpeed);
+                main.zoomValue += scaleMultiplier * main.scaleSpeed;
+                move = cameraForward * (scaleMultiplier * main.scaleSpeed);
                 cameraPos = cameraPos + move;
             }
-            else if (originalDistance < 1)
+            else if (scaleMultiplier < 1)
             {
                 // A multiplier below 1 is inverted so zooming out moves at the same rate as
                 // zooming in; for example 0.5 becomes 2 times scaleSpeed.
-                main.zoomValue -= (1 / originalDistance) * main.scaleSpeed;
-                move = cameraForward * ((1 / originalDistance) * main.scaleSpeed);
+                main.zoomValue -= (1 / scaleMultiplier) * main.scaleSpeed;
+                move = cameraForward * ((1 / scaleMultiplier) * main.scaleSpeed);
                 cameraPos = cameraPos - move;
             }
 

@@ -59,8 +59,7 @@ public class MapLogo : MonoBehaviour, IPoolObjectBase
         {
             textMesh.text = pack.shopInfo.store_name;
         }
-        Sprite spriteRes = GetShopIcon(pack.shopInfo.mapModelInfo.mo_type);
-        spriteRender.sprite = spriteRes;
+        spriteRender.sprite = GetShopIcon(pack.shopInfo.mapModelInfo.mo_type);
     }
 
     public static Sprite GetShopIcon(int moType)
@@ -83,12 +82,12 @@ public class MapLogo : MonoBehaviour, IPoolObjectBase
         {
             mapController = FindObjectOfType<MapController>();
         }
-        Coordinate codeCor = mapController.GetCoordinate();
+        Coordinate coord = mapController.GetCoordinate();
 
         int id = pack.shopInfo.id;
-        string lnglat = (codeCor.lontitude).ToString() + "," + codeCor.latitude.ToString();
+        string lnglat = (coord.lontitude).ToString() + "," + coord.latitude.ToString();
         Singleton<MapMa>.I.PostModifyLocation(id, lnglat);
-        Vector3 pos = mapController.ConvertCoordinateToWorld(codeCor);
+        Vector3 pos = mapController.ConvertCoordinateToWorld(coord);
         transform.position = pos;
         Debug.Log("修改坐标 " + lnglat + "  老坐标:" + pack.shopInfo.lnglat);
     }
@@ -137,10 +136,10 @@ public class MapLogo : MonoBehaviour, IPoolObjectBase
     {
         Debug.Log("被长按");
         isLongPress = true;
-        var UIMap = FindObjectOfType<UIMap>();
-        if (UIMap != null)
+        var uiMap = FindObjectOfType<UIMap>();
+        if (uiMap != null)
         {
-            UIMap.DisplayBtnMapIconSet(true);
+            uiMap.DisplayBtnMapIconSet(true);
         }
         Singleton<SupermanMapMa>.I.pack = pack;
         //克隆一个prefab

@@ -256,8 +256,7 @@ public class MapMa : Ma.BaseLogicMa<MapMa>
     }
 
     void OnSearch(JsonData obj) {
-        SearchCityPackJson pack = JsonUtility.FromJson<SearchCityPackJson>(obj.ToJson());
-        searchCity = pack;
+        searchCity = JsonUtility.FromJson<SearchCityPackJson>(obj.ToJson());
         EventMa.Notify(SearchFrontierArgs.EventId);
     }
 

@@ -140,9 +140,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 			// Cell count is derived from how many world units one screen width covers, so each
 			// cell spans a quarter of the screen. Example: size 1000000, screen width 20000 units,
 			// split 4 gives 1000000 / 5000 = 200 cells per row.
-			float cellSize = size / (distance / screenAutoSplit);
-			int cNew = (int)cellSize;
-			cellRow = cNew;
+			cellRow = (int)(size / (distance / screenAutoSplit));
 			// Two extra rows and columns cover the partly visible cells at the screen edges.
 			screenRow = screenAutoSplit + 2;
 			screenCol = screenAutoSplit + 2;
@@ -258,7 +256,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 	IEnumerator CalShopInCell()
 	{
 		MapShops counties = Singleton<MapMa>.I.mapCounty;
-		int cNew = counties.result.Count;
+		int shopCount = counties.result.Count;
 		int outIndex = 0;
 		double longitude = 0;
 		double latitude = 0;
@@ -266,7 +264,7 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 		// Yields a frame every 150 shops so large shop lists do not stall a single frame.
 		int uploadCount = 150;
 		int upCounter = 0;
-		for (var i = 0; i < cNew; i++)
+		for (var i = 0; i < shopCount; i++)
 		{
 			var shopJson = counties.result[i];
 			shopJson.GetWorldPos(out longitude, out latitude);
@@ -488,8 +486,8 @@ public class MapRectInteraction : SingletonMono<MapRectInteraction>
 	{
 		Coordinate coord = mapController.GetCoordinate();
 		mapWorldPos = mapController.ConvertCoordinateToWorld(coord);
-		var sizeQ = size / 2;
-		startPos = mapWorldPos - new Vector3(sizeQ, 0, sizeQ);
+		var halfSize = size / 2;
+		startPos = mapWorldPos - new Vector3(halfSize, 0, halfSize);
 		startPos.y = 0;
 		return startPos;
 	}

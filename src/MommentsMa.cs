@@ -28,7 +28,7 @@ public class MommentsMa : Singleton<MommentsMa> {
     /// <summary>
     /// Page size sent to the server with every request.
     /// </summary>
-    private int curPageNum = 20;//默认每页20个数据条
+    private int pageSize = 20;//默认每页20个数据条
     public Dictionary<int, List<PerUserData>> squareData = new Dictionary<int, List<PerUserData>>();//当前页和对应的数据，方便回看切换
     public Dictionary<int, List<PerUserData>> friendData = new Dictionary<int, List<PerUserData>>();
     public Dictionary<int, List<PerUserData>> nearbyData = new Dictionary<int, List<PerUserData>>();
@@ -67,11 +67,11 @@ public class MommentsMa : Singleton<MommentsMa> {
         Debug.Log("到底部更新下一页");
         dic.Clear();
         dic.Add("page", squarePage.curPage.ToString());
-        dic.Add("page_num", curPageNum.ToString());
+        dic.Add("page_num", pageSize.ToString());
         dic.Add("user_id", Singleton<PlayerMa>.I.userId);
         dic.Add("toID", "0");
         // dynamic_type chooses the feed: 2 square, 3 friend, 4 nearby.
-        dic.Add("dynamic_type", "2");
+        dic.Add("dynamic_type", ((int)DiscoverMa.DynamicType.Square).ToString());
         SingletonMono<HTTPMa>.I.SendHTTP("/api/getDynamicList", dic, OnGetSquareData);
     }
     public void GetFriendData()
@@ -87,10 +87,10 @@ public class MommentsMa : Singleton<MommentsMa> {
         Debug.Log("到底部更新下一页");
         dic.Clear();
         dic.Add("page", friendPage.curPage.ToString());
-        dic.Add("page_num", curPageNum.ToString());
+        dic.Add("page_num", pageSize.ToString());
         dic.Add("user_id", Singleton<PlayerMa>.I.userId);
         dic.Add("toID", "0");
-        dic.Add("dynamic_type", "3");
+        dic.Add("dynamic_type", ((int)DiscoverMa.DynamicType.Friend).ToString());
         SingletonMono<HTTPMa>.I.SendHTTP("/api/getDynamicList", dic, OnGetFriendData);
     }
     public void GetNearbyData()
@@ -106,37 +106,37 @@ public class MommentsMa : Singleton<MommentsMa> {
         Debug.Log("到底部更新下一页");
         dic.Clear();
         dic.Add("page", nearbyPage.curPage.ToString());
-        dic.Add("page_num", curPageNum.ToString());
+        dic.Add("page_num", pageSize.ToString());
         dic.Add("user_id", Singleton<PlayerMa>.I.userId);
         dic.Add("toID", "0");
-        dic.Add("dynamic_type", "4");
+        dic.Add("dynamic_type", ((int)DiscoverMa.DynamicType.Nearly).ToString());
         SingletonMono<HTTPMa>.I.SendHTTP("/api/getDynamicList", dic, OnGetNearbyData);
     }
     private void OnGetSquareData(JsonData obj)
     {
         // JsonUtility reads only public fields matching DiscoverInfos, so renamed server keys end
         // up as defaults.
-        DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
-        squarePage.pageCount = ttd.last_page;
-        squarePage.total = ttd.total;
+        DiscoverInfos page = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
+        squarePage.pageCount = page.last_page;
+        squarePage.total = page.total;
         // Stored under the page the reply carries, so two requests in flight each keep their own page.
-        squareData[ttd.current_page] = ttd.data;
+        squareData[page.current_page] = page.data;
         EventMa.Notify(SquareDateOKArgs.EventId);
     }
     private void OnGetFriendData(JsonData obj)
     {
-        DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
-        friendPage.pageCount = ttd.last_page;
-        friendPage.total = ttd.total;
-        friendData[ttd.current_page] = ttd.data;
+        DiscoverInfos page = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
+        friendPage.pageCount = page.last_page;
+        friendPage.total = page.total;
+        friendData[page.current_page] = page.data;
         EventMa.Notify(FriendDateOKArgs.EventId);
     }
     private void OnGetNearbyData(JsonData obj)
     {
-        DiscoverInfos ttd = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
-        nearbyPage.pageCount = ttd.last_page;
-        nearbyPage.total = ttd.total;
-        nearbyData[ttd.current_page] = ttd.data;
+        DiscoverInfos page = UnityEngine.JsonUtility.FromJson<DiscoverInfos>(obj["result"].ToJson());
+        nearbyPage.pageCount = page.last_page;
+        nearbyPage.total = page.total;
+        nearbyData[page.current_page] = page.data;
         EventMa.Notify(NearbyDateOKArgs.EventId);
     }
     /// <summary>
@@ -147,13 +147,13 @@ public class MommentsMa : Singleton<MommentsMa> {
     {
         if (index < tfContent.childCount)
         {
-            var th = tfContent.GetChild(index).gameObject;
-            if (!th.activeSelf)
+            var child = tfContent.GetChild(index).gameObject;
+            if (!child.activeSelf)
             {
-                th.SetActive(true);
+                child.SetActive(true);
             }
-            th.GetComponent<UICMommentItem>().Init();
-            return th;
+            child.GetComponent<UICMommentItem>().Init();
+            return child;
         }
         var go = GameObject.Instantiate(perfab, tfContent);
         go.GetComponent<UICMommentItem>().Init();

@@ -35,34 +35,34 @@ public class ObjModelTool
 			var options = System.StringSplitOptions.RemoveEmptyEntries;
 			if (lineStr.StartsWith("v "))
 			{
-				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
+				var parts = lineStr.Split(" ".ToCharArray(), options);
 				vertexPositionList.Add(new Vector()
 				{
-					X = float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture),
-					Y = float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture),
-					Z = float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture)
+					X = float.Parse(parts[1], CultureInfo.InvariantCulture),
+					Y = float.Parse(parts[2], CultureInfo.InvariantCulture),
+					Z = float.Parse(parts[3], CultureInfo.InvariantCulture)
 				});
                 continue;
 			}
 			if (lineStr.StartsWith("vt "))
 			{
-				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
+				var parts = lineStr.Split(" ".ToCharArray(), options);
 				vertexTextureList.Add(new Vector()
 				{
-					X = vertexIniIntArr.Length > 1 ? float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture) : default,
-					Y = vertexIniIntArr.Length > 2 ? float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture) : default,
-					Z = vertexIniIntArr.Length > 3 ? float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture) : default
+					X = parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : default,
+					Y = parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : default,
+					Z = parts.Length > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : default
 				});
                 continue;
 			}
 			if (lineStr.StartsWith("vn "))
 			{
-				var vertexIniIntArr = lineStr.Split(" ".ToCharArray(), options);
+				var parts = lineStr.Split(" ".ToCharArray(), options);
 				vertexNormalList.Add(new Vector()
 				{
-					X = float.Parse(vertexIniIntArr[1], CultureInfo.InvariantCulture),
-					Y = float.Parse(vertexIniIntArr[2], CultureInfo.InvariantCulture),
-					Z = float.Parse(vertexIniIntArr[3], CultureInfo.InvariantCulture)
+					X = float.Parse(parts[1], CultureInfo.InvariantCulture),
+					Y = float.Parse(parts[2], CultureInfo.InvariantCulture),
+					Z = float.Parse(parts[3], CultureInfo.InvariantCulture)
 				});
                 continue;
 			}
@@ -70,7 +70,7 @@ public class ObjModelTool
 			{
 				// Missing or empty indices such as in "1//3" or "1" become 0; valid indices stay
 				// 1-based as in the file.
-				System.Func<string, int> Convert = (inArg) =>
+				System.Func<string, int> ParseIndex = (inArg) =>
 				{
 					int result = -1;//system默认的 未知是-1;
 					if (!int.TryParse(inArg, out result))
@@ -95,9 +95,9 @@ public class ObjModelTool
 					var targetItem = targetArr[j];
 					if (targetItem != null)
 					{
-						fpItem.vertexIndex = Convert(targetItem[0]);
-						fpItem.textureIndex = Convert(targetItem.Length > 1 ? targetItem[1] : "");
-						fpItem.normalIndex = Convert(targetItem.Length > 2 ? targetItem[2] : "");
+						fpItem.vertexIndex = ParseIndex(targetItem[0]);
+						fpItem.textureIndex = ParseIndex(targetItem.Length > 1 ? targetItem[1] : "");
+						fpItem.normalIndex = ParseIndex(targetItem.Length > 2 ? targetItem[2] : "");
 						face.points[j] = fpItem;
 					}
 				}
@@ -106,14 +106,13 @@ public class ObjModelTool
                 continue;
 			}
 		}
-		var resutl = new ObjectModelData()
+		return new ObjectModelData()
 		{
 			vertexArr = vertexPositionList.ToArray(),
 			vertexNormalArr = vertexNormalList.ToArray(),
 			vertexTextureArr = vertexTextureList.ToArray(),
 			faceArr = faceList.ToArray()
 		};
-		return resutl;
 	}
 
 	/// <summary>
@@ -140,16 +139,14 @@ public class ObjModelTool
 					var r = System.Convert.ToSingle(dataSplitArr[1], CultureInfo.InvariantCulture);
 					var g = System.Convert.ToSingle(dataSplitArr[2], CultureInfo.InvariantCulture);
 					var b = System.Convert.ToSingle(dataSplitArr[3], CultureInfo.InvariantCulture);
-					Color newColor = new Color(r, g, b);
-					result.color = newColor;
+					result.color = new Color(r, g, b);
 				}
 				if (lineStr.Contains("Kd "))
 				{
 					var r = System.Convert.ToSingle(dataSplitArr[1], CultureInfo.InvariantCulture);
 					var g = System.Convert.ToSingle(dataSplitArr[2], CultureInfo.InvariantCulture);
 					var b = System.Convert.ToSingle(dataSplitArr[3], CultureInfo.InvariantCulture);
-					Color newColor = new Color(r, g, b);
-					result.color = newColor;
+					result.color = new Color(r, g, b);
 				}
 			}
 		}

@@ -35,12 +35,12 @@ public class PermissionSDK : SingletonMono<PermissionSDK>
     {
         string COARSE= "android.permission.ACCESS_COARSE_LOCATION";
         string FINE = "android.permission.ACCESS_FINE_LOCATION";
-        bool flag = permissions.Contains(COARSE) && permissions.Contains(FINE);
+        bool granted = permissions.Contains(COARSE) && permissions.Contains(FINE);
         for (int i = 0; i < permissions.Count; i++)
         {
             Debug.Log(" IsLocationPermission " + permissions[i]+ "   "+ permissions.Count);
         }
-        return flag; 
+        return granted; 
     }
 
     private bool IsRequestPer(string str)

@@ -232,17 +232,15 @@ public class PlayerMa : Ma.BaseLogicMa<PlayerMa> {
         JsonData row = obj["result"]["data"];
         // signature was already set to the new text, so the event carries the new value. The event
         // sent is SocialValueArgs, the same one used for the social value.
-        string old = signature;
         user.signature = signature;
-        EventMa.Notify(SocialValueArgs.EventId, old);
+        EventMa.Notify(SocialValueArgs.EventId, signature);
     }
     private void OnSetSocialValue(JsonData obj)
     {
         JsonData row = obj["result"]["data"];
-        string old = social_value;
 
         Singleton<PlayerMa>.I.user.social_value = social_value;
-        EventMa.Notify(SocialValueArgs.EventId, old);
+        EventMa.Notify(SocialValueArgs.EventId, social_value);
     }
     private void OnGetUserInfo(JsonData obj)
     {

@@ -57,8 +57,8 @@ public class SupermanMapMa : BaseLogicMa<SupermanMapMa>
 		// Needs logo to be set; it is never reset here, unlike in the success handler.
 		logo.isLongPress = false;
         logo.counter = 0f;
-        var uIMap = UIMa.GetUI<UIMap>(EUI.UIMap);
-        uIMap.DisplayBtnMapIconSet(false);
+        var uiMap = UIMa.GetUI<UIMap>(EUI.UIMap);
+        uiMap.DisplayBtnMapIconSet(false);
         MapModifyLogo[] modifyLogos = GameObject.FindObjectsOfType<MapModifyLogo>();
         for (int i = 0; i < modifyLogos.Length; i++)
         {
@@ -82,8 +82,8 @@ public class SupermanMapMa : BaseLogicMa<SupermanMapMa>
         EventMa.Notify(ModifyLogoPosArgs.EventId, jsonData);
 		pack = null;
 		logo = null;
-        var uIMap = GameObject.FindObjectOfType<UIMap>();
-        uIMap.DisplayBtnMapIconSet(false);
+        var uiMap = GameObject.FindObjectOfType<UIMap>();
+        uiMap.DisplayBtnMapIconSet(false);
         MapModifyLogo[] modifyLogos = GameObject.FindObjectsOfType<MapModifyLogo>();
         for (int i = 0; i < modifyLogos.Length; i++)
         {

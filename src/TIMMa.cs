@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class TIMMa : TorroNia.Singleton<TIMMa> {
 
     /// <summary>
-    /// Stays empty until GetUserImMig sends its request. userSig stays empty until the reply
+    /// Stays empty until GetUserImSig sends its request. userSig stays empty until the reply
     /// arrives.
     /// </summary>
     public string userID = string.Empty;
@@ -112,7 +112,7 @@ public class TIMMa : TorroNia.Singleton<TIMMa> {
 
 
     /// <summary>
-    /// Private, so the IM login only happens after OnGetMsg has received a signature for userID.
+    /// Private, so the IM login only happens after OnGetSig has received a signature for userID.
     /// </summary>
     private void LoginIm(string userID, string userSig) {
         if (Application.platform == RuntimePlatform.Android)
@@ -207,16 +207,16 @@ public class TIMMa : TorroNia.Singleton<TIMMa> {
         return string.Empty;
     }
     /// <summary> 获得用户的sigID信息 </summary>
-    public void GetUserImMig() {
+    public void GetUserImSig() {
         Dictionary<string, string> dic = new Dictionary<string, string>();
         // The id is captured when the request is made, so the login uses it even if
         // PlayerMa.userId changes before the reply.
         userID = TorroNia.Singleton<PlayerMa>.I.userId;
         dic.Add("user_id", userID);
-        TorroNia.SingletonMono<Ma.HTTPMa>.I.SendHTTP("/api/getTenImSing", dic, OnGetMsg, BestHTTP.HTTPMethods.Post);
+        TorroNia.SingletonMono<Ma.HTTPMa>.I.SendHTTP("/api/getTenImSing", dic, OnGetSig, BestHTTP.HTTPMethods.Post);
     }
 
-    private void OnGetMsg(JsonData json) {
+    private void OnGetSig(JsonData json) {
         var obj = JsonUtility.FromJson<Data.ImJson>(json["result"].ToJson());
         userSig = obj.UserSig;
         LoginIm(userID, userSig);

@@ -23,11 +23,11 @@ public class UICAreaPoint
 		go.GetComponent<Button>().onClick.AddListener(() =>
 		{
 			// A tap zooms in 2 levels, capped at 17; for example, 16 becomes 17.
-			double init = MapInteraction.I.map.GetZoomLevel();
-			init += 2;
-			if (init >= 17)
+			double zoom = MapInteraction.I.map.GetZoomLevel();
+			zoom += 2;
+			if (zoom >= 17)
 			{
-				init = 17;
+				zoom = 17;
 			}
 
 			//更改地图坐标
@@ -37,7 +37,7 @@ public class UICAreaPoint
 				// applied.
 				TencentMap.CoordinateSystem.Coordinate world = MapInteraction.I.map.ConvertScreenToCoordinate(tran.position);
 				MapInteraction.I.map.SetCoordinate(world);
-				UIMap.I.SetLevel((int)init);
+				UIMap.I.SetLevel((int)zoom);
 			}
 			catch(System.Exception e)
 			{

@@ -15,7 +15,7 @@ public class UICDeleteMomment : MonoBehaviour
     public Button btnCancel;
     public Button btnDelete;
     public Button btnCancel2;
-    DynamicNode panData;
+    DynamicNode dynamicNode;
     public int index;
     public string dynamicId;
     /// <summary>
@@ -27,7 +27,7 @@ public class UICDeleteMomment : MonoBehaviour
         btnCancel.onClick.AddListener(OnBtnCancel);
         btnDelete.onClick.AddListener(OnBtnDelete);
         btnCancel2.onClick.AddListener(OnBtnCancel);
-        panData = SingletonMono<DynamicNode>.I;
+        dynamicNode = SingletonMono<DynamicNode>.I;
     }
 
     private void OnBtnCancel()
@@ -57,8 +57,8 @@ public class UICDeleteMomment : MonoBehaviour
         Debug.Log(obj["message"].ToJson());
         // index must still match the moment's place in the list when the reply arrives, or another
         // entry is removed.
-        panData.datas.RemoveIndex(index);
-        panData.Resfresh();
+        dynamicNode.datas.RemoveIndex(index);
+        dynamicNode.Resfresh();
         gameObject.SetActive(false);
         UIMa.ShowUI(EUI.UIPersonCard);
     }

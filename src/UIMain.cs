@@ -273,7 +273,7 @@ public class UIMain:BaseILUI
         TorroNia.EventMa.Register(Ma.HomeMa.HomeWallImgArgs.EventId,OnRefreshWallImg);
         //回来后是否刷新数据
         isBackAutoRefresh = false;
-        ObserverMa.I.Register("headImgUpd", (arg) =>
+        ObserverMa.I.Register(Obs.headImgUpd, (arg) =>
         {
 
             // An empty avatar url is skipped so no download is attempted; a non-string argument
@@ -322,7 +322,7 @@ public class UIMain:BaseILUI
         UIMa.DisplayUI(EUI.UIPersonCard,false);
         //拉取轮播图
         TorroNia.Singleton<Ma.HomeMa>.I.GetCarouselMap();
-        TorroNia.Singleton<TIMMa>.I.GetUserImMig();
+        TorroNia.Singleton<TIMMa>.I.GetUserImSig();
         // This registration repeats on every refresh and is removed only in OnUIClose.
         EventMa.Register(PlayerMa.GetUserInfoArgs.EventId,OnRefreshPlayer);
         TorroNia.Singleton<PlayerMa>.I.GetUserInfo(TorroNia.Singleton<PlayerMa>.I.userId);
