@@ -47,10 +47,10 @@ public class UICGoodsInfo : MonoBehaviour
             }
             else
             {
-                UICCuponItem cuponItem = tfContent.GetChild(i).GetComponent<UICCuponItem>();
-                cuponItem.RefreshItem(list[i]);
-                if (!cuponItem.gameObject.activeInHierarchy)
-                    cuponItem.gameObject.SetActive(true);
+                UICCuponItem item = tfContent.GetChild(i).GetComponent<UICCuponItem>();
+                item.RefreshItem(list[i]);
+                if (!item.gameObject.activeInHierarchy)
+                    item.gameObject.SetActive(true);
             }
         }
     }

@@ -188,15 +188,15 @@ public class UICMyMomment : BaseILUI
         for (int i = 0; i < mTextInput.transform.childCount; i++)
         {
             Destroy(mTextInput.transform.GetChild(i).gameObject);
-            RectTransform rectransform = this.GetComponent<RectTransform>();
+            RectTransform selfRect = this.GetComponent<RectTransform>();
             // Restoring defaultH inside the loop means the height is reset only when old children
             // existed.
-            rectransform.sizeDelta = new Vector2(rectransform.sizeDelta.x, defaultH);
+            selfRect.sizeDelta = new Vector2(selfRect.sizeDelta.x, defaultH);
         }
         if (mBtnDetail != null)
         {
-            RectTransform rectransform1 = mBtnDetail.GetComponent<RectTransform>();
-            rectransform1.sizeDelta = new Vector2(rectransform1.sizeDelta.x, sd.perHeight);
+            RectTransform detailRect = mBtnDetail.GetComponent<RectTransform>();
+            detailRect.sizeDelta = new Vector2(detailRect.sizeDelta.x, sd.perHeight);
         }
 
 
@@ -243,10 +243,10 @@ public class UICMyMomment : BaseILUI
         // A post with a video shows the video and returns early, skipping images.
         if (data.video_text != "")
         {
-            GameObject mediaPlayerCtrl = GameObject.Instantiate(mImgPic, mTextInput.transform);
-            mediaPlayerCtrl.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
+            GameObject clone = GameObject.Instantiate(mImgPic, mTextInput.transform);
+            clone.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
 
-            VideoPlayer mVideo = mediaPlayerCtrl.AddComponent<VideoPlayer>();
+            VideoPlayer mVideo = clone.AddComponent<VideoPlayer>();
             mVideo.source = VideoSource.Url;
             mVideo.url = data.video_text;
             // The track index passed is audioTrackCount, one past the last valid track.
@@ -257,7 +257,7 @@ public class UICMyMomment : BaseILUI
                 // playing.
                 if (mVideo)
                 {
-                    mediaPlayerCtrl.GetComponent<RawImage>().texture = mVideo.texture;
+                    clone.GetComponent<RawImage>().texture = mVideo.texture;
                     mVideo.errorReceived += delegate (VideoPlayer source, string message) { Debug.LogError(message); };
                     mVideo.Play();
                 }
@@ -270,17 +270,17 @@ public class UICMyMomment : BaseILUI
 
         // Text lines are estimated at perRowText characters each; 65 characters give 65 / 30 + 1 =
         // 3.
-        int totalH = 0;
+        int rowCount = 0;
         if (data.content != "")
         {
-            totalH = data.content.Length / perRowText;
-            totalH += 1;
+            rowCount = data.content.Length / perRowText;
+            rowCount += 1;
         }
         else
         {
-            // With no text, totalH is -1 and fontSize 20, so images are placed at +20, above the
+            // With no text, rowCount is -1 and fontSize 20, so images are placed at +20, above the
             // text origin.
-            totalH = -1;
+            rowCount = -1;
             fontSize = 20;
         }
 
@@ -290,12 +290,12 @@ public class UICMyMomment : BaseILUI
         // a grid of square images is used.
         if (imageCount == 1 && isNeedScroll)
         {
-            GameObject img3 = GameObject.Instantiate(mImgPic, mTextInput.transform);
+            GameObject singleImg = GameObject.Instantiate(mImgPic, mTextInput.transform);
             shareImge = new RawImage[1];
-            shareImge[0] = img3.GetComponent<RawImage>();
+            shareImge[0] = singleImg.GetComponent<RawImage>();
             PerUserData shown = data;
             HTTPMa.I.DownloadTexture(data.picture_text[0], (t) => { if (data == shown) OnImgSet(t); });
-            img3.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -totalH * fontSize);
+            singleImg.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -rowCount * fontSize);
         }
         else if (!isNeedScroll || imageCount > 1)
         {
@@ -312,10 +312,10 @@ public class UICMyMomment : BaseILUI
                 img.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
             }
 
-            content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -totalH * fontSize);
+            content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -rowCount * fontSize);
         }
-        RectTransform rectransform2 = this.GetComponent<RectTransform>();
-        rectransform2.sizeDelta = new Vector2(rectransform2.sizeDelta.x, defaultH + sd.perHeight);
+        RectTransform rowRect = this.GetComponent<RectTransform>();
+        rowRect.sizeDelta = new Vector2(rowRect.sizeDelta.x, defaultH + sd.perHeight);
     }
     private void InitImgSetArray(int count)
     {
@@ -377,8 +377,7 @@ public class UICMyMomment : BaseILUI
 
             // Scales to a fixed height of oneImgH keeping aspect ratio: 800x600 gives 400 / 600 *
             // 800 ≈ 533 by 400.
-            Vector2 sizeDelta = new Vector2(oneImgH / t.height * t.width, oneImgH);
-            shareImge[0].GetComponent<RectTransform>().sizeDelta = sizeDelta;
+            shareImge[0].GetComponent<RectTransform>().sizeDelta = new Vector2(oneImgH / t.height * t.width, oneImgH);
         }
     }
     private void OnFavor(JsonData json)

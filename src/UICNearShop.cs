@@ -23,8 +23,7 @@ public class UICNearShop : MonoBehaviour
 		shopJson = obj.pack.shopInfo;
 		mText.text = shopJson.store_name;
 		id = shopJson.id;
-		Sprite sprite = MapLogo.GetShopIcon(shopJson.mapModelInfo.mo_type);
-		icon.sprite = sprite;
+		icon.sprite = MapLogo.GetShopIcon(shopJson.mapModelInfo.mo_type);
 	}
 	private void OnBtnShop()
 	{

@@ -20,7 +20,6 @@ public class UICPageScrollSimple : MonoBehaviour, IEndDragHandler,IBeginDragHand
     public List<float> pitchVal = new List<float>();
     void Start()
     {
-        int n = content.childCount;
         // Pages are evenly spaced in normalized x: 5 children give 0, 0.25, 0.5, 0.75 and 1.
         jiange = (float)1 / (content.childCount - 1);
         for (int i = 0; i < content.childCount; i++)

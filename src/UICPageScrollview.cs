@@ -108,7 +108,6 @@ public class UICPageScrollview : MonoBehaviour, IEndDragHandler,IBeginDragHandle
         // Page positions are spread evenly over 0 to 1; with 4 pages the step is 1/3, giving 0,
         // 0.333, 0.667 and 1.
         float medium = pageCount > 1 ? 1.0f / (pageCount - 1) : 0f;//内容图片块之间的间隔
-        float medium1 = this.content.rect.width / content.childCount;//间隔可以为一张图片的宽度
 
         if (pages.Length == 1)
         {

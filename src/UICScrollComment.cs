@@ -26,47 +26,47 @@ public class UICScrollComment : MonoBehaviour
     {
         for (int i = 0; i < this.content.childCount; i++)
         {
-            GameObject gameObject = this.content.GetChild(i).gameObject;
-            if (!gameObject.activeSelf)
+            GameObject child = this.content.GetChild(i).gameObject;
+            if (!child.activeSelf)
             {
                 // A reused row may carry extra height from its last comment, so its size goes back
                 // to the prefab default before reuse.
-                gameObject.GetComponent<RectTransform>().sizeDelta = defualtDelta;
-                gameObject.SetActive(true);
-                return gameObject;
+                child.GetComponent<RectTransform>().sizeDelta = defualtDelta;
+                child.SetActive(true);
+                return child;
             }
         }
         // Only reached when every existing child is active, so the pool grows by one row per call.
-        GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.scrollItemGo, this.content.transform);
-        ScrollViewItem scrollViewItem = gameObject2.GetComponent<ScrollViewItem>();
-        if (scrollViewItem == null) scrollViewItem = gameObject2.AddComponent<ScrollViewItem>();
+        GameObject newRow = UnityEngine.Object.Instantiate<GameObject>(this.scrollItemGo, this.content.transform);
+        ScrollViewItem scrollViewItem = newRow.GetComponent<ScrollViewItem>();
+        if (scrollViewItem == null) scrollViewItem = newRow.AddComponent<ScrollViewItem>();
         scrollViewItem.Init();
-        gameObject2.transform.localScale = Vector3.one;
-        gameObject2.transform.localPosition = Vector3.zero;
+        newRow.transform.localScale = Vector3.one;
+        newRow.transform.localPosition = Vector3.zero;
         // Anchored top-centre with a top-left pivot, so each row hangs down from the top edge of
         // the content.
-        gameObject2.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1);
-        gameObject2.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 1);
-        gameObject2.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
-        return gameObject2;
+        newRow.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1);
+        newRow.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 1);
+        newRow.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
+        return newRow;
     }
 
     public void AddAllNode(ScrollCommentData[] arr)
     {
         for (int i = 0; i < arr.Length; i++)
         {
-            GameObject gameObject = this.GetChildItem();
+            GameObject row = this.GetChildItem();
             // Height grows by perH on top of the default, e.g. a default of 100 and perH 40 gives
             // a 140-high row.
-            gameObject.GetComponent<RectTransform>().sizeDelta = gameObject.GetComponent<RectTransform>().sizeDelta + new Vector2(0, arr[i].perH);
+            row.GetComponent<RectTransform>().sizeDelta = row.GetComponent<RectTransform>().sizeDelta + new Vector2(0, arr[i].perH);
 
-            if (gameObject.TryGetComponent<UICCommentScrollItem>(out UICCommentScrollItem item))
+            if (row.TryGetComponent<UICCommentScrollItem>(out UICCommentScrollItem item))
             {
                 item.RefreshData(arr[i].data);
             }
             // Each row moves to the front of the sibling order, so the last array element is shown
             // first.
-            gameObject.transform.SetAsFirstSibling();
+            row.transform.SetAsFirstSibling();
         }
     }
 
@@ -74,8 +74,8 @@ public class UICScrollComment : MonoBehaviour
     {
         for (int i = 0; i < this.content.childCount; i++)
         {
-            GameObject gameObject = this.content.GetChild(i).gameObject;
-            if (gameObject.activeSelf) gameObject.SetActive(false);
+            GameObject child = this.content.GetChild(i).gameObject;
+            if (child.activeSelf) child.SetActive(false);
         }
         // Only the height is zeroed; the width of the content is kept.
         content.sizeDelta = new Vector2(content.sizeDelta.x, 0);

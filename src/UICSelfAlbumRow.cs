@@ -30,8 +30,7 @@ public class UICSelfAlbumRow : MonoBehaviour
     {
         // The prefab height is stored once as the base that RefreshRow adds to.
         rowRect = this.transform as RectTransform;
-        Vector2 v2 = rowRect.sizeDelta;
-        defaultHeight = v2.y;
+        defaultHeight = rowRect.sizeDelta.y;
     }
 
     public void RefreshRow(UserOneAlbum album)

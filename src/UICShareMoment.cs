@@ -58,14 +58,14 @@ public class UICShareMoment : MonoBehaviour
 
     /// <summary>
     /// Follow button does not change the follow state here. It fetches the author's profile and
-    /// opens the person card, with the friendType buttons set in OnBtnConcern.
+    /// opens the person card, with the friendType buttons set in OnConcern.
     /// </summary>
     private void OnClickBtnConcern(Button go)
     {
         Dictionary<string, string> dataDic = new Dictionary<string, string>();
         dataDic.Add("user_id", PlayerMa.I.userId);
         dataDic.Add("to_id", toID.ToString());
-        HTTPMa.I.SendHTTP("api/getUserDynamic", dataDic, OnBtnConcern);
+        HTTPMa.I.SendHTTP("api/getUserDynamic", dataDic, OnConcern);
     }
 
     private int toID;
@@ -243,7 +243,7 @@ public class UICShareMoment : MonoBehaviour
     public void RefreshMoment(ScrollDa sd)
     {
         // Stays 0 when there is text, so images sit at offset 0. Only empty content sets 20 with
-        // letterNum -1, which moves images up by 20.
+        // rowCount -1, which moves images up by 20.
         fontSize = 0;
         if (sd.data.user_id.ToString() != PlayerMa.I.userId)
         {
@@ -272,8 +272,8 @@ public class UICShareMoment : MonoBehaviour
 
         if (mBtnDetail != null)
         {
-            RectTransform ButtonRT = mBtnDetail.GetComponent<RectTransform>();
-            ButtonRT.sizeDelta = new Vector2(ButtonRT.sizeDelta.x, sd.perHeight);
+            RectTransform buttonRect = mBtnDetail.GetComponent<RectTransform>();
+            buttonRect.sizeDelta = new Vector2(buttonRect.sizeDelta.x, sd.perHeight);
         }
 
         data = sd.data;
@@ -366,16 +366,16 @@ public class UICShareMoment : MonoBehaviour
         else
         {
             //行数相关 高度
-            int letterNum = 0;
+            int rowCount = 0;
             if (data.content != "")
             {
                 // Rows of 60 characters, plus one. For example, 130 characters gives 2 + 1 = 3.
-                letterNum = data.content.Length / perRowText;
-                letterNum++;
+                rowCount = data.content.Length / perRowText;
+                rowCount++;
             }
             else
             {
-                letterNum = -1;
+                rowCount = -1;
                 fontSize = 20;
             }
 
@@ -393,7 +393,7 @@ public class UICShareMoment : MonoBehaviour
                 Data.PerUserData shown = data;
                 HTTPMa.I.DownloadTexture(data.picture_text[0], delegate (Texture t) { if (data == shown) OnImgSet(t); });
                 //图片左下
-                clone.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -letterNum * fontSize);
+                clone.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -rowCount * fontSize);
             }
             else if (!isNeedScroll || imagCount > 1)
             {
@@ -414,7 +414,7 @@ public class UICShareMoment : MonoBehaviour
                 }
 
                 //图片左下
-                parentImgTransform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -letterNum * fontSize);
+                parentImgTransform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -rowCount * fontSize);
             }
             this.GetComponent<RectTransform>().sizeDelta += new Vector2(0, sd.perHeight);
         }
@@ -443,7 +443,7 @@ public class UICShareMoment : MonoBehaviour
                 {
                     images[index] = t;
                     shareImge[index].texture = t;
-                    shareImge[index].GetComponent<RectTransform>().sizeDelta = new Vector2(190, 190);
+                    shareImge[index].GetComponent<RectTransform>().sizeDelta = new Vector2(imagH, imagH);
                     UICImgBtn imgBtn = shareImge[index].gameObject.AddComponent<UICImgBtn>();
                     imgBtn.mTextures = images;
                     imgBtn.curIndex = index;
@@ -477,8 +477,7 @@ public class UICShareMoment : MonoBehaviour
                 shareImge[0].texture = t;
                 // Scales width to keep aspect at height oneImgH. For example, an 800×600 image
                 // gives 533.3×400.
-                var sizeDelta = new Vector2(oneImgH / t.height * t.width, oneImgH);
-                shareImge[0].GetComponent<RectTransform>().sizeDelta = sizeDelta;
+                shareImge[0].GetComponent<RectTransform>().sizeDelta = new Vector2(oneImgH / t.height * t.width, oneImgH);
                 //图片按钮挂载脚本
                 UICImgBtn imgBtn = shareImge[0].gameObject.AddComponent<UICImgBtn>();
                 imgBtn.mTextures = images;
@@ -506,7 +505,7 @@ public class UICShareMoment : MonoBehaviour
     /// 设置关注
     /// </summary>
     /// <param name="obj"></param>
-    private void OnBtnConcern(JsonData obj)
+    private void OnConcern(JsonData obj)
     {
         // Button state follows friendType. For 2 and 3 both types mirror it, and other values keep
         // PersonCardArgs defaults.
@@ -534,9 +533,9 @@ public class UICShareMoment : MonoBehaviour
     {
         // Count and like state change only on status "1". The server's result becomes the new like
         // count.
-        if (((object)json["status"]).ToString() == "1")
+        if (json["status"].ToString() == "1")
         {
-            data.favor_num = ((object)json["result"]).ToString();
+            data.favor_num = json["result"].ToString();
             if (mLikeNum)
             {
                 mLikeNum.text = data.favor_num;

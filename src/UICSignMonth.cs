@@ -29,8 +29,8 @@ public class UICSignMonth : MonoBehaviour
     {
         mFestival.text = signJson.term_name;
         // start_time must be a parseable date string. month 1–12 indexes monthIcon[month - 1].
-        DateTime setTimeStamp2Time = Convert.ToDateTime(signJson.start_time);
-        int month = setTimeStamp2Time.Month;
+        DateTime startTime = Convert.ToDateTime(signJson.start_time);
+        int month = startTime.Month;
         // Returns before any field other than the term name is set if no UISign exists in the
         // scene.
         UISign uiSign = FindObjectOfType<UISign>();
@@ -39,8 +39,7 @@ public class UICSignMonth : MonoBehaviour
             return;
         }
 
-        string text = "已签到{0}天";
-        mSignDay.text = string.Format(text, signJson.total_days);
+        mSignDay.text = string.Format("已签到{0}天", signJson.total_days);
         mHead.sprite = uiSign.monthIcon[month - 1];
         for (int i = 0; i < mDayList.transform.childCount; i++)
         {

@@ -42,9 +42,7 @@ public class UICreateGameRoomSuccess : BaseILUI
         // A new web view is created on every tap, placed over the mWebView rectangle.
         var webview = GameObject.Instantiate(viewGo).GetComponent<UniWebView>();
 
-        RectTransform path = mWebView.transform as RectTransform;
-
-        webview.ReferenceRectTransform = path;
+        webview.ReferenceRectTransform = mWebView.transform as RectTransform;
 
         // The URL comes from the game module and is assumed to reflect the room just created.
         string url = TorroNia.Singleton<GameModuleMa>.I.GerUrl();

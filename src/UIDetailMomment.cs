@@ -131,16 +131,15 @@ public class UIDetailMomment : BaseILUI
 
     void OnGetAllComment(BestHTTP.JSON.LitJson.JsonData json)
     {
-        string dataJson = json.ToJson();
-        var info = JsonUtility.FromJson<Data.CommentListJson>(dataJson);
+        var info = JsonUtility.FromJson<Data.CommentListJson>(json.ToJson());
 
         int count = info.result.Count;
         ScrollCommentData[] nodes = new ScrollCommentData[count];
         for (int i = 0; i < count; i++)
         {
             ScrollCommentData da = new ScrollCommentData();
-            int mRowCount = info.result[i].content.Length / rowFonts;
-            da.perH = mRowCount * fontSize;
+            int rowCount = info.result[i].content.Length / rowFonts;
+            da.perH = rowCount * fontSize;
             da.data = info.result[i];
             nodes[i] = da;
         }

@@ -197,13 +197,13 @@ public class UIImgPanel : BaseILUI
     {
         if (Input.touchCount == 2)
         {
-            float current = Vector2.Distance(Input.touches[0].position, Input.touches[1].position);
+            float distance = Vector2.Distance(Input.touches[0].position, Input.touches[1].position);
             // The first frame of a pinch only records the distance, so the change starts at zero.
             if (last == -1)
             {
-                last = current;
+                last = distance;
             }
-            float change = current - last;
+            float change = distance - last;
             // The accumulated zoom in current is clamped to the range min to max (0 to 3.7) before
             // the 0.1 scale is applied.
             if (change + this.current < this.min)
@@ -217,7 +217,7 @@ public class UIImgPanel : BaseILUI
             change *= 0.1f;
             gameObject.GetComponent<RectTransform>().sizeDelta *= 1 + change;
             this.current += change;
-            last = current;
+            last = distance;
         }
         else
         {

@@ -100,8 +100,7 @@ public class UIKnapsack : BaseILUI
 				}
 			}
 		}
-		GameObject obj = GameObject.Instantiate(knapsackItem, tfContent);
-		return obj;
+		return GameObject.Instantiate(knapsackItem, tfContent);
 	}
 
 

@@ -193,10 +193,10 @@ public class UIMainDiscover : BaseILUI
 
     private void ClearChildNode(Transform tf)
     {
-        int ll= tf.childCount;
+        int childCount= tf.childCount;
         // The count is read once. Children are only hidden, not destroyed, so the count stays the
         // same during the loop.
-        for (int i = 0; i < ll; i++)
+        for (int i = 0; i < childCount; i++)
         {
             tf.GetChild(i).gameObject.SetActive(false);
         }
