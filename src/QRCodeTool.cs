@@ -13,7 +13,7 @@ public static class QRCodeTool
     /// A width x height QR code of text (UTF-8), black on white, with centerLogo drawn in its middle
     /// when given; the highest error correction keeps it readable under the logo.
     /// </summary>
-    public static Texture GenerateQRImage3(string text, int width, int height, Texture2D centerLogo)
+    public static Texture GenerateQRImage(string text, int width, int height, Texture2D centerLogo)
     {
         var hints = new Dictionary<EncodeHintType, object>
         {

@@ -27,7 +27,7 @@ public class UICMapFrontierCityRow : MonoBehaviour
     {
         // The city must be set before CenterCity so the centring uses this row's city.
         UIMapFrontier ui = UIMa.GetUI<UIMapFrontier>(EUI.UIMapFrontier);
-        ui.SetShop(city);
+        ui.SetCity(city);
         ui.CenterCity();
     }
     // Update is called once per frame

@@ -83,7 +83,7 @@ public class UIMainMe : BaseILUI
             UIPopTool.ShowPop("修改成功");
         });
         
-        ObserverMa.I.Register("headImgUpd", (arg)=> {
+        ObserverMa.I.Register(Obs.headImgUpd, (arg)=> {
             // The observer argument is treated as the image URL string.
             HTTPMa.I.DownloadTexture(arg as string, OnHeadSet);
         });

@@ -205,15 +205,15 @@ public class UIMap : BaseILUI
 
     public void RecycleAllPoint()
     {
-        UICAreaPoint aWin;
+        UICAreaPoint point;
         for (int i = 0; i < usePoints.Count; i++)
         {
-            aWin = usePoints[i];
+            point = usePoints[i];
             // The marker is moved onto the recycle anchor so it leaves the visible map while it
             // waits in the queue.
-            aWin.tran.position = recyclePoint.transform.position;
-            aWin.Clear();
-            recyclePoints.Enqueue(aWin);
+            point.tran.position = recyclePoint.transform.position;
+            point.Clear();
+            recyclePoints.Enqueue(point);
         }
         // The list is replaced rather than cleared. Any caller still holding the old list keeps
         // its contents.
@@ -244,7 +244,7 @@ public class UIMap : BaseILUI
         }
         else
         {
-            GameObject go = Instantiate(PoolMa.GetPrefab(WuConstant.UICAreaPoint)) as GameObject;
+            GameObject go = Instantiate(PoolMa.GetPrefab(WuConstant.UICAreaPoint));
             go.transform.SetParent(MapContext);
             UICAreaPoint uic = new UICAreaPoint();
             uic.Load(go);

@@ -20,8 +20,7 @@ public class UIMap3D : BaseILUI
         TorroNia.SingletonMono<HTTPMa>.I.DownloadTexture(TorroNia.Singleton<PlayerMa>.I.user.headImg, OnHeadSet);
 
         tetName.text = TorroNia.Singleton<PlayerMa>.I.user.nickname;
-        var mapMa = TorroNia.Singleton<MapMa>.I;
-        curPos.text = mapMa.map.address;
+        curPos.text = TorroNia.Singleton<MapMa>.I.map.address;
 
         btnBack.onClick.AddListener(OnBtnBack);
         Debug.Log("打开 UIMap3D");

@@ -82,8 +82,7 @@ public class UIMapDetail : BaseUI
         // The set-location button is shown only to users for whom IsSuperman is true.
         mBtnSetLocal.gameObject.SetActive(Singleton<PlayerMa>.I.IsSuperman());
 
-        Sprite shopIcon = MapLogo.GetShopIcon(json.mapModelInfo.mo_type);
-        mShopIcon.sprite = shopIcon;
+        mShopIcon.sprite = MapLogo.GetShopIcon(json.mapModelInfo.mo_type);
     }
 
     public override void OnUIClose()

@@ -34,7 +34,7 @@ public class UIMapFrontier : BaseILUI
         SearchInfo info = searchs.Pop();
         tier = info.tier;
         // The region listed again becomes the parent that the next pick pushes, and its name is cut.
-        shop = new SearchCity() { code = info.lastCode };
+        city = new SearchCity() { code = info.lastCode };
         cityName = info.lastName;
         Debug.Log("返回城市编码: " + info.lastMethod + "   " + info.lastCode);
         Singleton<MapMa>.I.PostSearch(info.lastMethod, info.lastCode);
@@ -58,20 +58,20 @@ public class UIMapFrontier : BaseILUI
 
     //以上注册UI关联按钮
     public int tier;
-    public SearchCity preShop = new SearchCity();
-    public SearchCity shop = new SearchCity();
+    public SearchCity parentCity = new SearchCity();
+    public SearchCity city = new SearchCity();
     /// <summary>
     /// 目前城市名
     /// </summary>
     public string cityName = string.Empty;
     public Stack<SearchInfo> searchs = new Stack<SearchInfo>();
 
-    public void SetShop(SearchCity data)
+    public void SetCity(SearchCity data)
     {
-        // preShop keeps the parent region, which is the code that CenterCity pushes for going
+        // parentCity keeps the parent region, which is the code that CenterCity pushes for going
         // back.
-        preShop = shop;
-        shop = data;
+        parentCity = city;
+        city = data;
     }
 
     public override void NormalInit()
@@ -93,12 +93,12 @@ public class UIMapFrontier : BaseILUI
         cityName = string.Empty;
         Singleton<MapMa>.I.searchCity = null;
         Singleton<MapMa>.I.centerData.centerCity = string.Empty;
-        shop = new SearchCity();
+        city = new SearchCity();
         tier = 0;
         SearchInfo info = new SearchInfo()
         {
             lastMethod = GetCityLevel(tier),
-            lastCode = shop.code,
+            lastCode = city.code,
             tier = tier
         };
         Singleton<MapMa>.I.PostSearch(info.lastMethod, info.lastCode);
@@ -122,27 +122,27 @@ public class UIMapFrontier : BaseILUI
         if (string.IsNullOrEmpty(cityLevel))
         {
             UIMa.ShowUI<UIWaitCircle>();
-            mapMa.centerData.centerFront = shop;
+            mapMa.centerData.centerFront = city;
             mapMa.centerData.isCenterCity = true;
-            Debug.Log("请求当前区域: " + shop.id + "  " + shop.code + " " + shop.name);
+            Debug.Log("请求当前区域: " + city.id + "  " + city.code + " " + city.name);
             mapMa.centerData.centerCity = cityName;
 
-            mapMa.PostShop(shop.id.ToString(), WuConstant.NotLocation);
+            mapMa.PostShop(city.id.ToString(), WuConstant.NotLocation);
             return;
         }
         SearchInfo info = new SearchInfo()
         {
             lastMethod = GetCityLevel(tier),
-            lastCode = preShop.code,
+            lastCode = parentCity.code,
             lastName = cityName,
             tier = tier
         };
         tier++;
         searchs.Push(info);
-        Debug.Log("城市编码: " + cityLevel + "   " + shop.code);
+        Debug.Log("城市编码: " + cityLevel + "   " + city.code);
         // The names add up with no separator, such as province + city + county.
-        cityName += shop.name;
-        mapMa.PostSearch(cityLevel, shop.code);
+        cityName += city.name;
+        mapMa.PostSearch(cityLevel, city.code);
     }
 
     private void OnRefreshCity()

@@ -203,12 +203,12 @@ public class UIMapSearch : BaseILUI
         //搜索条件选择
         for (int tIndex = 0; tIndex < mSwitch.Count; tIndex++)
         {
-            var uiComBtnGreen = mSwitch[tIndex];
+            var toggle = mSwitch[tIndex];
             if (mSwitch != null)
             {
                 mSwitch[tIndex].onValueChanged.AddListener(delegate (bool b)
                 {
-                    this.OnClickSwitch(uiComBtnGreen);
+                    this.OnClickSwitch(toggle);
                 });
             }
         }
@@ -418,7 +418,7 @@ public class UIMapSearch : BaseILUI
     private int pageCount = 20;
     private void OnSearchComplete(List<MapShopJson> x)
     {
-        mContent.transform.transform.localPosition = Vector3.zero;
+        mContent.transform.localPosition = Vector3.zero;
 
         UIMa.DisplayUI(EUI.UIWaitCircle, false);
 
@@ -440,9 +440,9 @@ public class UIMapSearch : BaseILUI
 
     private void RefreshPage()
     {
-        // Always lays out 20 rows. OnRefreshSearch offsets each index by the page and hides rows
-        // past the end. This 20 must stay equal to pageCount.
-        TorroNia.UGUITool.RefreshChild(20, mContent.transform, OnRefreshSearch);
+        // Always lays out pageCount rows. OnRefreshSearch offsets each index by the page and hides
+        // rows past the end.
+        TorroNia.UGUITool.RefreshChild(pageCount, mContent.transform, OnRefreshSearch);
     }
 
     private int mPageIndex = 0;

@@ -72,14 +72,13 @@ public class UIMomentDetail : BaseILUI
         float viewHeight = Mathf.Abs(btnPos - rt.localPosition.y);
 
         Debug.Log(btnPos + "+" + rt.localPosition.y + "=" + viewHeight);
-        float width = rt.sizeDelta.x;
-        rt.sizeDelta = new Vector2(width, viewHeight);
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, viewHeight);
     }
 
     private void OnReturnBtn()
     {
         gameObject.SetActive(false);
-        UIMainDiscover discover = UIMa.ShowUI<UIMainDiscover>(EUI.UIMainDiscover);
+        UIMa.ShowUI<UIMainDiscover>(EUI.UIMainDiscover);
     }
 
     public void SetData(ScrollDa da, Texture[] imgs)
@@ -94,7 +93,6 @@ public class UIMomentDetail : BaseILUI
         details.dynamicId = da.data.dynamic_id.ToString();
         details.isNeedScroll = false;
         details.RefreshMoment(da);
-        float heigth = perMoment.GetComponent<RectTransform>().sizeDelta.y;
 
         selectUserID = da.data.user_id.ToString();
         dynamicID = da.data.dynamic_id.ToString();

@@ -106,11 +106,11 @@ public class UIPersonCard : BaseILUI
 
     private string toID;
 
-    private string name;
+    private string displayName;
 
-    private int albumCount;
+    private int downloadedAlbumCount;
 
-    private int albumDownCount;
+    private int albumTotal;
 
     private int addBtnType;
 
@@ -208,7 +208,7 @@ public class UIPersonCard : BaseILUI
         // name.
         DeleteDa arg = default(DeleteDa);
         arg.toID = toID;
-        arg.name = name;
+        arg.name = displayName;
         TorroNia.UIMa.ShowUI(EUI.UIDeleteFriend, arg);
     }
 
@@ -224,8 +224,8 @@ public class UIPersonCard : BaseILUI
 
     private void OnClickBtnBasicInfo(Button go)
     {
-        mBasicNode.gameObject.SetActive(value: true);
-        mDynamicNode.gameObject.SetActive(value: false);
+        mBasicNode.gameObject.SetActive(true);
+        mDynamicNode.gameObject.SetActive(false);
         RefreshBasicNode();
         mBasicInfoTxt.fontSize = fontSize2;
         mBasicInfoTxt.color = color2;
@@ -239,11 +239,11 @@ public class UIPersonCard : BaseILUI
 
     private void OnClickBtnDynamic(Button go)
     {
-        mBasicNode.gameObject.SetActive(value: false);
+        mBasicNode.gameObject.SetActive(false);
         // The feed node needs the target id before it is activated, so its activation logic sees
         // the right user.
         dynamic.toID = toID;
-        mDynamicNode.gameObject.SetActive(value: true);
+        mDynamicNode.gameObject.SetActive(true);
         mBasicInfoTxt.fontSize = fontSize1;
         mBasicInfoTxt.color = color1;
         mDynamicTxt.fontSize = fontSize2;
@@ -276,7 +276,7 @@ public class UIPersonCard : BaseILUI
         {
             TorroNia.Singleton<TIMMa>.I.OpenConversation();
         }
-        TorroNia.Singleton<TIMMa>.I.ShowChatUI(toID, name);
+        TorroNia.Singleton<TIMMa>.I.ShowChatUI(toID, displayName);
     }
 
     /// <summary>
@@ -364,7 +364,7 @@ public class UIPersonCard : BaseILUI
         // container.
         addBtn = goAddFriendBtn.transform.parent.gameObject;
         sendBtn = goSendMsgBtn.transform.parent.gameObject;
-        ObserverMa.I.Register("ageUpd", OnUpdAge);
+        ObserverMa.I.Register(Obs.ageUpd, OnUpdAge);
     }
 
     /// <summary>
@@ -395,8 +395,8 @@ public class UIPersonCard : BaseILUI
 			photo.mRawImage.GetComponent<RawImage>().texture = downTextureAry[index];
 			photo.index = index;
 		},null);
-        dynamic.gameObject.SetActive(value: false);
-        mBasicNode.gameObject.SetActive(value: true);
+        dynamic.gameObject.SetActive(false);
+        mBasicNode.gameObject.SetActive(true);
         RectTransform rectTransform = mBtnBasicInfo.transform as RectTransform;
         // Snaps the underline to the basic tab with no tween; the z value becomes 0.
         mBottomTabIndex.rectTransform.anchoredPosition3D = new Vector3(rectTransform.anchoredPosition.x, mBottomTabIndex.rectTransform.anchoredPosition.y);
@@ -448,50 +448,50 @@ public class UIPersonCard : BaseILUI
             // only send message.
             if (personCardArgs.addBtnType == 1)
             {
-                addBtn.SetActive(value: false);
-                sendBtn.SetActive(value: false);
+                addBtn.SetActive(false);
+                sendBtn.SetActive(false);
             }
             else if (personCardArgs.addBtnType == 2)
             {
-                addBtn.SetActive(value: true);
-                sendBtn.SetActive(value: false);
+                addBtn.SetActive(true);
+                sendBtn.SetActive(false);
             }
             else
             {
-                addBtn.SetActive(value: false);
-                sendBtn.SetActive(value: true);
+                addBtn.SetActive(false);
+                sendBtn.SetActive(true);
             }
             if (personCardArgs.setBtnType == 1)
             {
-                mBtnDetail.gameObject.SetActive(value: true);
-                mBtnReport.gameObject.SetActive(value: false);
-                mBtnDetailFriend.gameObject.SetActive(value: false);
+                mBtnDetail.gameObject.SetActive(true);
+                mBtnReport.gameObject.SetActive(false);
+                mBtnDetailFriend.gameObject.SetActive(false);
             }
             else if (personCardArgs.setBtnType == 2)
             {
-                mBtnDetail.gameObject.SetActive(value: false);
-                mBtnReport.gameObject.SetActive(value: true);
-                mBtnDetailFriend.gameObject.SetActive(value: false);
+                mBtnDetail.gameObject.SetActive(false);
+                mBtnReport.gameObject.SetActive(true);
+                mBtnDetailFriend.gameObject.SetActive(false);
             }
             else if (personCardArgs.setBtnType == 3)
             {
-                mBtnDetail.gameObject.SetActive(value: false);
-                mBtnReport.gameObject.SetActive(value: false);
-                mBtnDetailFriend.gameObject.SetActive(value: true);
+                mBtnDetail.gameObject.SetActive(false);
+                mBtnReport.gameObject.SetActive(false);
+                mBtnDetailFriend.gameObject.SetActive(true);
             }
             else if (personCardArgs.setBtnType == 5)
             {
-                mBtnDetail.gameObject.SetActive(value: false);
-                mBtnReport.gameObject.SetActive(value: false);
-                mBtnDetailFriend.gameObject.SetActive(value: false);
+                mBtnDetail.gameObject.SetActive(false);
+                mBtnReport.gameObject.SetActive(false);
+                mBtnDetailFriend.gameObject.SetActive(false);
             }
             else
             {
                 backJava = true;
             }
             // A non-empty note name set by the viewer takes precedence over the nickname.
-            name = ((!(user.note_name == string.Empty)) ? user.note_name : user.nickname);
-            mName.text = name;
+            displayName = (user.note_name != string.Empty ? user.note_name : user.nickname);
+            mName.text = displayName;
         }
         mWallImg.texture = null;
         // The callback checks mWallImg because the download may finish after the card is
@@ -518,10 +518,9 @@ public class UIPersonCard : BaseILUI
         {
             mSex.sprite = sexTypeAry[1];
         }
-        albumCount = 0;
-        // albumDownCount is the expected total; each finished download rebuilds the row to that
-        // many children.
-        albumDownCount = user.imgs.Length;
+        downloadedAlbumCount = 0;
+        // Each finished download rebuilds the row to albumTotal children.
+        albumTotal = user.imgs.Length;
         for (int i = 0; i < user.imgs.Length; i++)
         {
 			SingletonMono<Ma.HTTPMa>.I.DownloadTexture(user.imgs[i], OnGetTexture);
@@ -552,10 +551,10 @@ public class UIPersonCard : BaseILUI
     {
 		// Slots fill in completion order rather than in user.imgs order, so photos can appear in a
 		// different order from the list.
-		downTextureAry[albumCount] = x;
+		downTextureAry[downloadedAlbumCount] = x;
 		// Children whose slot is still empty are hidden, so the row grows as downloads arrive.
 		// Example: 3 images with 1 done shows 1 of 3 children.
-		TorroNia.UGUITool.RefreshChild(albumDownCount,mQuickAlbumContent.transform, (GameObject go, int index) => 
+		TorroNia.UGUITool.RefreshChild(albumTotal,mQuickAlbumContent.transform, (GameObject go, int index) => 
 		{
 			UICQuickAlbumPhoto	photo = go.GetComponent<UICQuickAlbumPhoto>();
 			if(downTextureAry[index] == null)
@@ -567,17 +566,16 @@ public class UIPersonCard : BaseILUI
 			photo.index = index;
 		},null);
 		
-		albumCount ++;
+		downloadedAlbumCount ++;
     }
 
     private void OnGetUserInfo(JsonData obj)
     {
         // Only the "result" object is mapped; JsonUtility leaves fields missing from the payload
         // at their defaults.
-        UserInfo userInfo = JsonUtility.FromJson<UserInfo>(obj["result"].ToJson());
-        user = userInfo;
-        name = ((!(user.note_name == string.Empty)) ? user.note_name : user.nickname);
-        mName.text = name;
+        user = JsonUtility.FromJson<UserInfo>(obj["result"].ToJson());
+        displayName = (user.note_name != string.Empty ? user.note_name : user.nickname);
+        mName.text = displayName;
         mID.text = "ID: " + user.id;
         mAge.text = "年龄: " + user.age;
         mCharmValue.text = "魅力值: " + user.charm_value;
@@ -607,7 +605,7 @@ public class UIPersonCard : BaseILUI
     {
         // The message list scroll view is hidden before the conversation UI is shown, so only the
         // conversation stays visible.
-        TorroNia.UIMa.GetUI<UIMainMessage>(EUI.UIMainMessage).plMessage.GetComponent<UICMessagePL>().scrollView.SetActive(value: false);
+        TorroNia.UIMa.GetUI<UIMainMessage>(EUI.UIMainMessage).plMessage.GetComponent<UICMessagePL>().scrollView.SetActive(false);
         TorroNia.Singleton<TIMMa>.I.ShowConversationUI(1, 0);
     }
 
@@ -626,7 +624,7 @@ public class UIPersonCard : BaseILUI
         if (addFriendJson.status == 1)
         {
             UIPopTool.ShowPop("添加好友成功");
-            addBtn.SetActive(value: false);
+            addBtn.SetActive(false);
             TorroNia.UIMa.GetUI<UIMainMessage>(EUI.UIMainMessage).plRecommend.GetComponent<UICRecommendPL>().RefreshRecommend();
             (arg as PersonCardArgs).addBtnType = 1;
         }

@@ -88,8 +88,7 @@ public class UIPublish : BaseILUI
             pd.isVideo = true;
             var item = videoPath[i];
             item = StringTool.SubstringEnd(item, "file://", 0);
-            var videoData=File.ReadAllBytes(item);
-            pd.byteVideo = videoData;
+            pd.byteVideo = File.ReadAllBytes(item);
             pd.filePath = item;
             pd.mimeType = "video/mpeg4";
             addList.Add(pd);
@@ -202,8 +201,7 @@ public class UIPublish : BaseILUI
         EventMa.Register<ChoosePictureArgs>(ChoosePictureArgs.EventId, OnChooseTexture);
 
         // The design height is the baseline that RefreshHeight grows from.
-        var size = mDropContent.rectTransform.sizeDelta;
-        initHeight =size.y;
+        initHeight =mDropContent.rectTransform.sizeDelta.y;
     }
     
     public override void NormalRefresh()
@@ -247,7 +245,7 @@ public class UIPublish : BaseILUI
         int index = mChooseContent.rectTransform.childCount - 1;
         go.name = index.ToString();
         go.transform.SetParent(mChooseContent.transform);
-        go.transform.transform.SetSiblingIndex(index);
+        go.transform.SetSiblingIndex(index);
         var path = videoPath[videoPath.Count - 1];
         var videoPlayer = go.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
         videoPlayer.url = path;
@@ -274,7 +272,7 @@ public class UIPublish : BaseILUI
         int index = mChooseContent.rectTransform.childCount - 1;
         go.name = index.ToString();
         go.transform.SetParent(mChooseContent.transform);
-        go.transform.transform.SetSiblingIndex(index);
+        go.transform.SetSiblingIndex(index);
         var img = go.GetComponentInChildren<RawImage>();
         var texture = imgs[imgs.Count - 1];
         rawImgs.Add(go);

@@ -176,14 +176,14 @@ public class UIScanCode : BaseILUI
             UIPopTool.ShowPop("已经是好友，无法再次添加！");
             return;
         }
-        UIMessage.UIMessageData go = new UIMessage.UIMessageData();
-        go.title = "是否添加好友:";
-        go.onOK += () =>
+        UIMessage.UIMessageData messageData = new UIMessage.UIMessageData();
+        messageData.title = "是否添加好友:";
+        messageData.onOK += () =>
         {
             // toID is read when OK is pressed, which is the id from the last scan.
             Singleton<FriendMa>.I.PostAddFriend(toID, OnAddFriendComplete);
         };
-        UIMa.ShowUI(EUI.UIMessage, go);
+        UIMa.ShowUI(EUI.UIMessage, messageData);
         
         webCamTexture.Stop();
         if (hrDo != null)

@@ -73,8 +73,7 @@ public class UISelfQRCode : BaseILUI
         int headWidth = 125;
         var head = ScaleTexture(tex as Texture2D, headWidth, headWidth);
         // The QR image is generated at the pixel size of its RawImage rect.
-        Texture2D img= (Texture2D)QRCodeTool.GenerateQRImage3(json, (int)size.x, (int)size.y, head);
-        mQR.texture = img;
+        mQR.texture = (Texture2D)QRCodeTool.GenerateQRImage(json, (int)size.x, (int)size.y, head);
 
         mHead.texture = tex;
     }
@@ -128,7 +127,7 @@ public class UISelfQRCode : BaseILUI
             // px maps to x = px % width and y = floor(px / width), then to UV. For width 125 and
             // px 130, x = 5 and y = 1, giving UV (0.04, 0.008). GetPixelBilinear needs a readable
             // source.
-            rpixels[px] = source.GetPixelBilinear(incX*((float)px%targetWidth),incY*((float)Mathf.Floor(px/targetWidth)));
+            rpixels[px] = source.GetPixelBilinear(incX*((float)px%targetWidth),incY*Mathf.Floor(px/targetWidth));
         }
         result.SetPixels(rpixels,0);
         result.Apply();

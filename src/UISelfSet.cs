@@ -147,8 +147,8 @@ public class UISelfSet : BaseILUI
     /// <summary>
     /// Months checked against a 31-day limit; February is handled separately below.
     /// </summary>
-    readonly int[] arr1 = { 1, 3, 5, 7, 8, 10, 12 };//31天的
-    readonly int[] arr2 = { 4, 6, 9, 11 };//30天的
+    readonly int[] monthsWith31Days = { 1, 3, 5, 7, 8, 10, 12 };//31天的
+    readonly int[] monthsWith30Days = { 4, 6, 9, 11 };//30天的
     string date;
     //生日日期返回
     private void OnClickBtnCancel(Button go)
@@ -197,7 +197,7 @@ public class UISelfSet : BaseILUI
             return;
         }
 
-        if (arr1.Contains(month))
+        if (monthsWith31Days.Contains(month))
         {
             if (day > 0 && day <= 31)
             {
@@ -218,7 +218,7 @@ public class UISelfSet : BaseILUI
                 return;
             }
         }
-        else if (arr2.Contains(month))
+        else if (monthsWith30Days.Contains(month))
         {
             if (day > 0 && day <= 30)
             {
@@ -304,7 +304,7 @@ public class UISelfSet : BaseILUI
         mTextDate.text = infoDate;
 
         // 获取星座
-        string star = SetConstellation(month,day);
+        string star = GetConstellation(month,day);
         mTextStar.text = star;
 
         date = infoDate;
@@ -461,8 +461,7 @@ public class UISelfSet : BaseILUI
             // Fills a missing sign from the stored birthday so older profiles still show one.
             if(info.constellation == "")
             {
-                string star = SetConstellation(birthday.Month,birthday.Day);
-                info.constellation = star;
+                info.constellation = GetConstellation(birthday.Month,birthday.Day);
                 mTextStar.text = info.constellation;
             }
             mInputYear.text = birthday.Year.ToString();
@@ -534,9 +533,9 @@ public class UISelfSet : BaseILUI
         // bytes.
         publishData.filePath = name + " " + DateTool.GetCurDate() + ".png";
         publishData.mimeType = "image/png";
-        Dictionary<string, string> url = new Dictionary<string, string>();
-        url.Add("user_id", PlayerMa.I.userId);
-        HTTPRequest req = HTTPMa.I.SendTexture("/api/userInfoUpd", url, OnUpdateHeadImg, HTTPMethods.Post);
+        Dictionary<string, string> postData = new Dictionary<string, string>();
+        postData.Add("user_id", PlayerMa.I.userId);
+        HTTPRequest req = HTTPMa.I.SendTexture("/api/userInfoUpd", postData, OnUpdateHeadImg, HTTPMethods.Post);
         req.AddBinaryData("headImg", publishData.bytes, publishData.filePath, publishData.mimeType);
         // The wait circle stays up until the upload coroutine ends after req.Send().
         UIMa.ShowUI(EUI.UIWaitCircle);
@@ -567,7 +566,7 @@ public class UISelfSet : BaseILUI
         dic["headImg"] = url;
         PlayerMa.I.user.headImg = url;
         // Other screens listening on "headImgUpd" get the new URL.
-        ObserverMa.I.Notify("headImgUpd", url);
+        ObserverMa.I.Notify(Obs.headImgUpd, url);
     }
     private void ShowPersonCard()
     {
@@ -590,28 +589,24 @@ public class UISelfSet : BaseILUI
     private void RefreshAge()
     {
 
-        Dictionary<string, string> age = new Dictionary<string, string>();
-        age.Add("user_id", PlayerMa.I.userId);
-        age.Add("to_id", PlayerMa.I.userId);
-        HTTPMa.I.SendHTTP("/api/getUserDynamic", age, OnUpdAge, HTTPMethods.Get);
+        Dictionary<string, string> requestData = new Dictionary<string, string>();
+        requestData.Add("user_id", PlayerMa.I.userId);
+        requestData.Add("to_id", PlayerMa.I.userId);
+        HTTPMa.I.SendHTTP("/api/getUserDynamic", requestData, OnUpdAge, HTTPMethods.Get);
     }
     //刷新年龄
     private void OnUpdAge(JsonData obj)
     {
-        var jsonData = obj["result"];
-
         // Only the age field of the returned user is used.
-        UserInfo data = JsonUtility.FromJson<UserInfo>(jsonData.ToJson());
-        int age = data.age;
-
-        PlayerMa.I.user.age = age;
-        ObserverMa.I.Notify("ageUpd", data.age);
+        UserInfo data = JsonUtility.FromJson<UserInfo>(obj["result"].ToJson());
+        PlayerMa.I.user.age = data.age;
+        ObserverMa.I.Notify(Obs.ageUpd, data.age);
     }
 
     /// <summary>
     /// 根据生日获取星座
     /// </summary>
-    private string SetConstellation(int month,int day)
+    private string GetConstellation(int month,int day)
     {
         // Encodes the date as month.day with a two-digit day, so March 21 becomes 3.21 and ranges
         // compare as numbers.

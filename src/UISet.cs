@@ -22,7 +22,7 @@ public class UISet : BaseILUI
     {
         // The action depends on the row's position among its siblings, so reordering rows in the
         // hierarchy changes what each one does.
-        var index = (go.transform as RectTransform).GetSiblingIndex();
+        var index = go.transform.GetSiblingIndex();
         if(index == 0)
         {
             UIMa.ShowUI(EUI.UISetMessage);

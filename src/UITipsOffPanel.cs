@@ -140,8 +140,8 @@ public class UITipsOffPanel : BaseILUI
 
     private void OnTipsOff(JsonData jd)
     {
-        Debug.Log(((object)jd["message"]).ToString());
-        UIPopTool.ShowPop(((object)jd["message"]).ToString());
+        Debug.Log(jd["message"].ToString());
+        UIPopTool.ShowPop(jd["message"].ToString());
         UIMa.DisplayUI(EUI.UICTipsOffPanel, false);
     }
 }

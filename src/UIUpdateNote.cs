@@ -32,8 +32,8 @@ public class UIUpdateNote : BaseILUI {
             {
                 UISelfSet uISelfSet = UIMa.GetUI<UISelfSet>(EUI.UISelfSet);
 
-                Text personalizedSignature = uISelfSet.mTextNickname;
-                personalizedSignature.text = mInputField.text;
+                Text nicknameText = uISelfSet.mTextNickname;
+                nicknameText.text = mInputField.text;
                 if (mInputField.text.Length>0)
                 {
                     uISelfSet.dic["nickname"] = mInputField.text;
@@ -42,13 +42,13 @@ public class UIUpdateNote : BaseILUI {
                 // The label, the "nameUpd" notice and the cached nickname all take at most 8
                 // characters, while dic keeps the full text. The screen closes last, since closing
                 // refreshes the profile screen from the cached nickname.
-                if (personalizedSignature.text.Length > 8)
+                if (nicknameText.text.Length > 8)
                 {
-                    personalizedSignature.text = personalizedSignature.text.Substring(0, 8);
+                    nicknameText.text = nicknameText.text.Substring(0, 8);
                 }
-                ObserverMa.I.Notify("nameUpd", personalizedSignature.text);
+                ObserverMa.I.Notify(Obs.nameUpd, nicknameText.text);
                 Singleton<PlayerMa>.I.SetPlayerCache(uISelfSet.dic);
-                Singleton<PlayerMa>.I.user.nickname = personalizedSignature.text;
+                Singleton<PlayerMa>.I.user.nickname = nicknameText.text;
                 UIMa.DisplayUI(EUI.UIUpdateNote, false);
             }
         }

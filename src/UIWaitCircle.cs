@@ -11,7 +11,7 @@ public class UIWaitCircle : BaseILUI {
     public Image mCircle;
     [Header("延迟时间")]
     float time = 12;    //UI窗口显示时间
-    int clickTime = 7;  
+    int closeClickCount = 7;  
     float timeCounter;
     int clickCounter;
     public void InitUI()
@@ -26,7 +26,7 @@ public class UIWaitCircle : BaseILUI {
         // listener.
         base.gameObject.AddComponent<Button>().onClick.AddListener(() => {
             clickCounter ++;
-            if (clickCounter >= clickTime)
+            if (clickCounter >= closeClickCount)
             {
                 UIClose();
             }

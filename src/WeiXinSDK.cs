@@ -86,8 +86,7 @@ public class WeiXinSDK : SingletonMono<WeiXinSDK>
         playerData.AccessToken = login.access_token;
         playerData.RefreshToken = login.refresh_token;
         int timeStamp = (int)DateTool.GetCurUnixTime();
-       int expires_in= timeStamp + login.expires_in;
-        playerData.AccessTokenExpiresIn = expires_in;
+        playerData.AccessTokenExpiresIn = timeStamp + login.expires_in;
         playerData.RefreshTokenExpiresIn = timeStamp+ 864000;
         playerData.OpenId = login.openid;
         playerData.Unionid = login.unionid;
@@ -107,9 +106,9 @@ public class WeiXinSDK : SingletonMono<WeiXinSDK>
             var errocode = JsonUtility.FromJson<Data.WeiXinMsg>(msg);
             if (errocode.errcode== "42001")
             {
-                PlayerData playerData2 = PlayerData.I;
-                playerData2.RefreshTokenExpiresIn = 0;
-                playerData2.AccessTokenExpiresIn = 0; 
+                PlayerData playerData = PlayerData.I;
+                playerData.RefreshTokenExpiresIn = 0;
+                playerData.AccessTokenExpiresIn = 0; 
                 UIMa.DisplayUI(EUI.UIWaitCircle, false);
                 return;
             }
@@ -148,15 +147,14 @@ public class WeiXinSDK : SingletonMono<WeiXinSDK>
         }
         playerData.AccessToken = refresh.access_token;
         playerData.RefreshToken = refresh.refresh_token;
-        int timeStamp = (int)DateTool.GetCurUnixTime()+ refresh.expires_in;
-        playerData.AccessTokenExpiresIn = timeStamp;
+        playerData.AccessTokenExpiresIn = (int)DateTool.GetCurUnixTime()+ refresh.expires_in;
     }
     public void OnWeiXinRefreshInfoFail(string msg)
     {
         Debug.Log("OnWeiXinRefreshInfoFail 收到回调: 刷新失败" + msg);
-        PlayerData playerData1 = PlayerData.I;
-        playerData1.RefreshTokenExpiresIn = 0;
-        playerData1.AccessTokenExpiresIn = 0;
+        PlayerData playerData = PlayerData.I;
+        playerData.RefreshTokenExpiresIn = 0;
+        playerData.AccessTokenExpiresIn = 0;
        
         UIMa.DisplayUI(EUI.UIWaitCircle, false);
     }

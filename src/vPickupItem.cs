@@ -18,8 +18,8 @@ public class vPickupItem : MonoBehaviour
         {
             // Renderers are hidden instead of destroying the object at once, so the one-shot clip
             // on this object can finish playing.
-            var colls = this.GetComponentsInChildren<Renderer>();
-            foreach (var rend in colls)
+            var renderers = this.GetComponentsInChildren<Renderer>();
+            foreach (var rend in renderers)
             {
                 rend.enabled = false;
             }
