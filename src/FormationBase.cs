@@ -19,8 +19,7 @@ public abstract class FormationBase : MonoBehaviour
     {
         // Samples Perlin noise at pos x and z scaled by noise. The one sample is used for both x
         // and z, and y stays 0.
-        float noise_ = Mathf.PerlinNoise(pos.x * noise, pos.z * noise);
-        Vector3 noisePos = new Vector3(noise_, 0, noise_);
-        return noisePos;
+        float sample = Mathf.PerlinNoise(pos.x * noise, pos.z * noise);
+        return new Vector3(sample, 0, sample);
     }
 }

@@ -19,14 +19,14 @@ namespace TorroNia
         /// Reuses an existing AnimaEventDelivery or adds one. Dictionary.Add throws if the same
         /// type and name are registered twice.
         /// </summary>
-        public static void AddCall(this Animator go,EAnimation type,string name,Action action)
+        public static void AddCall(this Animator animator,EAnimation type,string name,Action action)
         {
-            var ed = go.GetComponent<AnimaEventDelivery>();
+            var ed = animator.GetComponent<AnimaEventDelivery>();
             if (ed == null)
             {
-                ed = go.gameObject.AddComponent<AnimaEventDelivery>();
+                ed = animator.gameObject.AddComponent<AnimaEventDelivery>();
             }
-            ed.animator = go;
+            ed.animator = animator;
 
             ed.animationDic.Add(type + "_" + Animator.StringToHash(name), action);
         }
@@ -34,16 +34,16 @@ namespace TorroNia
         /// <summary>
         /// 添加动画帧事件
         /// </summary>
-        /// <param name="go">动画的Animator</param>
+        /// <param name="animator">动画的Animator</param>
         /// <param name="animationName">动画的名字</param>
         /// <param name="time">事件触发的动画时间</param>
         /// <param name="args">传给动画脚本的参数,动画脚本必须使用OnAnimaEvent侦听动画事件</param>
-        public static void AddAnimationEvent(this Animator go, string animationName, float time, string args)
+        public static void AddAnimationEvent(this Animator animator, string animationName, float time, string args)
         {
             // Only the first clip with a matching name gets the event. The event is added to the
             // clip itself, so every Animator using that clip receives it, and each call adds
             // another copy.
-            AnimationClip[] clips = go.runtimeAnimatorController.animationClips;
+            AnimationClip[] clips = animator.runtimeAnimatorController.animationClips;
             bool add = false;
             foreach (var item in clips)
             {
@@ -70,7 +70,7 @@ namespace TorroNia
                 Debug.LogError("添加动画帧事件失败: " + animationName);
             }
 
-            go.Rebind();
+            animator.Rebind();
         }
     }
 

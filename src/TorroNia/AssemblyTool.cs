@@ -31,10 +31,10 @@ namespace TorroNia
 
             if (tp == null)
             {
-                var domain = AppDomain.CurrentDomain.GetAssemblies();
-                for (int i = 0; i < domain.Length; i++)
+                var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                for (int i = 0; i < assemblies.Length; i++)
                 {
-                    Assembly assemblyItem = domain[i] as Assembly;
+                    Assembly assemblyItem = assemblies[i];
                     tp = assemblyItem.GetType(className);
 
                     // The assembly named cacheAssemblyName is cached while scanning. The loop

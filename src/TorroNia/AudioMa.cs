@@ -163,8 +163,7 @@ namespace TorroNia
 
     public static void AddAudioConfig(string path)
     {
-      var audioSerObj = Resources.Load<AudioSerObj>(path);
-      AddAudioConfig(audioSerObj);
+      AddAudioConfig(Resources.Load<AudioSerObj>(path));
     }
 
     public static void AddAudioConfig(AudioSerObj a)
@@ -516,9 +515,9 @@ namespace TorroNia
     private static IEnumerator OnDelayPlay(float time, AudioData data)
     {
       // The source is not playing while it waits, so it is marked busy until then.
-      data.loop = true;
+      data.isWaiting = true;
       yield return new WaitForSeconds(time);
-      data.loop = false;
+      data.isWaiting = false;
       // The source may have been destroyed by a re-Init while waiting.
       if (data.AS != null && isAudio)
       {
@@ -585,9 +584,8 @@ namespace TorroNia
       for (int i = 0; i < mAudioDataList.Count; i++)
       {
         var audioData = mAudioDataList[i];
-        // A source counts as free when it is not playing and its loop flag is false; the flag is
-        // set while a delayed play waits.
-        if (!audioData.AS.isPlaying && audioData.loop == false)
+        // A source counts as free when it is not playing and no delayed play is waiting on it.
+        if (!audioData.AS.isPlaying && audioData.isWaiting == false)
         {
           return audioData;
         }
@@ -655,7 +653,7 @@ namespace TorroNia
     }
 
     public EAudioType audioType;
-    public bool loop = false;
+    public bool isWaiting = false;
   }
 
   /// <summary>

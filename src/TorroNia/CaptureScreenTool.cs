@@ -140,7 +140,7 @@ namespace TorroNia
 
             // A scaleFactor of zero makes the target size zero and this division infinite, so the
             // loops do not run.
-            float scale = 1.0f / (float)scaleFactor;
+            float scale = 1.0f / scaleFactor;
 
             int maxX = originalTexture.width - 1;
             int maxY = originalTexture.height - 1;

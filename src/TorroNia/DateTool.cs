@@ -38,7 +38,7 @@ namespace TorroNia
             //换算分钟
             float minResult = UnityEngine.Mathf.FloorToInt(time / 60f - hourResult * 60f);
 
-            float secondResult = UnityEngine.Mathf.FloorToInt((float)(time - minResult * 60 - hourResult * 3600));
+            float secondResult = UnityEngine.Mathf.FloorToInt(time - minResult * 60 - hourResult * 3600);
             return hourResult.ToString("00") + ":" + minResult.ToString("00") + ":" + secondResult.ToString("00");
         }
 
@@ -78,8 +78,8 @@ namespace TorroNia
         /// <returns></returns>
         public static string GetOnTheDay()
         {
-            DateTime OnTheDay = System.DateTime.Now.AddDays(-1);
-            return OnTheDay.ToString(time24Str);
+            DateTime yesterday = System.DateTime.Now.AddDays(-1);
+            return yesterday.ToString(time24Str);
         }
 
         public static string time24Str = "yyyy-MM-dd HH:mm:ss";
@@ -91,8 +91,7 @@ namespace TorroNia
         {
             // Uses UtcNow against the epoch, so this value is true UTC milliseconds, unlike
             // GetCurUnixTime.
-            var startTime = System.Convert.ToInt64((System.DateTime.UtcNow - standardTime).TotalMilliseconds);
-            return startTime.ToString();
+            return System.Convert.ToInt64((System.DateTime.UtcNow - standardTime).TotalMilliseconds).ToString();
         }
 
         /// <summary>
@@ -103,8 +102,8 @@ namespace TorroNia
         {
             var endTime = (System.DateTime.UtcNow - standardTime).TotalMilliseconds;
             var startTime = System.Convert.ToInt64(msTime);
-            var endTime2 = System.Convert.ToInt64(endTime);
-            return "时延 " + (endTime2 - startTime);
+            var endMs = System.Convert.ToInt64(endTime);
+            return "时延 " + (endMs - startTime);
         }
 
 
@@ -153,7 +152,7 @@ namespace TorroNia
         public static string SecondToDay(int remain)
         {
             // Shows only whole minutes; remaining seconds are dropped, so 59 gives "0分".
-            TimeSpan ts = new TimeSpan(0, 0, Convert.ToInt32(remain));
+            TimeSpan ts = new TimeSpan(0, 0, remain);
             string remaintime = "";
             if (ts.Days > 0)
             {
@@ -178,7 +177,7 @@ namespace TorroNia
         public static string UnixToString(long unixTimeStamp, int type = 0)
         {
             DateTime dt = UnixToDateTime(unixTimeStamp, type);
-            return dt.ToString("yyyy-MM-dd HH:mm:ss");
+            return dt.ToString(time24Str);
         }
 
 

@@ -52,8 +52,7 @@ namespace TorroNia
         {
           // All asset loads of one bundle start together and are then awaited in order, so results
           // match allName by index.
-          AssetBundleRequest bundleRequest = ab.LoadAssetAsync(item);
-          assetBundleRequestList.Add(bundleRequest);
+          assetBundleRequestList.Add(ab.LoadAssetAsync(item));
         }
 
         for (int i = 0; i < assetBundleRequestList.Count; i++)

@@ -45,7 +45,7 @@ namespace TorroNia
         /// <summary>
         /// 最长初始化时间6s
         /// </summary>
-        private float initTimer = 6;
+        private float initTimeout = 6;
         /// <summary>
         /// 初始化时间
         /// </summary>
@@ -198,17 +198,17 @@ namespace TorroNia
         /// <summary>
         /// 创建子节点
         /// </summary>
-        /// <param name="go"></param>
+        /// <param name="parent"></param>
         /// <returns></returns>
-        private Transform CreateChild(ref Transform go, string goName)
+        private Transform CreateChild(ref Transform parent, string goName)
         {
             Transform child = new GameObject().transform;
-            if (go == null)
+            if (parent == null)
             {
                 child.SetParent(this.transform);
             }
             else {
-                child.SetParent(go);
+                child.SetParent(parent);
             }
             child.name = goName;
             // Dictionary.Add throws if goName is already registered, so each child name must be
@@ -379,7 +379,7 @@ namespace TorroNia
 
         private bool ParallelInit(List<InitPack> list)
         {
-            bool isSuss = true;
+            bool isAllInit = true;
             for (int i = 0; i < list.Count; i++)
             {
                 var pack = list[i];
@@ -392,10 +392,10 @@ namespace TorroNia
                 // ready yet.
                 if (!pack.ma.IsInit)
                 {
-                    isSuss = false;
+                    isAllInit = false;
                 }
             }
-            return isSuss;
+            return isAllInit;
         }
         /// <summary>
         /// 单一的init
@@ -421,10 +421,10 @@ namespace TorroNia
                         break;
                     }
                     initTime += initTimeDelta;
-                } while (initTime < initTimer);
+                } while (initTime < initTimeout);
                 // This is reached only after 12 failed polls; a manager that reports ready breaks
                 // out earlier.
-                if (initTime >= initTimer)
+                if (initTime >= initTimeout)
                 {//初始化失败
                     PLDebug.LogError("not init Ma :" + ma.IsInit.ToString());
                 }
@@ -441,7 +441,7 @@ namespace TorroNia
             // initTime belongs to the running check, and is reset to 0 when the limit is hit.
             initTime += initTimeDelta;
             //最长检测时间结束
-            if (initTime >= initTimer)
+            if (initTime >= initTimeout)
             {
                 initTime = 0;
                 for (int i = 0; i < list.Count; i++)

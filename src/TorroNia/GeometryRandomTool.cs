@@ -103,8 +103,7 @@ namespace TorroNia
             Quaternion rotY = Quaternion.Euler(trans.up * Random.Range(-arc, arc));
             Quaternion rotZ = Quaternion.Euler(trans.forward * Random.Range(-arc, arc));
 
-            Quaternion rots = rotX * rotY * rotZ;
-            return trans.rotation * rots;
+            return trans.rotation * (rotX * rotY * rotZ);
         }
     }
 }

@@ -17,10 +17,8 @@ namespace TorroNia
                 return;
             }
 
-            var alltext= asset.text;
-
             // Splitting on '\n' alone leaves '\r' at line ends in CRLF files.
-            var alltexts = alltext.Split('\n');//总配置信息
+            var alltexts = asset.text.Split('\n');//总配置信息
 
             var UIDefineClass = StringTool.LineByKeyPair("UIDefineClass", alltexts);
         }

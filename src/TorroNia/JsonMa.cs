@@ -13,8 +13,7 @@ namespace TorroNia
 
     public static T JsonToObject<T>(string json) where T : class
     {
-      var t = JsonUtility.FromJson<T>(json);
-      return t;
+      return JsonUtility.FromJson<T>(json);
     }
 
     public static T GetObject<T>() where T : new()
@@ -30,8 +29,7 @@ namespace TorroNia
       }
       else
       {
-        var t = JsonUtility.FromJson<T>(File.ReadAllText(path, Encoding.UTF8));
-        return t;
+        return JsonUtility.FromJson<T>(File.ReadAllText(path, Encoding.UTF8));
       }
     }
 

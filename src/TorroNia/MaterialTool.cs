@@ -24,15 +24,15 @@ namespace TorroNia
         {
             // Covers the root and its active children; every slot on each renderer gets the same
             // material.
-            MeshRenderer[] _rs = root.GetComponentsInChildren<MeshRenderer>();
-            for (int i = 0; i < _rs.Length; i++)
+            MeshRenderer[] renderers = root.GetComponentsInChildren<MeshRenderer>();
+            for (int i = 0; i < renderers.Length; i++)
             {
-                Material[] mats = _rs[i].materials;
+                Material[] mats = renderers[i].materials;
                 for (int j = 0; j < mats.Length; j++)
                 {
                     mats[j] = mat;
                 }
-                _rs[i].materials = mats;
+                renderers[i].materials = mats;
             }
         }
     }

@@ -248,7 +248,7 @@ namespace TorroNia.ECS
         /// <summary>
         /// Seconds to wait for systems to report ready before giving up.
         /// </summary>
-        float initTimer = 6;
+        float initTimeout = 6;
 
         protected IEnumerator CheckInit(List<USystemMono> list)
         {
@@ -274,7 +274,7 @@ namespace TorroNia.ECS
                                                System.Reflection.BindingFlags.Instance);
                 if (f != null)
                 {
-                    f.SetValue((object)monoList[k], this);
+                    f.SetValue(monoList[k], this);
                 }
             }
             // One frame's wait lets every object finish Awake and Start before PrepareInit runs.
@@ -330,7 +330,7 @@ namespace TorroNia.ECS
                             }
                             // On timeout it moves on to the next system, so each system gets its
                             // own 6 seconds.
-                            if (initCounter >= initTimer)
+                            if (initCounter >= initTimeout)
                             {
                                 PLDebug.LogError("not init Ma :" + us.IsInit);
                                 break;
@@ -366,7 +366,7 @@ namespace TorroNia.ECS
                     // Counts 0.01 per poll, so it times out after about 600 polls whatever the
                     // frame rate.
                     initCounter += waitTime;
-                    if (initCounter >= initTimer)
+                    if (initCounter >= initTimeout)
                     {
                         break;
                     }

@@ -10,10 +10,10 @@ namespace TorroNia.ECS
             List<UEntity> en = new List<UEntity>();
             for (int i = 0; i < go.Count; i++)
             {
-                USystemMono pp = go[i].GetComponent<USystemMono>();
+                USystemMono system = go[i].GetComponent<USystemMono>();
                 // Each GameObject needs a USystemMono whose entity is already set, or this throws
                 // or adds null.
-                en.Add(pp.entity);
+                en.Add(system.entity);
             }
             Create(en, action);
         }

@@ -152,14 +152,14 @@ namespace TorroNia.ECS
         public void AddUCom(UComponent u) {
             // Pooled components of the same runtime type share one key. AddUCom does not check for
             // duplicates, so adding the same object twice lets it be handed out twice.
-            int type = u.GetType().GetHashCode();
-            if (comPool.ContainsKey(type)) { 
-                comPool[type].Add(u);
+            int typeKey = u.GetType().GetHashCode();
+            if (comPool.ContainsKey(typeKey)) { 
+                comPool[typeKey].Add(u);
                 return;
             }
             List<UComponent> newU = new List<UComponent>();
             newU.Add(u);
-            comPool.Add(type, newU);
+            comPool.Add(typeKey, newU);
         }
         /// <summary>
         /// Looks the pool up by typeof(T). A component pooled under a subclass type is not returned
@@ -168,12 +168,12 @@ namespace TorroNia.ECS
         public T GetUCom<T>() where T : UComponent, new()
         {
 
-            int type = typeof(T).GetHashCode();
-            if (comPool.ContainsKey(type) && comPool[type].Count > 0)
+            int typeKey = typeof(T).GetHashCode();
+            if (comPool.ContainsKey(typeKey) && comPool[typeKey].Count > 0)
             {
-                var list = comPool[type];
+                var list = comPool[typeKey];
                 var u = list[list.Count - 1];
-                comPool[type].RemoveAt(list.Count-1);
+                comPool[typeKey].RemoveAt(list.Count-1);
                 return (T)u;
             }
             return new T();
