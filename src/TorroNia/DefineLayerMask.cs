@@ -29,8 +29,8 @@ namespace TorroNia
         /// These masks are rebuilt on every read by setting one bit per layer index, e.g. layers 8
         /// and 9 give 1&lt;&lt;8 | 1&lt;&lt;9 = 768.
         /// </summary>
-        public static int PlayerTerrainConstruction => 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Terrain") | 1 << LayerMask.NameToLayer("Construction");
-        public static int PlayerTerrainConstructionUIEntity => 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Terrain") | 1 << LayerMask.NameToLayer("Construction") | 1 << LayerMask.NameToLayer("UI")| 1 << LayerMask.NameToLayer("Entity");
+        public static int PlayerTerrainConstruction => 1 << LayerMask.NameToLayer(Player) | 1 << LayerMask.NameToLayer(Terrain) | 1 << LayerMask.NameToLayer(Construction);
+        public static int PlayerTerrainConstructionUIEntity => 1 << LayerMask.NameToLayer(Player) | 1 << LayerMask.NameToLayer(Terrain) | 1 << LayerMask.NameToLayer(Construction) | 1 << LayerMask.NameToLayer("UI")| 1 << LayerMask.NameToLayer(Entity);
         public static int ConstructionObstacle => 1 << LayerMask.NameToLayer(Construction)| 1 << LayerMask.NameToLayer(Obstacle);
         public static int EffectPlayer => 1 << LayerMask.NameToLayer(Effect)| 1 << LayerMask.NameToLayer(Player);
     }

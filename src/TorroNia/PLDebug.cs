@@ -94,8 +94,7 @@ namespace TorroNia
                 for (int i = 0; i < stack.Length; i++)
                 {
                     var method = stack[i].GetMethod();
-                    var str = string.Format("[CALL STACK][{0}]: {1}.{2}", i, method.DeclaringType.FullName, method.Name);
-                    sBuilder.AppendLine(str);
+                    sBuilder.AppendLine(string.Format("[CALL STACK][{0}]: {1}.{2}", i, method.DeclaringType.FullName, method.Name));
                 }
                 stackTrace = sBuilder.ToString();
             }

@@ -102,8 +102,7 @@ namespace TorroNia
 
         public static GUIUIBase ShowUI(int id, object o)
         {
-            GUIType type = GUIType.Label;
-            return ShowUI(id, type, o);
+            return ShowUI(id, GUIType.Label, o);
         }
 
         /// <summary>

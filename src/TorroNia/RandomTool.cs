@@ -18,12 +18,12 @@ namespace TorroNia
                 totalInterval += list[i];
             }
             int randomNum = UnityEngine.Random.Range(0, totalInterval);
-            int totalInterval2 = 0;
+            int runningTotal = 0;
             int nextID = 0;
             for (int i = 0; i < list.Count; i++)
             {
-                totalInterval2 = totalInterval2 + list[i];
-                if (randomNum < totalInterval2)
+                runningTotal = runningTotal + list[i];
+                if (randomNum < runningTotal)
                 {
                     nextID = i;
                     break;
@@ -192,19 +192,19 @@ namespace TorroNia
         /// <summary>
         /// 一定范围内的随机数
         /// </summary>
-        /// <param name="id">随机范围</param>
+        /// <param name="max">随机范围</param>
         /// <param name="index">随机结构集</param>
         /// <returns></returns>
-        public static int Fan(int id, int[] index)
+        public static int Fan(int max, int[] index)
         {
             // Each collision adds one recursion level, so the stack grows with the number of
             // repeats.
-            int r = sharedRandom.Next(1, id);
+            int r = sharedRandom.Next(1, max);
             for (int i = 0; i < index.Length; i++)
             {
                 if (r == index[i])
                 {
-                    return Fan(id, index);
+                    return Fan(max, index);
                 }
             }
             return r;
@@ -234,7 +234,6 @@ namespace TorroNia
         /// <returns></returns>
         public static bool RangeHit(int ratio)
         {
-            System.Random rand = sharedRandom;
             if (ratio == 0)
             {
                 return false;
@@ -245,7 +244,7 @@ namespace TorroNia
             }
             // The draw covers ratio values, so the chance is 1/ratio; e.g. ratio 5 draws 0..4 and
             // hits on 2, 1 in 5.
-            if (rand.Next(0, ratio) == (ratio / 2))
+            if (sharedRandom.Next(0, ratio) == (ratio / 2))
             {
                 return true;
             }
@@ -285,11 +284,10 @@ namespace TorroNia
                     if (error > 0) radomValue = UnityEngine.Random.Range(selfLeft, selfRight + error);
                     else radomValue = UnityEngine.Random.Range(selfLeft + error, selfRight);
 
-                    float value = split - radomValue;
                     // error is the running sum of split minus each draw. When it is positive, the
                     // upper bound widens by error; when it is negative, the lower bound drops by
                     // it.
-                    error += value;
+                    error += split - radomValue;
                 }
 
                 segmentInterval.Add(radomValue);

@@ -12,9 +12,8 @@ namespace TorroNia
         public static T CloneClass<T>(object sourceObj) where T : class, new()
         {
             object targetObj = Activator.CreateInstance(typeof(T));
-            Type t = targetObj.GetType();
 
-            CloneWork(sourceObj.GetType(), t, sourceObj, targetObj);
+            CloneWork(sourceObj.GetType(), targetObj.GetType(), sourceObj, targetObj);
 
             return (T)targetObj;
         }
@@ -24,7 +23,6 @@ namespace TorroNia
             //所有的实例域
             FieldInfo[] fieldInfoArray = sourceType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             FieldInfo targetFiled = null;
-            object tmpValue = null;
 
             for (int i = 0; i < fieldInfoArray.Length; i++)
             {
@@ -58,8 +56,7 @@ namespace TorroNia
                 }
                 else
                 {
-                    tmpValue = fieldInfoArray[i].GetValue(sourceObj);
-                    targetFiled.SetValue(targetObj, tmpValue);
+                    targetFiled.SetValue(targetObj, fieldInfoArray[i].GetValue(sourceObj));
                 }
             }
         }

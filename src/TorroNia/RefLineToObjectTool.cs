@@ -28,8 +28,7 @@ namespace TorroNia
                 {
                     if (arr[0].Equals(fields[j].Name, StringComparison.OrdinalIgnoreCase))
                     {
-                        FieldInfo info = fields[j];
-                        string typeName = info.FieldType.Name;
+                        string typeName = fields[j].FieldType.Name;
                         string tmp = arr[1];
                         if (typeName == "Float" || typeName == "Single")
                         {
@@ -62,14 +61,13 @@ namespace TorroNia
         {
             FieldInfo[] fields = t.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
             var stringBuilder = new System.Text.StringBuilder();
-            foreach (FieldInfo fileInfo in fields)
+            foreach (FieldInfo fieldInfo in fields)
             {
-                string name = fileInfo.GetValue(t)?.ToString();
-                string value = fileInfo.Name;
-                stringBuilder.AppendLine(value + fuhao + name);//把键值写入文件
+                string value = fieldInfo.GetValue(t)?.ToString();
+                string name = fieldInfo.Name;
+                stringBuilder.AppendLine(name + fuhao + value);//把键值写入文件
             }
-            string content = stringBuilder.ToString();
-            WriteFileByPath(path, content);
+            WriteFileByPath(path, stringBuilder.ToString());
         }
 
         private static void WriteFileByPath(string path, string content)

@@ -97,8 +97,8 @@ namespace TorroNia
         public static FieldInfo GetField(Type type, string findField)
         {
             BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            FieldInfo[] words = type.GetFields(flags);
-            foreach (var item in words)
+            FieldInfo[] fields = type.GetFields(flags);
+            foreach (var item in fields)
             {
                 if (item.FieldType.Name.Equals(findField))
                 {
@@ -168,11 +168,11 @@ namespace TorroNia
         /// <summary>
         /// Only the dictionary's values are printed; the keys are left out.
         /// </summary>
-        public static void PrintDictionary(object dirValue)
+        public static void PrintDictionary(object dicValue)
         {
 
-            var list = dirValue as System.Collections.IDictionary;
-            System.Collections.IEnumerable dictEnumerator = list.Values;
+            var dic = dicValue as System.Collections.IDictionary;
+            System.Collections.IEnumerable dictEnumerator = dic.Values;
             int num = 0;
             foreach (var item in dictEnumerator)
             {

@@ -57,12 +57,12 @@ namespace TorroNia
 
         public static PropertyInfo RefSetPropertyVal(this object t, string name, object val)
         {
-            var field = t.GetType().GetProperty(name);
-            if (field != null)
+            var property = t.GetType().GetProperty(name);
+            if (property != null)
             {
-                field.SetValue(t, val, null);
+                property.SetValue(t, val, null);
             }
-            return field;
+            return property;
         }
 
         /// <summary>
@@ -83,10 +83,10 @@ namespace TorroNia
         /// GetField on a derived type does not return private fields declared in a base class. The
         /// searchUp walk therefore tries each BaseType in turn until one matches.
         /// </summary>
-        private static FieldInfo SearchField(object t, string name, bool parentSearch)
+        private static FieldInfo SearchField(object t, string name, bool searchUp)
         {
             FieldInfo field = null;
-            if (parentSearch)
+            if (searchUp)
             {
                 Type pType = t.GetType();
                 while (field == null && pType != null)

@@ -13,8 +13,8 @@ namespace TorroNia
             object[] objs = type.GetCustomAttributes(typeof(T), false);
             foreach (var item in objs)
             {
-                var mTarget = item as T;
-                if (mTarget!=null)
+                var target = item as T;
+                if (target!=null)
                 {
                     return true;
                 }
@@ -31,11 +31,11 @@ namespace TorroNia
            return typeof(T).IsAssignableFrom(type);
         }
 
-        public static bool IsContainAttribute<T>(FieldInfo type) 
+        public static bool IsContainAttribute<T>(FieldInfo field) 
         {
             // Matches any attribute assignable to T, including subclasses of T. Attributes from
             // overridden base members are not included.
-            object[] objs = type.GetCustomAttributes(false);
+            object[] objs = field.GetCustomAttributes(false);
             foreach (var item in objs)
             {
                 if (item is T)

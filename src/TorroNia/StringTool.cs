@@ -280,7 +280,6 @@ namespace TorroNia
         /// <returns></returns>
         public static bool VersionJudge(string versionA, string versionB)
         {
-            bool isNew = false;
             string[] tlist1 = versionA.Split(new char[] { '.' });
             string[] tlist2 = versionB.Split(new char[] { '.' });
             for (int i = 0; i < tlist1.Length; i++)
@@ -306,7 +305,7 @@ namespace TorroNia
                     return v1 > v2;
                 }
             }
-            return isNew;
+            return false;
         }
 
         /// <summary>

@@ -45,9 +45,9 @@ namespace TorroNia
         {
             if (lockDic.ContainsKey(name))
             {
-                TimeOutInfo l_Info = lockDic[name];
+                TimeOutInfo info = lockDic[name];
                 // A name stays locked until FixedUpdate pushes time past counter.
-                if(l_Info.time <= l_Info.counter)
+                if(info.time <= info.counter)
                 {
                     return true;
                 }
@@ -55,7 +55,7 @@ namespace TorroNia
                 {
                     // Resetting time re-arms the lock, so a free result also starts a new 0.5 s
                     // window.
-                    l_Info.time = 0;
+                    info.time = 0;
                     return false;
                 }
             }

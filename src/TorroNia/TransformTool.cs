@@ -65,8 +65,7 @@ namespace TorroNia
         {
             for (int i = 0; i < t.childCount; i++)
             {
-                var childt = t.GetChild(i);
-                tList.Add(childt);
+                tList.Add(t.GetChild(i));
             }
         }
         /// <summary>

@@ -92,16 +92,16 @@ namespace TorroNia
             // are skipped, but their children are still visited. Nodes with a null Value never
             // count.
             int calIndex = this.index;
-            EachTree((X) =>
+            EachTree((node) =>
             {
                 if (onForNode!=null)
                 {
-                    if(onForNode(X)) { return; }
+                    if(onForNode(node)) { return; }
                 }
                 
-                if (calIndex < X.index)
+                if (calIndex < node.index)
                 {
-                    calIndex = X.index;
+                    calIndex = node.index;
                 }
             });
             return calIndex;

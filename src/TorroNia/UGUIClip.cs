@@ -65,22 +65,20 @@ namespace TorroNia
                 rens = transform.GetComponentsInChildren<Renderer>(true);
             }
             Shader clipShader = null;
-            Material mat = null;
-            Dictionary<string, Shader> _Shaders = new Dictionary<string, Shader>();
+            Dictionary<string, Shader> shaderDic = new Dictionary<string, Shader>();
             for (int i = 0; i < replaceShader.Length; i++)
             {
                 // Dictionary.Add throws on duplicate shader names, and replaceShader must not be
                 // null.
-                _Shaders.Add(replaceShader[i].name, replaceShader[i]);
+                shaderDic.Add(replaceShader[i].name, replaceShader[i]);
             }
             for (int i = 0; i < rens.Length; i++)
             {
                 var mr = rens[i];
                 // sharedMaterials are modified, so the shader swap and bounds affect every user of
                 // those material assets.
-                foreach (Material m in mr.sharedMaterials)
+                foreach (Material mat in mr.sharedMaterials)
                 {
-                    mat = m;
                     var sName = mat.shader.name;
                     bool isModifyShader = sName.EndsWith("_Clip");
                     // A material that is not already clipped is swapped only if a shader named
@@ -89,9 +87,9 @@ namespace TorroNia
                     bool isSet = isModifyShader;
                     if (!isModifyShader)
                     {
-                        if (_Shaders.ContainsKey(clipName))
+                        if (shaderDic.ContainsKey(clipName))
                         {
-                            clipShader = _Shaders[clipName];
+                            clipShader = shaderDic[clipName];
                             isSet = true;
                         }
                     }

@@ -167,9 +167,9 @@ namespace TorroNia
         /// 动画 显示数字飘动
         /// </summary>
         /// <param name="t">改变</param>
-        /// <param name="mOldScore">原始数值</param>
+        /// <param name="oldScore">原始数值</param>
         /// <param name="newScore">改变后的数值</param>
-        public static Sequence DoAnimationNum(Text t, int mOldScore, int newScore, float timer = 0.4f)
+        public static Sequence DoAnimationNum(Text t, int oldScore, int newScore, float timer = 0.4f)
         {
             var sequence = DOTween.Sequence();
             // Kept alive after finishing so the caller can replay it; the caller must kill it.
@@ -177,9 +177,8 @@ namespace TorroNia
             sequence.Append(DOTween.To((value) =>
             {
                 // Floored so only whole numbers show while tweening.
-                var showValue = System.Math.Floor(value);
-                t.text = showValue.ToString();
-            }, mOldScore, newScore, timer));
+                t.text = System.Math.Floor(value).ToString();
+            }, oldScore, newScore, timer));
             return sequence;
         }
 
@@ -187,14 +186,14 @@ namespace TorroNia
         /// 动画 显示数字飘动
         /// </summary>
         /// <param name="t">改变</param>
-        /// <param name="mOldScore">原始数值</param>
+        /// <param name="oldScore">原始数值</param>
         /// <param name="newScore">改变后的数值</param>
-        public static IEnumerator AnimationNum(Text t, int mOldScore, int newScore, float time = 0.4f)
+        public static IEnumerator AnimationNum(Text t, int oldScore, int newScore, float time = 0.4f)
         {
             // Units per second. Example: 0 to 100 over 0.4 s gives 250 per second, which is 2.5
             // per 0.01 s step, about 40 steps.
-            float delta = (newScore - mOldScore) / time;
-            float result = mOldScore;
+            float delta = (newScore - oldScore) / time;
+            float result = oldScore;
             float frameDetail = 0.01f;
             do
             {

@@ -79,8 +79,8 @@ namespace TorroNia
         {
             // The UI name is added straight to the base path, so path needs its own trailing
             // separator.
-            string path2 = path;
-            path2 += uiName;
+            string uiPath = path;
+            uiPath += uiName;
             BaseBasicsUI t = null;
             if (mUIDic.ContainsKey(uiName))
             {
@@ -98,22 +98,22 @@ namespace TorroNia
                 // returns null.
                 if (!isAddress)
                 {
-                    prefabGo = Resources.Load<GameObject>(path2);
+                    prefabGo = Resources.Load<GameObject>(uiPath);
                 }
                 if (prefabGo == null)
                 {
-                    Debug.LogError("没有找到UI: " + path2);
+                    Debug.LogError("没有找到UI: " + uiPath);
                     return null;
                 }
-                var t2 = GameObject.Instantiate(prefabGo);
+                var uiGo = GameObject.Instantiate(prefabGo);
                 // worldPositionStays is false so the prefab keeps its local layout under the root.
-                t2.transform.SetParent(mUIRoot.transform, false);
+                uiGo.transform.SetParent(mUIRoot.transform, false);
 
                 // A prefab with no BaseBasicsUI gives null here and the next lines throw.
-                t = t2.GetComponent<BaseBasicsUI>();
+                t = uiGo.GetComponent<BaseBasicsUI>();
                 // Stored before OnInit so the UI is already found by name during its own init.
                 mUIDic.Add(uiName, t);
-                t2.gameObject.SetActive(true);
+                uiGo.gameObject.SetActive(true);
                 t.uiName = uiName;
                 t.OnInit(arg);
                 t.OnUIRefresh(arg);
@@ -124,8 +124,7 @@ namespace TorroNia
         public static T ShowUI<T>(object arg = null) where T : BaseBasicsUI
         {
             // The class name is the key, so the prefab must share the class name.
-            var uiname = typeof(T).Name;
-            return ShowUI<T>(uiname, arg);
+            return ShowUI<T>(typeof(T).Name, arg);
         }
 
         public static T CloseUI<T>(string uiName) where T : BaseBasicsUI

@@ -117,13 +117,13 @@ namespace TorroNia
         /// </summary>
         public static void ToggleListener(GameObject go, Action<GameObject, bool> call)
         {
-            Toggle button = go.GetComponent<Toggle>();
-            if (button == null)
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle == null)
             {
                 Debug.LogError(string.Format("{0} hasn't found component 'Toggle'", go.name));
                 return;
             }
-            button.onValueChanged.AddListener((r) => { call(go, r); });
+            toggle.onValueChanged.AddListener((r) => { call(go, r); });
         }
     }
 }

@@ -82,7 +82,7 @@ namespace TorroNia
                     trs.SetParent(mUIRoot.transform);
                     trs.localPosition = Vector3.zero;
                     trs.rotation = Quaternion.identity;
-                    trs.localScale = new Vector3(1, 1, 1);
+                    trs.localScale = Vector3.one;
 
                     //设置RectTransform的值，按照Cancas的宽高进行充满
                     rt = go.AddComponent<RectTransform>();
@@ -187,8 +187,7 @@ namespace TorroNia
         public static T ShowUI<T>(object arg = null) where T : BaseUI
         {
             // Throws KeyNotFoundException if AddUIId was never called for this type name.
-            var t = mUIType[typeof(T).Name];
-            return ShowUI<T>(t, arg);
+            return ShowUI<T>(mUIType[typeof(T).Name], arg);
         }
 
         public static BaseUI ShowUI(int type, object arg = null)
@@ -222,10 +221,10 @@ namespace TorroNia
             if (mUIDic.ContainsKey(type))
             {
                 var bUi = mUIDic[type];
-                UILayerData layer1 = mUILayerDic[bUi.uiLayer];
+                UILayerData openLayer = mUILayerDic[bUi.uiLayer];
                 if (onShowUI != null)
                 {
-                    onShowUI(layer1, bUi);
+                    onShowUI(openLayer, bUi);
                 }
                 if (!bUi.gameObject.activeInHierarchy)
                 {
@@ -287,8 +286,8 @@ namespace TorroNia
             // node; the anchors below then stretch it over the whole layer.
             baseUi.transform.SetParent(layer.rt, false);
             RectTransform rt = baseUi.transform as RectTransform;
-            rt.anchorMax = new Vector2(1f, 1f);
-            rt.anchorMin = new Vector2(0f, 0f);
+            rt.anchorMax = Vector2.one;
+            rt.anchorMin = Vector2.zero;
             rt.offsetMax = Vector2.zero;
             rt.offsetMin = Vector2.zero;
             return baseUi as T;
@@ -315,8 +314,8 @@ namespace TorroNia
             // The cast yields null if the loaded asset is not a GameObject.
             var t = GameObject.Instantiate(prefabGo) as GameObject;
             t.SetActive(true);
-            BaseUI loginUI = t.GetComponent<BaseUI>();
-            if (null == loginUI)
+            BaseUI ui = t.GetComponent<BaseUI>();
+            if (null == ui)
             {
                 Debug.LogError("没有UI_Base " + uiInfo.path);
                 GameObject.Destroy(t);
@@ -325,7 +324,7 @@ namespace TorroNia
                 return null;
             }
 
-            return loginUI;
+            return ui;
         }
         #endregion
 

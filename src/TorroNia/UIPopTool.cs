@@ -55,8 +55,7 @@ namespace TorroNia
             // What USystemPop does with the text is its own code.
             popPanel.AddComponent<USystemPop>();
             tsPanel.anchoredPosition = Vector3.zero;
-            var fontTemp = UnityEngine.Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
-            popText.font = fontTemp;
+            popText.font = UnityEngine.Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
             popText.fontSize = fontSize;
             tsPanel.sizeDelta = new Vector2(450, 450);
             popText.alignment = TextAnchor.MiddleCenter;

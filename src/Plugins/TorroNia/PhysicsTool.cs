@@ -72,21 +72,21 @@ namespace Plugins.TorroNia
             }
         }
 
-        public static bool RayGroup(Ray ray,out RaycastHit hit, float distance,int layoutMask,bool debug=false)
+        public static bool RayGroup(Ray ray,out RaycastHit hit, float distance,int layerMask,bool debug=false)
         {
-            return RayGroup(new[] {ray}, out hit, distance, layoutMask,debug);
+            return RayGroup(new[] {ray}, out hit, distance, layerMask,debug);
         }
         
         /// <summary>
         /// Casts the rays in order and returns at the first hit, so hit holds the first ray that
         /// struck. Returns false when none hit.
         /// </summary>
-        public static bool RayGroup(Ray[] rayAry,out RaycastHit hit, float distance,int layoutMask,bool debug=false)
+        public static bool RayGroup(Ray[] rayAry,out RaycastHit hit, float distance,int layerMask,bool debug=false)
         {
             hit = default;
             for (int i = 0; i < rayAry.Length; i++)
             {
-                var isHit =Physics.Raycast(rayAry[i],out hit,distance,layoutMask);
+                var isHit =Physics.Raycast(rayAry[i],out hit,distance,layerMask);
                 if (debug)
                 {
                     Debug.DrawLine(rayAry[i].origin,rayAry[i].origin+rayAry[i].direction*distance,Color.red,1);    
@@ -114,15 +114,15 @@ namespace Plugins.TorroNia
             // transform to the centre, so the mesh stays in place. Example: pivot at 0 and centre
             // at x=2 shift the vertices by −2 and move the transform to 2.
             Vector3 centerPoint = target.TransformPoint(mesh.bounds.center);
-            Vector3 vector3_distance = target.position - centerPoint;
+            Vector3 offset = target.position - centerPoint;
             
-            Vector3 vector3_transformTemp = Vector3.zero;
+            Vector3 worldPoint = Vector3.zero;
             for (int i = 0; i < verticles.Length; i++)
             {
-                vector3_transformTemp = target.TransformPoint(verticles[i]);
+                worldPoint = target.TransformPoint(verticles[i]);
 
-                vector3_transformTemp =vector3_transformTemp+vector3_distance;
-                verticles[i] = target.InverseTransformPoint(vector3_transformTemp);
+                worldPoint =worldPoint+offset;
+                verticles[i] = target.InverseTransformPoint(worldPoint);
 
             }
 

@@ -65,7 +65,7 @@ namespace TorroNia.SMB {
 		/// </summary>
 		public void SetArgs(Animator animator) {
 			if (!string.IsNullOrEmpty(argName)) {
-				animator.SetInteger(argName, Convert.ToInt32(argValue));
+				animator.SetInteger(argName, argValue);
 			}
 			if (!string.IsNullOrEmpty(boolArgName)) {
 				animator.SetBool(boolArgName, boolValue);
